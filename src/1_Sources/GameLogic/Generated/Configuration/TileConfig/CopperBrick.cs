@@ -1,0 +1,17 @@
+using WELDAZO.Terraria.Client.Sound;
+using WELDAZO.Terraria.Loot;
+using UnityEngine;
+using Terraria.Enums;
+
+namespace WELDAZO.Terraria.Tiles
+{
+    public class CopperBrickTileSettings : TileSettings
+    {
+        public override bool IsCollider => true;
+        public override bool IsTransparent => false;
+        public override Color32 Color => new Color32(150, 67, 22, 0);
+        public override BuildManagerType BuildManagerType => BuildManagerType.Regular;
+        public override SoundType SoundDuringDigging => SoundType.DigMetal;
+        public override bool MultipleTiles => true;
+    }
+}

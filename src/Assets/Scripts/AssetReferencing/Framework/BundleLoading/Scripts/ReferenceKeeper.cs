@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace WELDAZO.AssetRefs
+{
+    public class ReferenceKeeper : MonoBehaviour
+    {
+        public List<Object> Objects = new List<Object>();
+    }
+}

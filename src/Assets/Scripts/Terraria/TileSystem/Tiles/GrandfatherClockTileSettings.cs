@@ -1,0 +1,20 @@
+using Terraria.Enums;
+using WELDAZO.Terraria.Client.Sound;
+using UnityEngine;
+
+namespace WELDAZO.Terraria.Tiles
+{
+    public class GrandfatherClockTileSettings : BigTileSettings
+    {
+        public override byte SizeX => 2;
+        public override byte SizeY => 5;
+        public override bool IsCollider => false;
+        public override bool IsColliderForBuild => true;
+        public override Color32 Color => new Color32(191, 142, 111, 0);
+        public override bool IsTransparent => true;
+        public override bool NeedColliderUnder => true;
+        public override Pivot Pivot => Pivot.Bottom;
+        public override SoundType SoundDuringDigging => SoundType.DigWood;
+        public override BuildManagerType BuildManagerType => BuildManagerType.Regular;
+    }
+}

@@ -1,0 +1,34 @@
+using WELDAZO.Terraria.Client;
+using WELDAZO.Terraria.Client.Sound;
+using WELDAZO.Terraria.Loot;
+using WELDAZO.Terraria.Mesh;
+using WELDAZO.Terraria.WorldDatas;
+using Terraria.Enums;
+using UnityEngine;
+using Utilities;
+
+namespace WELDAZO.Terraria.Tiles
+{
+    public class LivingWoodTileSettings : TileSettings
+    {
+        public LivingWoodTileSettings()
+        {
+        }
+
+        public override bool IsCollider => true;
+
+        public override bool IsColliderForBuild => true;
+
+        public override Color32 Color => new Color32(151, 107, 75, 0);
+
+        public override BuildManagerType BuildManagerType => BuildManagerType.Regular;
+
+        public override SoundType SoundDuringDigging => SoundType.DigWood;
+
+        public override bool MultipleTiles => true;
+
+        protected override LootData Loot => new LootData(new LootItem[] {
+            new LootItem(ItemId.Wood, LootType.Common, 1, 1, 1f),
+        });
+    }
+}

@@ -1,0 +1,10 @@
+namespace WELDAZO.Terraria.Entities.Actions
+{
+    public enum TickResult : byte
+    {
+        Yield,
+        Break,
+        Stuck,
+        CanNotReachTarget
+    }
+}

@@ -1,0 +1,11 @@
+namespace WELDAZO.Terraria.Entities
+{
+    public enum ItemGOState
+    {
+        Idle,
+        Disposed,
+        MoveToPosition,
+        MoveToPlayer,
+        MoveToDrop
+    }
+}

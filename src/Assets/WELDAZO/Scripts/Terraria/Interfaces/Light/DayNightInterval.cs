@@ -1,0 +1,10 @@
+namespace WELDAZO.Terraria.Light
+{
+    public enum DayNightInterval
+    {
+        Day,
+        Night,
+        Dawn,
+        Dusk
+    }
+}

@@ -1,0 +1,11 @@
+namespace WELDAZO.Terraria.Loot
+{
+    public enum LootType
+    {
+        Common,
+        Uncommon,
+        Rare,
+        Equiped,
+        Experience
+    }
+}

@@ -1,0 +1,11 @@
+namespace WELDAZO.Terraria.Mesh
+{
+    public enum Submesh
+    {
+        Mask,
+        Water,
+        Tiles,
+        NonColliders,
+        Wall
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using WELDAZO.Terraria.Items;
+
+namespace WELDAZO.Terraria.Quests
+{
+    public interface ICollectQuest : IQuest
+    {
+        List<Item> NecessaryItems { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using WELDAZO.Terraria.Client.Sound;
+namespace WELDAZO.Terraria.Tiles
+{
+    public class RubyWallTileSettings : WallTileSettings
+    {
+        public override SoundType SoundDuringDigging => SoundType.DigStone;
+
+        public override bool IsNaturallyGenerated => true;
+        public override bool IsDestroyable => false;
+    }
+}

@@ -1,0 +1,14 @@
+namespace Terraria.Enums
+{
+    public enum AccessoryType
+    {
+        None,
+        BootsOfSpeed,
+        RingOfRegeneration,
+        RingOfDefence,
+        RingOfAttack,
+        RingOfHealth,
+        RingOfDoubleJump,
+        RingOfInvisibility
+    }
+}

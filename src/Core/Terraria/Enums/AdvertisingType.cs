@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum AdvertisingType
+    {
+        None,
+        Editor,
+        Appodeal,
+        AdMob
+    }
+}

@@ -1,0 +1,13 @@
+namespace Terraria.Enums
+{
+    public enum ArmorSet
+    {
+        None,
+        Wood,
+        Copper,
+        Iron,
+        Silver,
+        Gold,
+        Platinum
+    }
+}

@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum ArmorType
+    {
+        None,
+        Helmet,
+        Chestplate,
+        Greaves,
+    }
+}

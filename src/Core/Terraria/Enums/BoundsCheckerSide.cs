@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum BoundsCheckerSide
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}

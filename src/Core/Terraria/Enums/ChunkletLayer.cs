@@ -1,0 +1,4 @@
+namespace Terraria.Enums
+{
+    public enum ChunkletLayer { Main, Wall, Liquid, All }
+}

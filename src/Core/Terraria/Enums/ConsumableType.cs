@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum ConsumableType
+    {
+        None,
+        Potion,
+        Debuff,
+        Instant
+    }
+}

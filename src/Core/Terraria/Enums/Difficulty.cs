@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum Difficulty
+    {
+        None,
+        Easy,
+        Normal,
+        Hard
+    }
+}

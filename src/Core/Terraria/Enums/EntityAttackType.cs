@@ -1,0 +1,8 @@
+namespace Terraria.Enums
+{
+    public enum EntityAttackType
+    {
+        Melee,
+        Ranged
+    }
+}

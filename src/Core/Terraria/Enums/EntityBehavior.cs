@@ -1,0 +1,14 @@
+namespace Terraria.Enums
+{
+    public enum EntityBehavior
+    {
+        Undefined,
+        Peaceful,
+        Hostile,
+        NPC,
+        Boss,
+        Player,
+        Item,
+        Projectile
+    }
+}

@@ -1,0 +1,7 @@
+namespace Terraria.Enums
+{
+    public enum InterpolationType
+    {
+        Linear, Parabolic, Min
+    }
+}

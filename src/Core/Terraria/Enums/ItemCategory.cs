@@ -1,0 +1,12 @@
+namespace Terraria.Enums
+{
+    public enum ItemCategory
+    {
+        Default,
+        Furniture,
+        Tool,
+        Equipment, 
+        Potions, 
+        Misc
+    }
+}

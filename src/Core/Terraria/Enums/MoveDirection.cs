@@ -1,0 +1,11 @@
+namespace Terraria.Enums
+{
+    public enum MoveDirection : byte
+    {
+        Undefined,
+        Right,
+        Left,
+        Up,
+        Down,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum NeighborType
+    {
+        Nearest,
+        Diagonal,
+        Further,
+        All,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Terraria.Enums
+{
+    public enum Pivot
+    {
+        Center,
+        Bottom,
+        Left,
+        Top,
+        Right
+    }
+}

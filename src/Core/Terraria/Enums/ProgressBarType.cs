@@ -1,0 +1,9 @@
+namespace Terraria.Enums
+{
+    public enum ProgressBarType
+    {
+        None,
+        Filled,
+        Tiled,
+    }
+}

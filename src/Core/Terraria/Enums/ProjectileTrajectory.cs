@@ -1,0 +1,8 @@
+namespace Terraria.Enums
+{
+    public enum ProjectileTrajectory
+    {
+        Ballistic,
+        Straight
+    }
+}

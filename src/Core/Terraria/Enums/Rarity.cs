@@ -1,0 +1,12 @@
+namespace Terraria.Enums
+{
+    public enum Rarity
+    {
+        Common,
+        Uncommon,
+        Rare,
+        Ancient,
+        Epic,
+        Legendary
+    }
+}

@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum RenderSource
+    {
+        Generation,
+        Block,
+        Light, 
+        Movement
+    }
+}

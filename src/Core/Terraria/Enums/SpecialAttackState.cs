@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum SpecialAttackState
+    {
+        None,
+        Rush,
+        Bomb,
+        Ray
+    }
+}

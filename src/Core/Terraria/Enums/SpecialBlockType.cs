@@ -1,0 +1,11 @@
+namespace Terraria.Enums
+{
+    public enum SpecialBlockType
+    {
+        None,
+        Torch, 
+        Campfire,
+        Ore, 
+        Flowers
+    }
+}

@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum TargetState
+    {
+        None,
+        UI,
+        World,
+        HUD
+    }
+}

@@ -1,0 +1,8 @@
+namespace Terraria.Enums
+{
+    public enum TileType
+    {
+        None,
+        Simple
+    }
+}

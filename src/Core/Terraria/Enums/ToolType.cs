@@ -1,0 +1,12 @@
+namespace Terraria.Enums
+{
+    public enum ToolType
+    {
+        None,
+        Pickaxe,
+        Hammer, 
+        EmptyBucket, 
+        Umbrella, 
+        FullBucket
+    }
+}

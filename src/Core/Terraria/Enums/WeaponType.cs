@@ -1,0 +1,12 @@
+namespace Terraria.Enums
+{
+    public enum WeaponType
+    {
+        None, 
+        Shortsword,
+        Bow,
+        Broadsword,
+        SnowCannon,
+        Spear
+    }
+}

@@ -1,0 +1,10 @@
+namespace Terraria.Enums
+{
+    public enum WeatherType
+    {
+        None,
+        Rain,
+        Snow,
+        Sand
+    }
+}

@@ -1,0 +1,12 @@
+namespace Terraria.Enums
+{
+    public enum WorldLayer
+    {
+        Undefined,
+        Space,
+        Surface,
+        Underground,
+        Caverns,
+        Underworld
+    }
+}

@@ -1,0 +1,8 @@
+namespace Terraria.Enums
+{
+    public enum WorldType
+    {
+        Endless,
+        Flat
+    }
+}

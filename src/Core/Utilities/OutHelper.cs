@@ -1,0 +1,10 @@
+using System;
+
+namespace Utilities
+{
+    public static class OutHelper<T>
+    { 
+        [ThreadStatic]
+        public static T Ignored;
+    }
+}

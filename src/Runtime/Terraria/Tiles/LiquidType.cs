@@ -1,0 +1,9 @@
+namespace Terraria.Tiles
+{
+    public enum LiquidType : byte
+    {
+        None,
+        Water,
+        Lava
+    }
+}

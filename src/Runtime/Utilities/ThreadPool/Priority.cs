@@ -1,0 +1,9 @@
+namespace Utilities.ThreadPool
+{
+    public enum Priority
+    {
+        MainThread,
+        Low,
+        High = 3
+    }
+}

@@ -1,0 +1,16 @@
+namespace WELDAZO.Terraria.Tiles
+{
+    using Terraria.Enums;
+    using UnityEngine;
+    using Client.Sound;
+
+    public class MudstoneBrickTileSettings : TileSettings
+    {
+        public override bool IsCollider => true;
+        public override bool IsTransparent => false;
+        public override Color32 Color => new Color32(r: 92, g: 68, b: 73, a: 0);
+        public override BuildManagerType BuildManagerType => BuildManagerType.Regular;
+        public override SoundType SoundDuringDigging => SoundType.DigStone;
+        public override bool MultipleTiles => true;
+    }
+}

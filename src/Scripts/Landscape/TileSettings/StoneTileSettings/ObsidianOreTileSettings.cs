@@ -1,0 +1,17 @@
+namespace WELDAZO.Terraria.Tiles
+{
+    using Terraria.Enums;
+    using UnityEngine;
+    using Client.Sound;
+
+    public class ObsidianOreTileSettings : TileSettings
+    {
+        public override bool IsCollider => true;
+        public override bool IsColliderForBuild => true;
+        public override Color32 Color => new Color32(r: 43, g: 40, b: 84, a: 0);
+        public override bool IsTransparent => false;
+        public override SoundType SoundDuringDigging => SoundType.DigStone;
+        public override BuildManagerType BuildManagerType => BuildManagerType.Regular;
+        public override bool MultipleTiles => true;
+    }
+}

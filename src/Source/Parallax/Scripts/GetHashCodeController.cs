@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Client.Parallax {
+	public class GetHashCodeController : MonoBehaviour {
+		[ContextMenu("GetHashCode")]
+		private void PrintHash() {
+			Debug.Log("hash: "+GetHashCode());
+		}
+	}
+}

@@ -1,0 +1,8 @@
+public enum DevicePerformance
+{
+    Undefined,
+    ExtraLow,
+    Low,
+    Medium,
+    High
+}

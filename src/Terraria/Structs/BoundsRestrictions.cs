@@ -1,0 +1,8 @@
+namespace Terraria.Structs
+{
+    public struct BoundsRestrictions
+    {
+        public bool IsCheckWater;
+        public bool IsCheckPlatform;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Terraria.Structs
+{
+    public enum CollisionType
+    {
+        False, True, Platform
+    }
+}

@@ -1,0 +1,5 @@
+namespace WELDAZO.Terraria.Client.GUI
+{
+	public class ManaViewer : HeartViewer
+	{ }
+}
