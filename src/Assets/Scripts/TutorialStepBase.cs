@@ -69,7 +69,7 @@ namespace WELDAZO.Terraria.Client.Tutorial
             if (TutorialUiTarget != TutorialUITarget.None)
             {
                 UITarget = TutorialController.UITargetDatas
-                    .FirstOrDefault(p => p.TutorialUiTarget == TutorialUiTarget);
+                    .Where(p => p.TutorialUiTarget == TutorialUiTarget).Cast<UITargetData?>().FirstOrDefault();
             }
             else
             {

@@ -6,19 +6,14 @@ using DilmerGames.Core.Singletons;
 using Terraria;
 using Terraria.Client;
 using Terraria.Client.GUI;
-using Terraria.Client.Weather;
+using WELDAZO.Terraria.Client.Weather;
 using Terraria.Enums;
 using Terraria.Generators;
-using Terraria.Guide;
-using Terraria.Menu;
-using Terraria.Music;
-using Terraria.Pool;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Client.Particles;
 using WELDAZO.Terraria.Client.Sound;
 using WELDAZO.Terraria.Crafting;
 using WELDAZO.Terraria.Entities.Tiles;
-using WELDAZO.Terraria.Entities.Tips;
 using WELDAZO.Terraria.Explosion;
 using WELDAZO.Terraria.Game;
 using WELDAZO.Terraria.Generators;
@@ -186,7 +181,7 @@ namespace WELDAZO.Terraria.ServiceLocator
             }
 
             yield return null;
-            if (menuInitializer.MainMenu != null && UnityEngine.Object.FindObjectOfType<PoolManager>() == null)
+            if (menuInitializer.PoolManager != null && UnityEngine.Object.FindObjectOfType<PoolManager>() == null)
             {
                 PoolManager = UnityEngine.Object.Instantiate(menuInitializer.PoolManager);
                 PoolManager.Init(this);

@@ -245,7 +245,7 @@ namespace WELDAZO.Terraria.Entities.Movement
             {
                 for (int j = 0; j < targets.GetLength(1); j++)
                 {
-                    var extents = targets[i, j].TileData.BrickStyle != BrickStyle.Full
+                    var extents = targets[i, j].TileData.BrickStyle != global::Terraria.Tiles.BrickStyle.Full
                         ? targets[i, j].BoundBox.extents
                         : new Vector3(0.5f, 0.5f);
                     if (!CheckCollisionWithTile((Vector2)minPos, (Vector2)maxPos, (Vector2)extents, (Vector2)targets[i, j].BoundBox.center))

@@ -100,7 +100,7 @@ namespace WELDAZO.Terraria.Tiles
 					return false;
 			}
 
-			if (world.GetTileData(worldPos).WallId != WallId.Default)
+			if (world.GetTileData(worldPos).WallId != ItemId.Air)
 			{
 				buildCandidates.Add(worldPos, itemId);
 			}

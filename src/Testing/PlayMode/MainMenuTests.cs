@@ -25,7 +25,7 @@ namespace WELDAZO.Terraria.Tests
     using Main = WELDAZO.Terraria.ServiceLocator.Main;
 
     [Timeout(120000)]
-    public class MainMenuTests : PlayTestBase
+    public partial class MainMenuTests : PlayTestBase
     {
         private const string SelectPlayerWindowName = "SelectPlayerWindow";
         private const string PlayWindowName = "PlayWindow";

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Entities.Inventory;
-using WELDAZO.Terraria.Entities.Minions;
 using WELDAZO.Terraria.Items;
 using Terraria.Enums;
 using Utilities;

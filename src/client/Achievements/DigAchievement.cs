@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using WELDAZO.Terraria.Core;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Items;
 using Utilities;

@@ -134,7 +134,7 @@ namespace Utilities
 		}
 
 		public static void DoubleBufferSerialization(string fileName, byte[] source, int offset,
-			bool compress)
+			bool compress = false)
 		{
 			string tmpFileName = string.Format("{0}.bak", fileName);
 			if (compress)

@@ -357,6 +357,22 @@ namespace WELDAZO.Terraria.Crafting
         }
         public bool AllResourcesAvailable(IPlayer player, IReadOnlyCollection<RecipeItem> craftComponents)
         {
+            foreach (var comp in craftComponents)
+            {
+                var available = 0;
+                foreach (var item in player.Backpack.Items)
+                {
+                    if (item == null)
+                        continue;
+
+                    if (item.ItemId == comp.Item.ItemId || comp.UseSameComponents && comp.Item.ItemId.IsWoodResource() && item.ItemId.IsWoodResource())
+                        available += item.StackCount;
+                }
+
+                if (available < comp.Count)
+                    return false;
+            }
+
             return true;
         }
         public bool AnyComponentAvailable(IPlayer player, IReadOnlyCollection<RecipeItem> craftComponents)
@@ -380,7 +396,7 @@ namespace WELDAZO.Terraria.Crafting
                 }
             }
 
-            return true;
+            return false;
         }
         public int CheckOutputCount(IPlayer player, IReadOnlyCollection<RecipeItem> craftComponents)
         {
@@ -469,7 +485,7 @@ namespace WELDAZO.Terraria.Crafting
                             {
                                 player.Backpack.RemoveItem(bItem, bItem.StackCount);
                             }
-                            count -= player.Backpack.Items[i].StackCount;
+                            count -= bItem.StackCount;
                             i--;
                             continue;
                         }

@@ -2,6 +2,7 @@ using WELDAZO.Terraria.Behaviours.Attack;
 using WELDAZO.Terraria.Entities.Actions;
 using WELDAZO.Terraria.Entities.Strategies;
 using WELDAZO.Terraria.ServiceLocator;
+using Enums = Terraria.Enums;
 
 namespace WELDAZO.Terraria.Entities
 {

@@ -17,7 +17,7 @@ using WELDAZO.Terraria.Entities.Settings;
 using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;
-using WELDAZO.Terraria.WorldDatas.Dimensions;
+using Enums = Terraria.Enums;
 using UnityEngine;
 using Utilities;
 
@@ -305,7 +305,7 @@ namespace WELDAZO.Terraria.Entities
             }
         }
 
-        public virtual void Teleport(Vector2i worldPos, Action onComplete)
+        public virtual void Teleport(Vector2i worldPos, Action onComplete = null)
         {
             var chunk = MainInstance.World.GetChunk(worldPos);
 

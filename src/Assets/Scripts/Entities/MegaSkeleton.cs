@@ -7,6 +7,7 @@ using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Projectiles;
 using UnityEngine;
 using Utilities;
+using Enums = Terraria.Enums;
 
 namespace WELDAZO.Terraria.Entities
 {

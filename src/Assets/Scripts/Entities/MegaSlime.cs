@@ -3,6 +3,7 @@ using WELDAZO.Terraria.Entities.Actions;
 using WELDAZO.Terraria.Entities.Strategies;
 using UnityEngine;
 using Utilities;
+using Enums = Terraria.Enums;
 
 namespace WELDAZO.Terraria.Entities
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using WELDAZO.Terraria.Client;
 using WELDAZO.Terraria.Helpers;
-using WELDAZO.Terraria.WorldDatas.Dimensions;
+using Enums = Terraria.Enums;
 using UnityEngine;
 using Utilities;
 using Task = Utilities.Task;

@@ -1,6 +1,6 @@
 using Terraria.Enums;
 using WELDAZO.Terraria.Client;
-using WELDAZO.Terraria.ClientOld.Screens;
+using Enums = Terraria.Enums;
 using WELDAZO.Terraria.Entities.Actions;
 using WELDAZO.Terraria.Entities.Strategies;
 using WELDAZO.Terraria.Helpers;
@@ -39,7 +39,7 @@ namespace WELDAZO.Terraria.Entities
 
             var p2 = BossSpawner.WyvernSpawnArea.center.ToV2i();
 
-            MainInstance.World.UpdatePoint(MiniMapPointType, p2);
+            MainInstance.World.UpdatePoint(MiniMapPointType, p2, true);
         }
 
         public override void Dispose()
@@ -47,7 +47,7 @@ namespace WELDAZO.Terraria.Entities
             base.Dispose();
             var p2 = BossSpawner.WyvernSpawnArea.center.ToV2i();
 
-            MainInstance.World.UpdatePoint(MiniMapPointType, p2);
+            MainInstance.World.UpdatePoint(MiniMapPointType, p2, true);
         }
 
         protected override ICreatureActionStrategy CreateStrategy()

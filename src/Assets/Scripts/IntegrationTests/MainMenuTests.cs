@@ -15,8 +15,7 @@ using Main = WELDAZO.Terraria.ServiceLocator.Main;
 
 namespace WELDAZO.Terraria.Tests
 {
-	[Timeout (120000)]
-	public class MainMenuTests : PlayTestBase
+	public partial class MainMenuTests : PlayTestBase
 	{
 		[UnityTest]
 		public IEnumerator MobTest_DespawnAfterReenter ()
@@ -73,8 +72,8 @@ namespace WELDAZO.Terraria.Tests
 			yield return CreateWorld ();
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
-				player.Backpack.AddItem (ItemSet.GetItem (global::Terraria.Enums.ItemId.PlatinumBroadsword), 1, OriginOfItem.Generated, -1);
-				player.Backpack.AddItem (ItemSet.GetItem (global::Terraria.Enums.ItemId.AttackRingLegendary), 1, OriginOfItem.Generated, -1);
+				player.Backpack.AddItem (ItemSet.GetItem (global::ItemId.PlatinumBroadsword), 1, OriginOfItem.Generated, -1);
+				player.Backpack.AddItem (ItemSet.GetItem (global::ItemId.AttackRingLegendary), 1, OriginOfItem.Generated, -1);
 				yield return OpenInventory ();
 				IntegrationTestsUtils.SelectItemInInventory ("ShopItem_AttackRingLegendary");
 				IntegrationTestsUtils.EquipItem ();
@@ -175,7 +174,7 @@ namespace WELDAZO.Terraria.Tests
 					}
 				}
 
-				player.Backpack.AddItem (ItemSet.GetItem (global::Terraria.Enums.ItemId.WaterBucket), 10, OriginOfItem.Generated, -1);
+				player.Backpack.AddItem (ItemSet.GetItem (global::ItemId.WaterBucket), 10, OriginOfItem.Generated, -1);
 
 				yield return SelectSlot (4);
 				for (var i = 0; i < 8; i++) {
@@ -209,7 +208,7 @@ namespace WELDAZO.Terraria.Tests
 			var player = Main.Instance.World.Players.FirstOrDefault () as Player;
 			if (player != null) {
 				player.Immortality = true;
-				player.Backpack.AddItem (ItemSet.GetItem (global::Terraria.Enums.ItemId.Shuriken), 100, OriginOfItem.Generated, -1);
+				player.Backpack.AddItem (ItemSet.GetItem (global::ItemId.Shuriken), 100, OriginOfItem.Generated, -1);
 
 				yield return SelectSlot (4);
 
@@ -256,7 +255,7 @@ namespace WELDAZO.Terraria.Tests
 		public IEnumerator GuideTest_GuideAfterReenter ()
 		{
 			TestStarted (GuideTest_GuideAfterReenter);
-			yield return CreateWorld (create: true, saveAndExit: true);
+			yield return CreateWorld (false, true, true);
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
 				global::WELDAZO.Terraria.Entities.ILivingCreature guide = null;
@@ -288,7 +287,7 @@ namespace WELDAZO.Terraria.Tests
 		public IEnumerator GuideTest_Tips ()
 		{
 			TestStarted (GuideTest_Tips);
-			yield return CreateWorld (create: true, saveAndExit: true);
+			yield return CreateWorld (false, true, true);
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
 				global::WELDAZO.Terraria.Entities.ILivingCreature guide = null;
@@ -319,10 +318,10 @@ namespace WELDAZO.Terraria.Tests
 		public IEnumerator GuideTest_Shop ()
 		{
 			TestStarted (GuideTest_Shop);
-			yield return CreateWorld (create: true, saveAndExit: true);
+			yield return CreateWorld (false, true, true);
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
-				player.Backpack.AddItem (ItemSet.GetItem (global::Terraria.Enums.ItemId.GoldenCoin), 100, OriginOfItem.Generated, -1);
+				player.Backpack.AddItem (ItemSet.GetItem (global::ItemId.GoldenCoin), 100, OriginOfItem.Generated, -1);
 				global::WELDAZO.Terraria.Entities.ILivingCreature guide = null;
 				var entities = Main.Instance.World.GetNearbyEntities (player.OccupiedChunk, new List<global::Terraria.Enums.EntityBehavior> { global::Terraria.Enums.EntityBehavior.NPC });
 				if (entities.Count != 0) {
@@ -340,8 +339,8 @@ namespace WELDAZO.Terraria.Tests
 				IntegrationTestsUtils.SelectItemInInventory ("ShopItem_Torch");
 				IntegrationTestsUtils.Click<Button> ("InventoryWindow/ShopWindow/ADS container/BuyButton");
 
-				Assert.IsTrue (player.Backpack.GetItemCount (global::Terraria.Enums.ItemId.GoldenCoin) == 0, "Coins");
-				Assert.IsTrue (player.Backpack.GetItemCount (global::Terraria.Enums.ItemId.Torch) == 1, "No emeraldo");
+				Assert.IsTrue (player.Backpack.GetItemCount (global::ItemId.GoldenCoin) == 0, "Coins");
+				Assert.IsTrue (player.Backpack.GetItemCount (global::ItemId.Torch) == 1, "No emeraldo");
 				GameObjectIsActive ("InventoryWindow/ShopWindow/ADS container/BuyButton", false);
 
 				IntegrationTestsUtils.CloseInventory ();
@@ -356,11 +355,11 @@ namespace WELDAZO.Terraria.Tests
 		public IEnumerator CraftTest_ByHand ()
 		{
 			TestStarted (CraftTest_ByHand);
-			yield return CreateWorld (create: true);
+			yield return CreateWorld ();
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
 				const int count = 200;
-				player.Backpack.AddItem (ItemSet.GetItem (global::Terraria.Enums.ItemId.Snow), count, OriginOfItem.Generated, -1);
+				player.Backpack.AddItem (ItemSet.GetItem (global::ItemId.Snow), count, OriginOfItem.Generated, -1);
 				yield return OpenInventory ();
 
 				IntegrationTestsUtils.CraftToggle ();
@@ -368,8 +367,8 @@ namespace WELDAZO.Terraria.Tests
 				IntegrationTestsUtils.SelectItemInInventory ("CraftItem_Snowball");
 				yield return CheckWindow ("CraftingIngredientsWindow", 5f);
 				IntegrationTestsUtils.CraftButton ();
-				Assert.IsTrue (player.Backpack.GetItemCount (global::Terraria.Enums.ItemId.Snowball) == 10, "Wrong number of Snowball");
-				Assert.IsTrue (player.Backpack.GetItemCount (global::Terraria.Enums.ItemId.Snow) == count - 1, "Wrong number of Snow");
+				Assert.IsTrue (player.Backpack.GetItemCount (global::ItemId.Snowball) == 10, "Wrong number of Snowball");
+				Assert.IsTrue (player.Backpack.GetItemCount (global::ItemId.Snow) == count - 1, "Wrong number of Snow");
 
 				IntegrationTestsUtils.CloseInventory ();
 				yield return new WaitForSeconds (1f);

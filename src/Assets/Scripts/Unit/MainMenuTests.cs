@@ -4,12 +4,11 @@ using System.Linq;
 using Terraria.Enums;
 using Terraria.Tiles;
 using WELDAZO.Terraria;
-using WELDAZO.Terraria.Configs;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Entities.Inventory;
+using Inventory = WELDAZO.Terraria.Entities.Inventory;
 using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.Items;
-using WELDAZO.Terraria.Mobs;
 using WELDAZO.Terraria.Tiles;
 using WELDAZO.Utilities;
 using UnityEngine;
@@ -19,8 +18,7 @@ using Utilities;
 
 namespace WELDAZO.Terraria.Tests
 {
-    [Timeout(120000)]
-    public class MainMenuTests : PlayTestBase
+    public partial class MainMenuTests : PlayTestBase
     {
 
         [UnityTest]

@@ -2,9 +2,41 @@ using System;
 
 namespace WELDAZO.Terraria.Light
 {
-    public struct LightData32
+    public struct LightData
     {
         public byte Block, Sky;
+
+        public static readonly LightData Undefined = default(LightData);
+
+        public LightData(byte blockLight, byte skyLight)
+        {
+            Block = blockLight;
+            Sky = skyLight;
+        }
+
+        public byte BlockLight
+        {
+            get { return Block; }
+        }
+
+        public byte SkyLight
+        {
+            get { return Sky; }
+        }
+
+        public void Reset()
+        {
+            Block = 0;
+            Sky = 0;
+        }
+
+        public void Update(byte sky, byte block)
+        {
+            if (sky != byte.MaxValue)
+                Sky = sky;
+            if (block != byte.MaxValue)
+                Block = block;
+        }
 
         public byte Actual(float skyLightLevel)
         {
@@ -21,6 +53,6 @@ namespace WELDAZO.Terraria.Light
             get { return (byte) UnityEngine.Mathf.Max((int) this.Block, (int) this.Sky); }
         }
 
-        public static readonly LightData32 One = new LightData32 {Sky = 255, Block = 255};
+        public static readonly LightData One = new LightData {Sky = 255, Block = 255};
     }
 }

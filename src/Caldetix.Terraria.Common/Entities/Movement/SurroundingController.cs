@@ -9,7 +9,7 @@ using Utilities;
 using ChunkletLayer = Terraria.Enums.ChunkletLayer;
 using BuffId = Terraria.Enums.BuffId;
 using DamageType = Terraria.Enums.DamageType;
-using IPlayer = Terraria.Entities.Player.IPlayer;
+using IPlayer = WELDAZO.Terraria.Entities.IPlayer;
 using LiquidType = Terraria.Tiles.LiquidType;
 
 namespace WELDAZO.Terraria.Entities.Movement
@@ -253,6 +253,11 @@ namespace WELDAZO.Terraria.Entities.Movement
                 }
                 CheckBurning();
             }
+        }
+
+        public void UpdateBlocks(Vector2 worldPosition, bool force = false)
+        {
+            UpdateBlocks(worldPosition, false, force);
         }
 
         public void UpdateBlocks(Vector2 worldPosition, bool isPositionChanged, bool forced = false)

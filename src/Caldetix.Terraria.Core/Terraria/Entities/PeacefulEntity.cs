@@ -1,3 +1,4 @@
+using WELDAZO.Terraria.Entities.Actions;
 using WELDAZO.Terraria.Entities.Strategies;
 using WELDAZO.Terraria.ServiceLocator;
 using Terraria.Entities.Movement;

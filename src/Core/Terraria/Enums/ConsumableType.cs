@@ -5,6 +5,7 @@ namespace Terraria.Enums
         None,
         Potion,
         Debuff,
-        Instant
+        Instant,
+        Default = None
     }
 }

@@ -12,5 +12,11 @@ namespace Terraria.Enums
         AlchemyTable,
         PlacedBottle,
         All,
+        HeavyAnvil,
+        Hellforge,
+        TinkerersWorkbench,
+        Bottle = PlacedBottle,
+        Work = Workbench,
+        WorkBench = Workbench,
     }
 }

@@ -13,6 +13,7 @@ namespace Terraria.Enums
         MegaSkeletonArrow,
         Prickle,
         Spicke,
-        Base
+        Base,
+        Undefined = None
     }
 }

@@ -7,6 +7,7 @@ namespace Terraria.Enums
         Bow,
         Broadsword,
         SnowCannon,
-        Spear
+        Spear,
+        Undefined = None
     }
 }

@@ -4,7 +4,6 @@ using WELDAZO.Terraria.Effects;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Quests;
-using WELDAZO.Terraria.Tutorial;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -97,6 +96,7 @@ namespace WELDAZO.Terraria.Client.GUI
             _hotbarViewer.SlotSelected += OnHotbarSlotSelected;
             _hotbarViewer.Init(playerClient.Backpack, playerClient.EffectManager);
             _heartsController.Init(_playerClient.PlayerStatsController);
+            _manaController.Init(_playerClient.PlayerStatsController);
             _bubblesController.Init(_playerClient.PlayerStatsController);
             GameUI.Instance.WindowOpened += OnWindowOpened;
             _playerClient.EffectManager.EffectActivated += OnEffectActivated;

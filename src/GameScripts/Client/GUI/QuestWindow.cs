@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Terraria.Enums;
 using WELDAZO.Terraria.Client.Analytics;
-using WELDAZO.Terraria.Enums;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Quests;
 using UnityEngine;

@@ -51,9 +51,9 @@ namespace WELDAZO.Terraria.WorldDatas
         void RiseLiquidTileChanged(IChunk chunk, List<Vector2i> worldBlockPos, List<TileData> oldData, List<TileData> newData,
             List<ChunkletLayer> layers);
         void RaiseWorldBuilded();
-        bool UpdateBlock      (Vector2i worldPos, TileData tileData, ChunkletLayer layer, bool raiseSolidChanged,
-            bool raiseWaterChanged, bool updateRender);
-        bool UpdateBlock      (EvolvedBlocks origin, bool raiseSolidChanged, bool raiseWaterChanged, bool render);
+        bool UpdateBlock      (Vector2i worldPos, TileData tileData, ChunkletLayer layer = ChunkletLayer.Main, bool raiseSolidChanged = true,
+            bool raiseWaterChanged = false, bool updateRender = true);
+        bool UpdateBlock      (EvolvedBlocks origin, bool raiseSolidChanged, bool raiseWaterChanged, bool render = true);
         void AddRenderChunlets(int x, int y, IChunk chunk);
         bool CanChangeBlock   (Vector2i worldPos);
         IReadOnlyList<IChunk> Chunks     { get; }

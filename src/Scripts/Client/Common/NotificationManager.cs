@@ -7,9 +7,7 @@ namespace WELDAZO.Terraria{
 
 	#region usings
 
-	using WELDAZO.Terraria.Data.Gameplay.QuestSystem;
 	using WELDAZO.Terraria.ServiceLocator;
-	using WELDAZO.Terraria.User;
 
 	#endregion
 

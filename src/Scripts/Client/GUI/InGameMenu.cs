@@ -1,6 +1,4 @@
-using Assets.Scripts.Localization;
 using System;
-using WELDAZO.Terraria.Client.Controls;
 using WELDAZO.Terraria.ServiceLocator;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,7 +6,7 @@ using WELDAZO.Terraria.Serialization;
 using Terraria.ThreadPool;
 using Terraria.Entities;
 using UnityEngine;
-using Random = WELDAZO.Terraria.Helpers.Random;
+using Random = Utilities.RandomManager;
 using WELDAZO.Terraria.WorldDatas;
 using Utilities;
 using Utilities.ThreadPool;
@@ -51,7 +51,7 @@ namespace WELDAZO.Terraria.Client.GUI
             _playerWindow.StateTriggered += OnStateTriggered;
             _worldWindow.StateTriggered += OnStateTriggered;
             _deleteWindow.StateTriggered += OnStateTriggered;
-            _rateUsWindow.StateTriggered += OnStateTriggered;
+            _quitWindow.StateTriggered += OnStateTriggered;
             _enterWindow.StateTriggered += OnStateTriggered;
             _settingsWindow.StateTriggered += OnStateTriggered;
             _creditsWindow.StateTriggered += OnStateTriggered;
@@ -259,7 +259,7 @@ namespace WELDAZO.Terraria.Client.GUI
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Escape))
             {
                 if (_activeWindow != null && _activeWindow.IsOpen && !(_activeWindow is PlayWindow))
                 {

@@ -7,7 +7,7 @@ namespace WELDAZO.Terraria.Loot
     {
         public LootItem[] LootItems;
 
-        public LootData(LootItem[] lootItems)
+        public LootData(params LootItem[] lootItems)
         {
             LootItems = lootItems;
         }

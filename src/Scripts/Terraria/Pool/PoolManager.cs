@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using Lobby.ObjectProviders;
+using Enums = Terraria.Enums;
 using Terraria;
 using Terraria.Client.GUI;
-using Terraria.Client.Particles;
-using WELDAZO.Serialize.Data.Log;
 using WELDAZO.Terraria.AssetBundles;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Client.Particles;
@@ -14,7 +12,6 @@ using WELDAZO.Terraria.ThreadTask;
 using WELDAZO.Terraria.WorldDatas;
 using UnityEngine;
 using Utilities;
-using Utilities.DataLoader;
 using Utilities.Pool;
 using ThreadProcessor = Terraria.ThreadPool.ThreadProcessor;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using WELDAZO.Terraria.Client.Objects;
 using UnityEngine;
 using UnityEngine.UI;
 using Utilities;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using WELDAZO.Terraria.Biomes;
-using WELDAZO.Terraria.Data.Tiles;
 using WELDAZO.Terraria.Light;
 using WELDAZO.Terraria.ServiceLocator;
 using UnityEngine;

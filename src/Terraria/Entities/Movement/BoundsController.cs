@@ -3,7 +3,7 @@ using UnityEngine;
 using Terraria.Enums;
 using System.Collections.Generic;
 using Terraria.Structs;
-using Terraria.Utilities;
+using Utilities;
 using WELDAZO.Terraria.Helpers;
 
 namespace Terraria.Entities.Movement

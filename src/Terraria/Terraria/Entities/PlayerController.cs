@@ -5,25 +5,20 @@ using UnityEngine;
 using WELDAZO.Terraria.Tiles;
 using WELDAZO.Terraria.Projectiles;
 using WELDAZO.Terraria.Helpers;
-using WELDAZO.Terraria.World;
+using WELDAZO.Terraria.WorldDatas;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Mesh;
 using WELDAZO.Terraria.Client;
 using WELDAZO.Terraria.Client.Sound;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.ServiceLocator;
-using WELDAZO.Terraria.Client.Pool;
 using WELDAZO.Terraria.Entities.Movement;
 using WELDAZO.Terraria.Entities.Inventory;
 using Utilities;
-using Terraria.GUI;
 using Terraria.Client.GUI;
 using Terraria.Entities.Movement;
 using Terraria.Tiles;
 using Terraria.Enums;
-using Terraria.Entities.GuidedMissile;
-using WELDAZO.Terraria.Entities.Particles;
-using WELDAZO.Terraria.Client.Enchantment;
 using WELDAZO.Terraria.Client.Weather;
 using WELDAZO.Terraria.Input;
 
@@ -703,7 +698,7 @@ namespace WELDAZO.Terraria.Entities
             return false;
         }
 
-        public bool Build(Vector2i worldPos, MoveDirection buildDirection, bool updateRender)
+        public bool Build(Vector2i worldPos, MoveDirection buildDirection, bool updateRender = true)
         {
             if (_state == State.Build)
             {
@@ -780,7 +775,7 @@ namespace WELDAZO.Terraria.Entities
             return false;
         }
 
-        public bool Destroy(Vector2i worldPos, ref float holdTime, bool updateRender)
+        public bool Destroy(Vector2i worldPos, ref float holdTime, bool updateRender = true)
         {
             if (_state == State.Dig || _state == State.Chop || _state == State.Destroy)
             {

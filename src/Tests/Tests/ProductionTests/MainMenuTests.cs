@@ -4,15 +4,13 @@ using System.Linq;
 using NUnit.Framework;
 using Terraria.Enums;
 using Terraria.Entities;
-using Terraria.Items;
-using WELDAZO.TermLib.GameAdvertising;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Entities.Inventory;
+using Inventory = WELDAZO.Terraria.Entities.Inventory;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Terraria.WorldDatas;
 using UnityEngine;
-using WELDAZO.Terraria.Managers;
 using WELDAZO.Terraria.Helpers;
 using global::Utilities;
 using Utilities.Pool;
@@ -23,8 +21,7 @@ using WELDAZO.Utilities;
 
 namespace WELDAZO.Terraria.Tests
 {
-    [Timeout(120000)]
-    public class MainMenuTests : PlayTestBase
+    public partial class MainMenuTests : PlayTestBase
     {
         [UnityTest]
         public IEnumerator DoneBugsTest_ArrowPause()

@@ -26,7 +26,7 @@ namespace WELDAZO.Terraria.Entities.Strategies
             }
             else
             {
-                ApplyIdle(tick);
+                ApplyRoam(tick);
             }
         }
         

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WELDAZO.Terraria.Database;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Loot;

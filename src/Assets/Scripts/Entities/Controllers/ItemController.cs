@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using WELDAZO.Terraria.Helpers;
+using Terraria.Enums;
 using WELDAZO.Terraria.Tiles;
 using Utilities;
 using Random = Utilities.RandomManager;

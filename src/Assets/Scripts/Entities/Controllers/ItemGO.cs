@@ -1,5 +1,4 @@
 using WELDAZO.Terraria.Client.Particles;
-using WELDAZO.Terraria.Configs;
 using WELDAZO.Terraria.ServiceLocator;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -1,6 +1,5 @@
 using System;
 using Terraria.Enums;
-using Terraria.Helpers;
 using WELDAZO.Terraria;
 using WELDAZO.Terraria.Client;
 using WELDAZO.Terraria.Client.Particles;

@@ -125,7 +125,7 @@ namespace WELDAZO.Terraria.Entities
             if (EntityGO != null) { EntityGO.UpdatePosition(Entity.TrPosition, Entity.TrRotation); }
         }
 
-        private void OnTileChanged(Terraria.WorldDatas.IChunk chunk, System.Collections.Generic.List<Vector2i> worldPostitons, System.Collections.Generic.List<Tiles.TileData> oldDatas, System.Collections.Generic.List<Tiles.TileData> newDatas,
+        private void OnTileChanged(Terraria.WorldDatas.IChunk chunk, System.Collections.Generic.List<Vector2i> worldPostitons, System.Collections.Generic.List<WELDAZO.Terraria.Tiles.TileData> oldDatas, System.Collections.Generic.List<WELDAZO.Terraria.Tiles.TileData> newDatas,
                                    System.Collections.Generic.List<ChunkletLayer> layers)
         {
             foreach (var wp in worldPostitons) { SurroundingController.UpdateTile(wp); }

@@ -18,7 +18,7 @@ namespace WELDAZO.Terraria.Entities
             base.OnDamageReceived(attacker, damageType, died);
         }
 
-        public virtual void UltimateAttack(ILivingCreature target, System.Action onComplete)
+        public virtual void UltimateAttack(ILivingCreature target, System.Action onComplete = null)
         {
             LastAttackTime = MainInstance.UnityEvents.Time;
             onComplete?.Invoke();

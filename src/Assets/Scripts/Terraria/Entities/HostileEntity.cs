@@ -1,4 +1,5 @@
 using Terraria.Enums;
+using WELDAZO.Terraria.Behaviours.Attack;
 using WELDAZO.Terraria.Client;
 using WELDAZO.Terraria.Entities.Strategies;
 using Terraria.Entities;

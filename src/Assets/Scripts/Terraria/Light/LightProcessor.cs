@@ -1,4 +1,3 @@
-using WELDAZO.Terraria.Enums;
 using UnityEngine;
 using System;
 using System.Collections;
@@ -7,11 +6,9 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
-using WELDAZO.Client;
 using WELDAZO.Terraria.Client;
 using Terraria.Enums;
 using WELDAZO.Terraria.ServiceLocator;
-using Terraria.Common;
 using Terraria.ThreadPool;
 using WELDAZO.Terraria.Tiles;
 using WELDAZO.Terraria.WorldDatas;
@@ -136,7 +133,7 @@ namespace WELDAZO.Terraria.Light
                         }
                     }
                 }
-            }, Utilities.ThreadPool.Priority.High, null);
+            }, global::Utilities.ThreadPool.Priority.High, null);
         }
 
         public void UpdateStaticLight()
@@ -541,7 +538,7 @@ namespace WELDAZO.Terraria.Light
             var tile = GetTileExt(x, y);
 
             var oldHasWall = info.HasWall;
-            var newHasWall = this.Bool2Byte(EnumHelper.IsAir(tile, ChunkletLayer.Wall));
+            var newHasWall = this.Bool2Byte(!EnumHelper.IsAir(tile, ChunkletLayer.Wall));
             if (oldHasWall != newHasWall)
                 return true;
 

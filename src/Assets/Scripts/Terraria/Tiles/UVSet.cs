@@ -1,4 +1,3 @@
-using Terraria.Constants;
 using Terraria.Enums;
 using WELDAZO.Terraria.Tiles;
 using Utilities;
@@ -13,7 +12,7 @@ namespace Terraria.Tiles
 
             if (tileSettings.MultipleTiles)
             {
-                if (layer == ChunkletLayer.Tile)
+                if (layer == ChunkletLayer.Main)
                 {
                     var uv = GetUV(tileData.TileId, 0);
                     return new Vector2i(uv.x + tileData.TileDecorId, uv.y);

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Linq.Expressions;
 using WELDAZO.Terraria.Tiles;
-using WELDAZO.Terraria.Tiles.Styles;
 using UnityEngine;
 
 public class NativeTileMap

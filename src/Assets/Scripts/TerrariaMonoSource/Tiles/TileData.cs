@@ -16,7 +16,7 @@ namespace WELDAZO.Terraria.Tiles
                         global::Terraria.Tiles.LiquidType liquidType = global::Terraria.Tiles.LiquidType.None,
                         global::Terraria.Enums.MoveDirection faceDirection = global::Terraria.Enums.MoveDirection.Undefined,
                         global::Terraria.Tiles.BrickStyle brickStyle = global::Terraria.Tiles.BrickStyle.Full,
-                        byte isGeneratedByPlayer = 0)
+                        byte generatedByPlayerMask = 0)
         {
             this = new TileData();
 
@@ -28,7 +28,7 @@ namespace WELDAZO.Terraria.Tiles
             FaceDirection = faceDirection;
             LiquidType = liquidType;
             BrickStyle = brickStyle;
-            IsGeneratedByPlayer = (byte)(IsGeneratedByPlayer | isGeneratedByPlayer);
+            IsGeneratedByPlayer = (byte)(IsGeneratedByPlayer | generatedByPlayerMask);
         }
 
         public ItemId TileId { get; private set; }
@@ -53,7 +53,7 @@ namespace WELDAZO.Terraria.Tiles
 
         public bool ContainsLiquid => LiquidType != global::Terraria.Tiles.LiquidType.None;
 
-        public TileSettings TileSettings(global::Terraria.Enums.ChunkletLayer layer)
+        public TileSettings TileSettings(global::Terraria.Enums.ChunkletLayer layer = global::Terraria.Enums.ChunkletLayer.Main)
         {
             return layer switch
             {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WELDAZO.Terraria.InfoHelper;
-using WELDAZO.Terraria.Tiles.Elements;
 namespace WELDAZO.Terraria.Tiles
 {
 	public static class TileSet

@@ -5,7 +5,6 @@ using Terraria.Enums;
 using Terraria.Structs;
 using WELDAZO.Terraria.Client.Particles;
 using WELDAZO.Terraria.Client.Sound;
-using WELDAZO.Terraria.Client.Views.Tiles;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Entities.Tiles;
 using WELDAZO.Terraria.Helpers;
@@ -245,12 +244,12 @@ namespace WELDAZO.Terraria.WorldDatas
                             {
                                 var tileIdMask = (ChunkletLayer.Liquid).GetGeneratedByPlayerMask();
                                 var newTile = new TileData(ItemId.Air, 0, ItemId.Air, 0, 64, LiquidType.Lava, MoveDirection.Undefined, BrickStyle.Full, tileIdMask);
-                                var tilePos = _mainInstance.World.GetTileDataPosition(worldPos);
-                                if (tilePos.Chunk != null)
+                                var lavaPos = _mainInstance.World.GetTileDataPosition(worldPos);
+                                if (lavaPos.Chunk != null)
                                 {
-                                    _mainInstance.SoundController.PlaySound(SoundType.SpillWater, tilePos.WorldPos.ToV2());
-                                    tilePos.Chunk.SetTile(tilePos.InChunkPos, newTile, ChunkletLayer.Liquid, true);
-                                    updated.AddUpdatedBlock(tilePos.Chunk, worldPos, worldData, newTile, ChunkletLayer.Liquid);
+                                    _mainInstance.SoundController.PlaySound(SoundType.SpillWater, lavaPos.WorldPos.ToV2());
+                                    lavaPos.Chunk.SetTile(lavaPos.InChunkPos, newTile, ChunkletLayer.Liquid, true);
+                                    updated.AddUpdatedBlock(lavaPos.Chunk, worldPos, worldData, newTile, ChunkletLayer.Liquid);
                                 }
                             }
                         }

@@ -18,8 +18,7 @@ using WELDAZO.Terraria.WorldDatas;
 
 namespace WELDAZO.Terraria.Tests
 {
-    [Timeout(120000)]
-    public class MainMenuTests : PlayTestBase
+    public partial class MainMenuTests : PlayTestBase
     {
         [UnityTest]
         public IEnumerator DoneBugsTest_DestroyBlockUnderTiles()

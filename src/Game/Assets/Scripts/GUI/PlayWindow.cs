@@ -4,7 +4,7 @@ namespace WELDAZO.Terraria.Client.GUI
     using System;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utilities;
+    using global::Utilities;
 
     /// <summary>
     /// Class view for the menu window

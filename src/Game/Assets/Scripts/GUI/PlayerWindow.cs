@@ -9,7 +9,7 @@ namespace WELDAZO.Terraria.Client.GUI
     using ServiceLocator;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utilities;
+    using global::Utilities;
     using Helpers;
 
     public class PlayerWindow : BaseWindow

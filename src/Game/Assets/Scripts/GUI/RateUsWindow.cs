@@ -58,8 +58,6 @@ namespace Terraria.Client.GUI
         {
             base.Awake();
 
-            this.StartedTimes++;
-
             this._rateUsBtn.onClick.AddListener(this.OnRateUsClicked);
             this._laterBtn.onClick.AddListener(this.OnLaterClicked);
             this._neverBtn.onClick.AddListener(this.OnNeverClicked);

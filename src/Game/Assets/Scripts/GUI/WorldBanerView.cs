@@ -5,7 +5,7 @@ namespace WELDAZO.Terraria.Client.GUI
     using WorldDatas;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utilities.Pool;
+    using global::Utilities.Pool;
 
     /// <summary>
     /// Class view for saved world button

@@ -11,7 +11,7 @@ namespace WELDAZO.Terraria.Client.GUI
     using WorldDatas;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utilities;
+    using global::Utilities;
 
     public class WorldWindow : BaseWindow
     {

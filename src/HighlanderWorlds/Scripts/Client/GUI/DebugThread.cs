@@ -4,7 +4,7 @@ namespace WELDAZO.Terraria.Client.GUI
     using global::Terraria.ThreadPool;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utilities;
+    using ThreadPool = global::Utilities.ThreadPool;
 
     public class DebugThread : DebugPanel
     {
@@ -18,7 +18,7 @@ namespace WELDAZO.Terraria.Client.GUI
                 var size = Main.Instance.PoolManager.ShowSize("Mesh", Main.Instance.PoolManager.MeshDatas);
                 int low = ThreadProcessor.Instance.GetTaskCount(ThreadPool.Priority.Low);
                 int high = ThreadProcessor.Instance.GetTaskCount(ThreadPool.Priority.High);
-                int main = ThreadProcessor.Instance.GetTaskCount(ThreadPool.Priority.Low);
+                int main = ThreadProcessor.Instance.GetTaskCount(ThreadPool.Priority.MainThread);
                 int id = PathHelper.GetRndBasedOnSeed(Main.Instance.World.WorldData.RandomSeed);
                 int hostile = Main.Instance.World.GetTotalEntities(false);
                 int passive = Main.Instance.World.GetTotalEntities(true);

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace WELDAZO.Terraria.Client.GUI
 {
-    public class FinishingRewardedVideoWindow : Utilities.BaseWindow
+    public class FinishingRewardedVideoWindow : global::Utilities.BaseWindow
     {
         [SerializeField] private Button _collectButton;
         [SerializeField] private Text _text;

@@ -7,8 +7,8 @@ namespace WELDAZO.Terraria.WorldDatas.Spawn
 {
     public interface ISpawnManager
     {
-        void             SpawnEntity(EntityId          entityId, Vector2i worldPos, bool serialize);
-        void             SpawnEntity(Entity entity,   Vector2i         worldPos, bool serialize);
+        void             SpawnEntity(EntityId          entityId, Vector2i worldPos, bool serialize = false);
+        void             SpawnEntity(Entity entity,   Vector2i         worldPos, bool serialize = false);
         void             Init(IPlayer player);
         void             SpawnFromSave(IChunk chunk, global::Terraria.Entities.LivingCreatureData data);
         void CheckBossSpawnConditions(IPlayer player, EntityId entityId);

@@ -1,6 +1,5 @@
 using System.Linq;
 using WELDAZO.Terraria.Client.GUI;
-using WELDAZO.Terraria.Client.GUI.Inventory;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;
 using Terraria.Enums;
@@ -23,7 +22,7 @@ namespace WELDAZO.Terraria.Client.Tutorial
             TutorialController.Player.Armor.ArmorEquiped += OnArmorEquiped;
             GameUI.Instance.InventoryWindow.GridController.Selected += OnViewerSelected;
 
-            Utilities.Utils.SkipFrames(1, () =>
+            global::Utilities.Utils.SkipFrames(1, () =>
             {
                 var viewer = GameUI.Instance.InventoryWindow.GridController.ItemsViewers.FirstOrDefault(v =>
                 {
@@ -51,7 +50,7 @@ namespace WELDAZO.Terraria.Client.Tutorial
             if (selected && viewer.Item != null && viewer.Item.ItemId == _conditionItem.ItemId)
             {
                 GameUI.Instance.InventoryWindow.GridController.Selected -= OnViewerSelected;
-                Utilities.Utils.SkipFrames(1, () =>
+                global::Utilities.Utils.SkipFrames(1, () =>
                 {
                     base.Start();
                 });

@@ -2,7 +2,6 @@ using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.ServiceLocator;
 using Terraria.Enums;
-using WELDAZO.Terraria.Player;
 using UnityEngine;
 using Utilities;
 

@@ -1,7 +1,7 @@
 namespace WELDAZO.Terraria.Tiles
 {
     using Client.Sound;
-    using Terraria.Enums;
+    using global::Terraria.Enums;
     using UnityEngine;
 
     public class MudTileSettings : TileSettings
@@ -13,7 +13,7 @@ namespace WELDAZO.Terraria.Tiles
         public override SoundType SoundDuringDigging => SoundType.DigDirt;
         public override BuildManagerType BuildManagerType => BuildManagerType.Regular;
         public override bool MultipleTiles => true;
-        protected override Loot.LootData Loot => new Loot.LootData(new Loot.LootItem(ItemId.Mud, LootType.Common, 1, 1, 1));
+        protected override Loot.LootData Loot => new Loot.LootData(new Loot.LootItem(ItemId.Mud, WELDAZO.Terraria.Loot.LootType.Common, 1, 1, 1));
         public override float DigTimeMultiplyer => 50;
     }
 }

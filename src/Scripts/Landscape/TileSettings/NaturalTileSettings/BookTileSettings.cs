@@ -1,6 +1,6 @@
 namespace WELDAZO.Terraria.Tiles
 {
-    using Terraria.Enums;
+    using global::Terraria.Enums;
     using UnityEngine;
     using Client.Sound;
     using Mesh;

@@ -3,9 +3,9 @@ namespace WELDAZO.Terraria.Tiles
     using System.Collections.Generic;
     using Entities;
     using Helpers;
-    using Terraria.Enums;
+    using global::Terraria.Enums;
     using UnityEngine;
-    using Utilities;
+    using global::Utilities;
     using WorldDatas;
     using Client.Sound;
     using Mesh;
@@ -54,7 +54,7 @@ namespace WELDAZO.Terraria.Tiles
                     currentBlock = world.GetTileData(blockData.Position.ToV2i());
                 }
             }
-            else if (world.GetTileData(worldPos).WallId != WallId.Air)
+            else if (world.GetTileData(worldPos).WallId != ItemId.Air)
             {
                 buildCandidates.Add(worldPos, itemId);
             }

@@ -1,9 +1,9 @@
 namespace WELDAZO.Terraria.Tiles
 {
     using System.Collections.Generic;
-    using Terraria.Enums;
+    using global::Terraria.Enums;
     using UnityEngine;
-    using Utilities;
+    using global::Utilities;
     using WorldDatas;
     using Client.Sound;
     using Mesh;

@@ -1,9 +1,9 @@
 namespace WELDAZO.Terraria.Tiles
 {
     using System.Collections.Generic;
-    using Terraria.Enums;
+    using global::Terraria.Enums;
     using UnityEngine;
-    using Utilities;
+    using global::Utilities;
     using WorldDatas;
     using Client.Sound;
     using Mesh;
@@ -36,7 +36,7 @@ namespace WELDAZO.Terraria.Tiles
                 || world.GetTileData(worldPos + Vector2i.Right).TileId == ItemId.WoodenPlatform
                 || world.GetTileData(worldPos + Vector2i.Up).TileId == ItemId.WoodenPlatform
                 || world.GetTileData(worldPos + Vector2i.Down).TileId == ItemId.WoodenPlatform
-                || world.GetTileData(worldPos).WallId != WallId.Air)
+                || world.GetTileData(worldPos).WallId != ItemId.Air)
             {
                 buildCandidates.Add(worldPos, itemId);
                 oldBlocks = new[]

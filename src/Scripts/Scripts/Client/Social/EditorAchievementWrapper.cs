@@ -4,7 +4,6 @@ using WELDAZO.Terraria.Entities.Inventory;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;
 
-using ItemId = Terraria.Enums.ItemId;
 
 namespace WELDAZO.Terraria.Client.Social
 {

@@ -79,13 +79,13 @@ namespace WELDAZO.Terraria.Client.Social
                 }
 
                 int count = 0;
-                offset += ByteConverter.ByteArrayToInt(buffer, offset, out count);
+                offset += ByteConverter.ByteArrayToInt(buffer, offset, ref count);
 
                 _conditionIds.Clear();
                 for(int i = 0; i < count; i++)
                 {
                     short id = 0;
-                    offset += ByteConverter.ByteArrayToShort(buffer, offset, out id);
+                    offset += ByteConverter.ByteArrayToShort(buffer, offset, ref id);
                     _conditionIds.Add((EntityId)id);
                 }
                 return true;

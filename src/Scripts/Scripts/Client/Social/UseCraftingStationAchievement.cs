@@ -79,7 +79,7 @@ namespace WELDAZO.Terraria.Client.Social
                 }
 
                 int count = 0;
-                offset += ByteConverter.ByteArrayToInt(buffer, offset, out count);
+                offset += ByteConverter.ByteArrayToInt(buffer, offset, ref count);
                 _conditionStations.Clear();
                 for (int i = 0; i < count; i++)
                 {

@@ -295,6 +295,11 @@ namespace Terraria.Entities.Movement
             return result;
         }
 
+        public void Move(Vector2 position, Vector2 desiredMove, bool isFlying = false, bool collide = true, bool jump = false)
+        {
+            Move(position, desiredMove, isFlying, jump, false, collide);
+        }
+
         public void Move(Vector2 position, Vector2 desiredMove, bool isFlying, bool autojump, bool isIgnoreCollision, bool isVoidCollider, bool isUmbrella = false)
         {
             if (isIgnoreCollision)

@@ -4,7 +4,7 @@ namespace WELDAZO.Terraria.Entities.Tiles
     using WELDAZO.Terraria.Entities.Players;
     using WELDAZO.Terraria.Helpers;
     using UnityEngine;
-    using Vector2i = Utilities.Vector2i;
+    using Vector2i = global::Utilities.Vector2i;
 
     public class CampfireManager : BaseTileEntityManager
     {

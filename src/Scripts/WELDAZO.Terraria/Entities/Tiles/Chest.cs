@@ -3,7 +3,7 @@ namespace WELDAZO.Terraria.Entities.Tiles
     using WELDAZO.Terraria.Entities.Inventory;
     using WELDAZO.Terraria.Helpers;
     using WELDAZO.Terraria.Items;
-    using Vector2i = Utilities.Vector2i;
+    using Vector2i = global::Utilities.Vector2i;
     using System.Collections.Generic;
     /// <summary>
     /// сундук как плавающий рюкзак

@@ -3,7 +3,6 @@ using WELDAZO.Terraria.Entities.Movement;
 using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Terraria.Tiles;
-using WELDAZO.Terraria.WorldSystem;
 using UnityEngine;
 using Utilities;
 

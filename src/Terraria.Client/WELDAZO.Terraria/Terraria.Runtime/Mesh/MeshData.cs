@@ -112,7 +112,7 @@ namespace WELDAZO.Terraria.Mesh
         {
             var meshId = GetMeshId(submesh);
 
-            if (tileData.FaceDirection == MoveDirection.None ||
+            if (tileData.FaceDirection == MoveDirection.Undefined ||
                 tileData.FaceDirection == MoveDirection.Right ||
                 submesh == Submesh.Wall)
             {

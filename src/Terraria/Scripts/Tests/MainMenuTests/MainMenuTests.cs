@@ -3,6 +3,7 @@ using System.Linq;
 using NUnit.Framework;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Items;
+using Inventory = WELDAZO.Terraria.Entities.Inventory;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Utilities;
 using UnityEngine;

@@ -14,7 +14,6 @@ using WELDAZO.Terraria.WorldDatas;
 using Terraria;
 using Terraria.Entities;
 using Terraria.Enums;
-using Utilities.IO;
 using Utilities.ThreadPool;
 using WELDAZO.Utilities;
 using WELDAZO.Utilities.Buffers;
@@ -24,7 +23,6 @@ using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using Terraria.ThreadPool;
 using Utilities;
-using WELDAZO.Lighting;
 using WELDAZO.Terraria.ServiceLocator;
 
 namespace WELDAZO.Terraria.Serialization {
@@ -272,9 +270,9 @@ namespace WELDAZO.Terraria.Serialization {
                     }
                     else {
                         chunk.SetTile(pixPos, TileSerializer.Deserialize(data, ref offset), ChunkletLayer.All, false);
-                        var skyLight = data[offset];
-                        offset++;
                         var blockLight = data[offset];
+                        offset++;
+                        var skyLight = data[offset];
                         offset++;
                         chunk.TrySetLight(pixPos, new LightData(blockLight, skyLight));
                     }

@@ -4,7 +4,6 @@ using WELDAZO.Terraria.Entities.Tiles;
 using UnityEngine;
 using Utilities;
 using WELDAZO.Utilities;
-using Utilities.IO;
 
 namespace WELDAZO.Terraria.Serialization{
     public class DoorSerializer {

@@ -5,8 +5,6 @@ using WELDAZO.Utilities;
 using UnityEngine;
 using Terraria;
 using Terraria.Enums;
-using WELDAZO.Mods;
-using Utilities.IO;
 using Random = System.Random;
 
 namespace WELDAZO.Terraria.Serialization {

@@ -3,7 +3,6 @@ using WELDAZO.Utilities;
 using UnityEngine;
 using Terraria;
 using Terraria.Enums;
-using Utilities.IO;
 
 namespace WELDAZO.Terraria.Serialization {
     public class ItemSerializer {

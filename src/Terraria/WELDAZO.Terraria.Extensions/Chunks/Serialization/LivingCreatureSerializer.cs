@@ -1,12 +1,10 @@
 using Terraria;
 using WELDAZO.Terraria.Entities;
-using WELDAZO.Terraria.Lighting;
 using WELDAZO.Terraria.Tiles;
 using WELDAZO.Utilities;
 using UnityEngine;
 using Terraria.Entities;
 using Terraria.Enums;
-using Utilities.IO;
 
 namespace WELDAZO.Terraria.Serialization {
     public class LivingCreatureSerializer {

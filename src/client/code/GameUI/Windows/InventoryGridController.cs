@@ -4,7 +4,6 @@ using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Utilities;
-using Terraria.Shared;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

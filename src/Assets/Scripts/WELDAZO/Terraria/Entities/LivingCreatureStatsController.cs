@@ -24,7 +24,7 @@ namespace WELDAZO.Terraria.Entities
         {
             get
             {
-                var item = (_livingCreature.AttackSettings.BaseAttackType == BaseAttackType.Melee)
+                var item = (_livingCreature.AttackSettings.BaseAttackType == EntityAttackType.Melee)
                     ? _livingCreature.AttackSettings.Damage
                     : _livingCreature.AttackSettings.RangedDamage;
                 var itemProp = _livingCreature.ItemInHand?.Properties.Damage;

@@ -252,7 +252,7 @@ public static class EnumHelper
     }
     public static bool IsAir(this TileData tileData, ChunkletLayer layer)
     {
-        if (layer == ChunkletLayer.Tile)
+        if (layer == ChunkletLayer.Main)
         {
             return tileData.TileId == ItemId.Air && tileData.ContainsLiquid == false;
         }

@@ -1,32 +1,19 @@
 using UnityEngine;
-using WELDAZO.Terraria.Movement;
 using System;
 using System.Linq;
-using WELDAZO.Terraria.Blocks.Items;
-using WELDAZO.Terraria.Folders.Data.Static.Metal.Tools;
-using WELDAZO.Terraria.Blocks.Items.Weapon;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Terraria.Loot;
 using System.Collections.Generic;
 using WELDAZO.Terraria.Tiles;
 using Terraria.Enums;
 using WELDAZO.Terraria.Entities;
-using WELDAZO.Terraria.Client.ParticlesEngine;
 using WELDAZO.Terraria.Client.Sound;
-using WELDAZO.Terraria.Client.Effects;
-using Terraria.Utilities.ThreadPool;
 using WELDAZO.Terraria.Entities.Inventory;
 using HashTable;
 using UnityEngine.UI;
 using WELDAZO.Terraria.Items;
-using WELDAZO.Terraria.Entities.Player;
-using WELDAZO.Terraria.Client.Serialization.Player;
-using WELDAZO.Terraria.Client.Serialization.Chunks;
 using WELDAZO.Terraria.Mesh;
 using System.IO;
-using WELDAZO.Terraria.Client.ChangeTracking;
-using WELDAZO.Terraria.Client.Serialization;
-using WELDAZO.Terraria.Data.Static;
 using Utilities;
 
 namespace WELDAZO.Terraria.Helpers
@@ -132,7 +119,7 @@ namespace WELDAZO.Terraria.Helpers
             return (aByte & (1 << pos)) != 0;
         }
 
-        public static int CanSwapCount(Item item, IBackpack reciever)
+        public static int CanSwapCount(this Item item, IBackpack reciever)
         {
             int emptySpace = 0;
             emptySpace = reciever.Size - reciever.Items.Count(i => i != null);
@@ -159,7 +146,7 @@ namespace WELDAZO.Terraria.Helpers
             return item.StackCount;
         }
 
-        public static void ThrowItem(IPlayer player, Item dropItem, IMainInstance mainInstance, int count = 0)
+        public static void ThrowItem(this IPlayer player, Item dropItem, IMainInstance mainInstance, int count = 0)
         {
             Item itemDrop = (Item)dropItem.Clone();
             if (count != 0)
@@ -242,14 +229,14 @@ namespace WELDAZO.Terraria.Helpers
                     {
                         for (int j = 0; j < stackCount; j++)
                         {
-                            lootItems.Add(lootableItem);
+                            lootItems.Add(ItemSet.GetItemClone(lootItem.ItemId, 1));
                         }
                     }
                 }
             }
         }
 
-        public static Vector2 GetTileSize(TileData tileData, ChunkletLayer layer)
+        public static Vector2 GetTileSize(this TileData tileData, ChunkletLayer layer)
         {
             Vector2 size = Vector2.zero;
             
@@ -280,7 +267,7 @@ namespace WELDAZO.Terraria.Helpers
             return size;
         }
 
-        public static byte GetGeneratedByPlayerMask(ChunkletLayer layer)
+        public static byte GetGeneratedByPlayerMask(this ChunkletLayer layer)
         {
             switch (layer)
             {

@@ -4,7 +4,6 @@ using WELDAZO.Terraria.Client.Advertising;
 using WELDAZO.Terraria.Client.Analytics;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Client.Sound;
-using WELDAZO.Terraria.Folders.Data.Static.Items;
 using WELDAZO.Terraria.Pool;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Terraria.WorldDatas;

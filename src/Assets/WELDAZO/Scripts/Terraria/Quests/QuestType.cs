@@ -5,6 +5,8 @@ namespace WELDAZO.Terraria.Quests
         None = 0x00,
         Collect = 0x01,
         Kill = 0x02,
-        Craft = 0x03
+        Craft = 0x03,
+        Daily = Kill,
+        Guide = Collect
     }
 }

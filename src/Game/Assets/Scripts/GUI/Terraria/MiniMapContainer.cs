@@ -2,7 +2,7 @@ namespace WELDAZO.Terraria.Client.GUI
 {
     using UnityEngine;
     using UnityEngine.EventSystems;
-    using Utilities;
+    using global::Utilities;
 
     public class MiniMapContainer : UIBehaviour, IBeginDragHandler, IDragHandler
     {

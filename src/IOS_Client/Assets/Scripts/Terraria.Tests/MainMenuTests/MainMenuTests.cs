@@ -16,8 +16,7 @@ using Utilities;
 
 namespace WELDAZO.Terraria.Tests
 {
-    [Timeout(120000)]
-    public class MainMenuTests : PlayTestBase
+    public partial class MainMenuTests : PlayTestBase
     {
         [UnityTest]
         public IEnumerator DoneBugsTest_FallDamage()
@@ -95,7 +94,7 @@ namespace WELDAZO.Terraria.Tests
 
                 yield return new WaitForSeconds(2f);
 
-                Assert.IsTrue(tree == ItemId.WoodTreeBlock, "No tree2");
+                Assert.IsTrue(Main.Instance.World.GetTileData(player.CurrentPosWorld + new Vector2i(-17, 0)).TileId == ItemId.WoodTreeBlock, "No tree2");
 
                 yield return new WaitForSeconds(1f);
             }

@@ -1,4 +1,3 @@
-using WELDAZO.Terraria.Client.GUI.Inventory;
 using WELDAZO.Terraria.Entities.Inventory;
 using WELDAZO.Terraria.Items;
 using UnityEngine;

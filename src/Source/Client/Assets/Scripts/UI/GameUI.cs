@@ -107,7 +107,7 @@ namespace WELDAZO.Terraria.Client.GUI
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Escape) && !Main.Instance.World.WorldData.IsTutorial)
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Escape) && !Main.Instance.World.WorldData.IsTutorial)
             {
                 if (ActiveWindow != null && ActiveWindow.IsOpen)
                 {
@@ -302,7 +302,7 @@ namespace WELDAZO.Terraria.Client.GUI
             {
                 ThreadProcessor.Instance.AddTask(() =>
                 {
-                    new Utilities.Task(ExitToMenuCor(() => { Main.Instance.EjectGame(); }), true);
+                    new global::Utilities.Task(ExitToMenuCor(() => { Main.Instance.EjectGame(); }), true);
                 });
             }));
         }

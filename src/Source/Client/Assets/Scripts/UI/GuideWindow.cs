@@ -1,6 +1,5 @@
 using System;
 using WELDAZO.Terraria.ServiceLocator;
-using WELDAZO.Terraria.Utils;
 using Terraria.Enums;
 using UnityEngine;
 using UnityEngine.UI;

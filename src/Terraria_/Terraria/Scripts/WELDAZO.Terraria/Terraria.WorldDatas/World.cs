@@ -8,6 +8,7 @@ namespace WELDAZO.Terraria.WorldDatas
     using global::Terraria.Enums;
     using global::Terraria.Structs;
     using global::Terraria.ThreadPool;
+    using ThreadPool = global::Utilities.ThreadPool;
     using global::Utilities;
     using WELDAZO.Terraria.Client;
     using WELDAZO.Terraria.Client.Analytics;
@@ -750,14 +751,13 @@ namespace WELDAZO.Terraria.WorldDatas
         {
             lock (this._chunks)
             {
-                int desiredCount = this._chunks.Count;
+                int desiredCount = Math.Max(1, this._chunks.Count);
                 int count = 0;
-                foreach (KeyValuePair<Vector1i, IChunk> chunk in this._chunks)
+                foreach (Action<Action> save in this._chunks.Values.Select(c => (Action<Action>) c.Save).DefaultIfEmpty(done => done()))
                 {
-                    ThreadProcessor.Instance.AddTask(() => chunk.Value.Save(() =>
+                    ThreadProcessor.Instance.AddTask(() => save(() =>
                     {
-                        count++;
-                        if (count < desiredCount)
+                        if (System.Threading.Interlocked.Increment(ref count) < desiredCount)
                         {
                             return;
                         }
@@ -1010,7 +1010,7 @@ namespace WELDAZO.Terraria.WorldDatas
 
         public bool IsInChunkRange(int x, int y)
         {
-            return x >= 0 && y >= 0 && x < 32 && y < 1183;
+            return x >= 0 && y >= 0 && x < 32 && y < 1184;
         }
 
         private void OnChunkletActivated(Vector2i worldPos, bool active)

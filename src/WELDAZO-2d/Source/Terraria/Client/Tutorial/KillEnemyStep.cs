@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Terraria.Enums;
 using WELDAZO.Terraria.Client.GUI;
-using WELDAZO.Terraria.Components;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Entities.Controllers;
 using WELDAZO.Terraria.Helpers;

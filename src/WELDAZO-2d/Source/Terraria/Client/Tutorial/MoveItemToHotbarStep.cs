@@ -68,7 +68,7 @@ namespace WELDAZO.Terraria.Client.Tutorial
             if (selected && viewer.Item != null && viewer.Item.ItemId == _targetItem.ItemId)
             {
                 GameUI.Instance.InventoryWindow.GridController.Selected -= OnViewerSelected;
-                UITarget = TutorialController.UITargetDatas.FirstOrDefault(p => p.TutorialUiTarget == TutorialUITarget.SwapToggle);
+                UITarget = TutorialController.UITargetDatas.Where(p => p.TutorialUiTarget == TutorialUITarget.SwapToggle).Cast<UITargetData?>().FirstOrDefault();
                 SetupArrow();
 
                 if (UITarget != null)

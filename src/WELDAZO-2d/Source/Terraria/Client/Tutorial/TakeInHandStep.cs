@@ -1,5 +1,4 @@
 using Terraria.Enums;
-using WELDAZO.Terraria.Common.GameData;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Items;
 

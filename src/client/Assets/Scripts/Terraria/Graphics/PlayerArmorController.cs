@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Anima2D;
-using Common;
 using WELDAZO.Terraria;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;

@@ -1,4 +1,3 @@
-using Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +29,7 @@ namespace WELDAZO.Terraria.Entities.Inventory
         public IReadOnlyList<Item> Items => _items;
 
 
-        public virtual int AddItem(Item item, int count, OriginOfItem origin, int backpackId = -1)
+        public virtual int AddItem(Item item, int count = 1, OriginOfItem origin = OriginOfItem.Generated, int backpackId = -1)
         {
             item = (Item)item.Clone();
             item.StackCount = count; 
@@ -76,7 +75,7 @@ namespace WELDAZO.Terraria.Entities.Inventory
             return -1;
         }
 
-        public virtual void RemoveItem(Item item, int count, bool considedId)
+        public virtual void RemoveItem(Item item, int count, bool considedId = false)
         {
             if (considedId)
             {

@@ -188,7 +188,7 @@ namespace WELDAZO.Terraria.Client.GUI
         /// Show items count.
         /// </summary>
         /// <param name="show">Show items count.</param>
-        public void ShowCount(bool show)
+        public void ShowCount(bool show = true)
         {
             _showCount = show;
             if (Item != null)
@@ -277,7 +277,7 @@ namespace WELDAZO.Terraria.Client.GUI
         /// Enables the frame.
         /// </summary>
         /// <param name="enabled">If set to <c>true</c> enabled.</param>
-        public void EnableFrame(bool enabled)
+        public void EnableFrame(bool enabled = true)
         {
             _frame.enabled = enabled;
         }
@@ -309,7 +309,7 @@ namespace WELDAZO.Terraria.Client.GUI
         /// </summary>
         public void ProcessDrag()
         {
-            _icon.transform.position = Input.mousePosition;
+            _icon.transform.position = UnityEngine.Input.mousePosition;
         }
 
         /// <summary>

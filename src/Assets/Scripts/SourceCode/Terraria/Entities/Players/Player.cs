@@ -11,7 +11,7 @@ using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Light;
 using WELDAZO.Terraria.Serialization;
-using WELDAZO.Terraria.WorldSystem;
+using WELDAZO.Terraria.WorldDatas;
 using UnityEngine;
 using Utilities;
 using Accessory = WELDAZO.Terraria.Entities.Equipment.Accessory;

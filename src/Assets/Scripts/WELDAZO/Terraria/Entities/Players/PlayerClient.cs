@@ -434,8 +434,8 @@ namespace WELDAZO.Terraria.Entities.Players
         
         public override void Save()
         {
-            base.Save();
             PlayerData.SelectedId = PlayerHud.HotbarViewer.SelectedSlot;
+            base.Save();
             PlayerSerializer.SerializeWorldMap(PlayerData.Id, MainInstance.World.WorldData.WorldId, WorldMap);
             AchievementController.Save();
             QuestSerializer.Serialize(QuestJournal.Quests);

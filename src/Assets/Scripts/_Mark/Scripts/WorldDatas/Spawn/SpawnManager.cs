@@ -400,7 +400,7 @@ namespace WELDAZO.Terraria.WorldDatas.Spawn
                             SpawnEntity(npc, _mainInstance.World.WorldData.WorldSpawnPosition, true);
                             _mainInstance.World.DestroyChunk(chunkPos);
 
-                        }, Utilities.ThreadPool.Priority.High);
+                        }, global::Utilities.ThreadPool.Priority.High);
                     }
                 }
             }

@@ -29,8 +29,8 @@ namespace WELDAZO.Terraria.Entities
         bool Serialize { get; }
         void Attack(ILivingCreature target);
         void CollissionAttack(ILivingCreature target);
-        void ReceiveDamage(ILivingCreature attacker, Vector2 hitDirection, DamageType damageType, float damage, float force);
+        void ReceiveDamage(ILivingCreature attacker, Vector2 hitDirection, DamageType damageType, float damage, float force = 0f);
         void Spawn(Vector2i worldPos, bool serialize);
-        void Teleport(Vector2i worldPos, Action onComplete);
+        void Teleport(Vector2i worldPos, Action onComplete = null);
     }
 }

@@ -13,7 +13,7 @@ namespace WELDAZO.Terraria.Entities
         float RegenerationRate { get; }
 
         void Tick(long tick);
-        bool ReceiveDamage(float damage, ILivingCreature attacker, DamageType damageType);
+        bool ReceiveDamage(float damage, ILivingCreature attacker = null, DamageType damageType = DamageType.None);
         void Restore();
         void UpdateHealth(float val);
         void IncreaseMaxHealth(float value);

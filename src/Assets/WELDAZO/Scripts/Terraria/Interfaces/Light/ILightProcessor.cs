@@ -1,5 +1,4 @@
 using System;
-using WELDAZO.Terraria.Data;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Terraria.WorldDatas;
 using UnityEngine;

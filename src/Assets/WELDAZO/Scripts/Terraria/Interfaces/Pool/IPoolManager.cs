@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using WELDAZO.Terraria.Client.Check;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Client.Particles;
 using WELDAZO.Terraria.Entities;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections;
-using WELDAZO.Terraria.Client.Check;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Client.Illumination;
 using WELDAZO.Terraria.Client.Localization;
 using WELDAZO.Terraria.Client.Particles;
 using WELDAZO.Terraria.Client.Sound;
 using WELDAZO.Terraria.Client.Weather;
-using WELDAZO.Terraria.Client.Z_Test;
 using WELDAZO.Terraria.Crafting;
 using WELDAZO.Terraria.Entities.Tiles;
 using WELDAZO.Terraria.Explosion;

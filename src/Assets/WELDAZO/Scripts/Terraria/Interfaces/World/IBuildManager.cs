@@ -10,8 +10,8 @@ namespace WELDAZO.Terraria.WorldDatas
 {
     public interface IBuildManager
     {
-        bool Build(IPlayer player, MoveDirection buildDirection, Vector2i worldPos, TileData tileData, bool updateTileEntity, bool updateRender, bool ignoreEntity = false);
-        bool Destroy(IPlayer player, bool drop, Vector2i worldPos, bool updateTileEntity, bool updateRender, ChunkletLayer layer = ChunkletLayer.Main);
+        bool Build(IPlayer player, MoveDirection buildDirection, Vector2i worldPos, TileData tileData, bool updateTileEntity = true, bool updateRender = true, bool ignoreEntity = false);
+        bool Destroy(IPlayer player, bool drop, Vector2i worldPos, bool updateTileEntity = true, bool updateRender = true, ChunkletLayer layerId = ChunkletLayer.Main);
         bool ScoopLiquid(IPlayer player, Vector2i worldPos, int right, int left, bool updateRender);
         void CheckFallingBlock(Vector2i worldPos);
         bool CanBuildOverEntity(Dictionary<Vector2i, ItemId> buildCandidates, Vector2i worldPos);

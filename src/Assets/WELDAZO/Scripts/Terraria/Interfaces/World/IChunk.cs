@@ -52,7 +52,7 @@ namespace WELDAZO.Terraria.WorldDatas
         int GetHeight(int x);
         void CalculateSkyLight();
         void UpdateStaticLight(LightContext context, Vector2i point);
-        void Dispose(bool saveChunk, Action onComplete);
+        void Dispose(bool saveChunk, Action onComplete = null);
         List<Drop> Items { get; }
         void AddItem(Drop item);
         void RemoveItem(Drop item);

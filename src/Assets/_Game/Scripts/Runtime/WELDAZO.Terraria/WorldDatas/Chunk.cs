@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Terraria.Enums;
-using Terraria.StaticData;
 using Terraria.Structs;
 using Terraria.ThreadPool;
 using WELDAZO.Terraria.Biomes;
@@ -50,6 +49,8 @@ namespace WELDAZO.Terraria.WorldDatas
         }
         public unsafe void* NChunk;
         public static readonly object nativeGlobalLock = new object();
+        private GCHandle[] _nativeHandles;
+        private static GCHandle _nativeTileSettings;
         
         [DllImport("NativePlugin", CallingConvention = CallingConvention.Cdecl)]
         private static extern unsafe void DeleteNativeChunk(void* chunk);
@@ -164,6 +165,52 @@ namespace WELDAZO.Terraria.WorldDatas
 
             if (RightNeighbor == chunk)
                 RightNeighbor = null;
+        }
+
+        public unsafe void ChunkCreateNative()
+        {
+            lock (nativeGlobalLock)
+            {
+                if (NChunk != null)
+                    return;
+
+                if (!_nativeTileSettings.IsAllocated)
+                    _nativeTileSettings = GCHandle.Alloc(NativeTileMap.TileSettings, GCHandleType.Pinned);
+
+                var processor = LightProcessor;
+                _nativeHandles = new object[] { _lights, _tiles, processor.TempLights, processor.TilesInfo, processor.IsAirs, processor.ChunkletsForUpdate }
+                    .Select(array => GCHandle.Alloc(array, GCHandleType.Pinned)).ToArray();
+
+                var native = new nChunk
+                {
+                    worldSize = _mainInstance.World.Size,
+                    worldPos = WorldPos,
+                    lights = (LightData*) _nativeHandles[0].AddrOfPinnedObject(),
+                    tiles = (TileData*) _nativeHandles[1].AddrOfPinnedObject(),
+                    tempLights = (LightData*) _nativeHandles[2].AddrOfPinnedObject(),
+                    tileInfos = (TileInfo*) _nativeHandles[3].AddrOfPinnedObject(),
+                    isAirs = (byte*) _nativeHandles[4].AddrOfPinnedObject(),
+                    chunkletsForUpdate = (byte*) _nativeHandles[5].AddrOfPinnedObject(),
+                    tileSettings = (NativeTileMap.NativeTileSettings*) _nativeTileSettings.AddrOfPinnedObject(),
+                    tileSettingsCount = NativeTileMap.TileSettings.Length
+                };
+                CreateNativeChunk(&native);
+                NChunk = native.me;
+            }
+        }
+
+        public unsafe void ChunkDeleteNative()
+        {
+            lock (nativeGlobalLock)
+            {
+                if (NChunk == null)
+                    return;
+
+                DeleteNativeChunk(NChunk);
+                NChunk = null;
+                foreach (var handle in _nativeHandles)
+                    handle.Free();
+            }
         }
         
         #endregion
@@ -424,7 +471,7 @@ namespace WELDAZO.Terraria.WorldDatas
 
         public bool IsInRange(int x, int y)
         {
-            return x >= 0 && x < 32 && y >= 0 && y < 1183;
+            return x >= 0 && x < 32 && y >= 0 && y < 1184;
         }
 
         private void OnChunkletActivated(Vector2i worldPos, bool active)
@@ -593,6 +640,7 @@ namespace WELDAZO.Terraria.WorldDatas
 
         public void Dispose()
         {
+            ChunkDeleteNative();
         }
 
         #endregion

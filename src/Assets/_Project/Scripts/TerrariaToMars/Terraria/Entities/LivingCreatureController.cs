@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Assets._Project.Scripts.Terraria.Actions;
 using WELDAZO.Terraria.Client.Particles;
 using Terraria.Enums;
 using Terraria.Entities;
@@ -10,9 +9,6 @@ using WELDAZO.Terraria.ServiceLocator;
 using UnityEngine;
 using System.Collections.Generic;
 using Terraria.Entities.Movement;
-using Terraria.Entities.Monsters;
-using Client.Abstractions;
-using Cysafen.Abstractions;
 
 namespace WELDAZO.Terraria.Entities
 {
@@ -22,8 +18,8 @@ namespace WELDAZO.Terraria.Entities
         protected bool FallAfterSpawn;
         protected float WalkAnimationSpeedFactor;
 
-        private Utilities.Task _knockbackTask;
-        private Utilities.Task _attackTask;
+        private global::Utilities.Task _knockbackTask;
+        private global::Utilities.Task _attackTask;
         private FloatingCombatText _hit_text;
         private ILivingCreature _livingCreature;
         #endregion
@@ -203,7 +199,7 @@ namespace WELDAZO.Terraria.Entities
             if (startAttackCallback != null)
             {
                 _attackTask?.Stop();
-                _attackTask = new Utilities.Task(AttackMoves(target), true);
+                _attackTask = new global::Utilities.Task(AttackMoves(target), true);
             }
             else
             {
@@ -298,7 +294,7 @@ namespace WELDAZO.Terraria.Entities
             if (force > 0)
             {
                 _knockbackTask?.Stop();
-                _knockbackTask = new Utilities.Task(KnockbackCor(direction, force), true);
+                _knockbackTask = new global::Utilities.Task(KnockbackCor(direction, force), true);
             }
         }
 

@@ -6,7 +6,6 @@ using System.Linq;
 using WELDAZO.Terraria.Client.Particles;
 using Terraria.Client.GUI;
 using Terraria.Enums;
-using Terraria.Helpers;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;
 using UnityEngine;

@@ -141,7 +141,7 @@ namespace WELDAZO.Terraria.Entities.Actions
         private int GetNonLiquidHeight(int pos, IChunk chunk)
         {
             int height = chunk.GetHeight(pos);
-            Tiles.TileData tile = new Tiles.TileData();
+            WELDAZO.Terraria.Tiles.TileData tile = new WELDAZO.Terraria.Tiles.TileData();
 
             do
             {

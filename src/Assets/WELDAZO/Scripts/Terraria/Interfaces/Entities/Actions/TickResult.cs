@@ -5,6 +5,8 @@ namespace WELDAZO.Terraria.Entities.Actions
         Yield,
         Break,
         Stuck,
-        CanNotReachTarget
+        CanNotReachTarget,
+        Success = Yield,
+        Running = Yield
     }
 }

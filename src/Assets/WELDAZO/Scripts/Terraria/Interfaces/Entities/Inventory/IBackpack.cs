@@ -10,8 +10,8 @@ namespace WELDAZO.Terraria.Entities.Inventory
         int Size { get; }
         IReadOnlyList<Item> Items { get; }
 
-        int AddItem(Item item, int count, OriginOfItem origin, int backpackId = -1);
-        void RemoveItem(Item item, int count, bool considedId);
+        int AddItem(Item item, int count = 1, OriginOfItem origin = OriginOfItem.Generated, int backpackId = -1);
+        void RemoveItem(Item item, int count, bool considedId = false);
         void UpdateItem(Item item);
         int ItemAvailable(ItemId itemId);
         Item ContainsItem(ItemId itemId);

@@ -26,8 +26,7 @@ using Utilities.Pool;
 
 namespace WELDAZO.Terraria.Tests
 {
-    [Timeout(120000)]
-    public class MainMenuTests : PlayTestBase
+    public partial class MainMenuTests : PlayTestBase
     {
         #region Testst
 
@@ -167,7 +166,7 @@ namespace WELDAZO.Terraria.Tests
         [UnityEngine.TestTools.UnityTest]
         public IEnumerator DoneBugsTest_FallWithRingOfRegen()
         {
-            TestStarted(DoneBugsTest_SellItem);
+            TestStarted(DoneBugsTest_FallWithRingOfRegen);
 
             yield return CreateWorld();
 

@@ -1,0 +1,30 @@
+namespace WELDAZO.Terraria.Client.Sound
+{
+	public enum SoundType
+	{
+		None,
+		DigDirt,
+		DigStone,
+		DigGrass,
+		DigWood,
+		DigSand,
+		DigSnow,
+		DigGlass,
+		DigIce,
+		DigMetal,
+		DigPumpkin,
+		DigChain,
+		DigPot,
+		ButtonClick,
+		Drop,
+		PickUp,
+		ApplyPotion,
+		ApplyCrystalHeart,
+		SpillWater,
+		OpenDoor,
+		BuildOutOfRange,
+		DropCoins,
+		EntityDeath,
+		FallInWater
+	}
+}

@@ -1,0 +1,6 @@
+namespace WELDAZO.Terraria.Client.GUI
+{
+    public class DebugBackpack : DebugPanel
+    {
+    }
+}

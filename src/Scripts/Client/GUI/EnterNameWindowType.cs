@@ -1,0 +1,8 @@
+namespace WELDAZO.Terraria.Client.GUI
+{
+    public enum EnterNameWindowType
+    {
+        PlayerName,
+        Worldname
+    }
+}

@@ -1,0 +1,11 @@
+namespace WELDAZO.Terraria.Client.Tutorial
+{
+    public enum HandAnimationType
+    {
+        SwipeRight,
+        SwipeLeft,
+        SwipeTop,
+        SwipeBottom,
+        Click
+    }
+}

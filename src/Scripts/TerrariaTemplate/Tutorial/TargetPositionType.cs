@@ -1,0 +1,8 @@
+namespace WELDAZO.Terraria.Client.Tutorial
+{
+    public enum TargetPositionType
+    {
+        Point,
+        Area
+    }
+}

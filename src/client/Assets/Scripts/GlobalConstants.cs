@@ -1,0 +1,10 @@
+namespace WELDAZO.Terraria
+{
+    public static class GlobalConstants
+    {
+        public static class TileConstants
+        {
+            public const ItemId AIR = ItemId.Air;
+        }
+    }
+}

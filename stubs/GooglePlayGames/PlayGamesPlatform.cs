@@ -1,0 +1,30 @@
+// Stand-in for the Google Play Games plugin (absent): never signed in; achievement calls are recorded and answer false.
+using System;
+using System.Collections.Generic;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform
+    {
+        public static bool DebugLogEnabled { get; set; }
+
+        public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
+
+        public static PlayGamesPlatform Activate() => Instance;
+
+        public List<(string id, int steps)> IncrementCalls { get; } = new List<(string, int)>();
+
+        public void IncrementAchievement(string achievementId, int steps, Action<bool> callback)
+        {
+            IncrementCalls.Add((achievementId, steps));
+            callback?.Invoke(false);
+        }
+    }
+}
+
+namespace GooglePlayGames.BasicApi
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
