@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using WELDAZO.Terraria.ServiceLocator;
 
 namespace Terraria.Tests
@@ -13,12 +16,8 @@ namespace Terraria.Tests
 
         public GameSession()
         {
-            EngineLoop.Reset();
-            Main.Instance = null;
             DataPath = Path.Combine(Path.GetTempPath(), "terraria-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
-            Host.Scenes.Register();
-            SceneManager.LoadScene(0);
+            Launch();
         }
 
         public string DataPath { get; }
@@ -26,9 +25,14 @@ namespace Terraria.Tests
         public static GameSession StartMenu()
         {
             var session = new GameSession();
-            session.StepUntil(() => Main.Instance != null && Main.Instance.MenuInitialized, "menu initialized");
-            session.Step(2);
+            session.WaitForMenu();
             return session;
+        }
+
+        public void Relaunch()
+        {
+            Launch();
+            WaitForMenu();
         }
 
         public void Step(int frames = 1)
@@ -49,9 +53,21 @@ namespace Terraria.Tests
                 }
 
                 EngineLoop.Step();
+                Thread.Sleep(1);
             }
 
             Assert.Fail($"Not reached in {frameLimit} frames: {what}");
+        }
+
+        public void Tap<T>(string button) where T : Component
+        {
+            Tap(Find<T>(), button);
+        }
+
+        public void Tap(Component view, string button)
+        {
+            view.GetComponentsInChildren<Button>().Single(b => b.name == button).OnPointerClick(null);
+            Step();
         }
 
         public static T Find<T>() where T : UnityEngine.Object
@@ -63,8 +79,7 @@ namespace Terraria.Tests
 
         public void Dispose()
         {
-            EngineLoop.Reset();
-            Main.Instance?.Dispose();
+            Close();
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
             try
             {
@@ -73,6 +88,31 @@ namespace Terraria.Tests
             catch (IOException)
             {
             }
+        }
+
+        private void Launch()
+        {
+            Close();
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+            Host.Scenes.Register();
+            SceneManager.LoadScene(0);
+        }
+
+        private void WaitForMenu()
+        {
+            StepUntil(() => Main.Instance != null && Main.Instance.MenuInitialized, "menu initialized");
+            Step(2);
+        }
+
+        private static void Close()
+        {
+            EngineLoop.Reset();
+            if (Main.Instance?.PoolManager != null)
+            {
+                Main.Instance.Dispose();
+            }
+
+            Main.Instance = null;
         }
     }
 }

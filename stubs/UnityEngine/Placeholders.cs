@@ -88,7 +88,6 @@ namespace UnityEngine
             return BuiltInChild((owner as Component)?.gameObject, type, name);
         }
 
-        // A view (a component holding built-in widgets) is composed of its game-view fields: they become its children.
         private static bool IsViewPart(Component owner, Type type, string name)
         {
             if (owner == null || name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase))
@@ -146,7 +145,6 @@ namespace UnityEngine
                 holder = child = new GameObject(name, scene);
                 if (owner != null)
                 {
-                    // in a built UI a widget sits in a panel of its own (code may hide a widget's parent)
                     SetParent(holder, owner);
                     child = new GameObject(name, scene);
                     SetParent(child, holder);

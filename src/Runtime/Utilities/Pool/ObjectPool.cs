@@ -49,6 +49,7 @@ namespace Utilities.Pool
             obj.IsCached = true;
             UsedObjects--;
             obj.OnPutToPool();
+            (obj as UnityEngine.Component)?.gameObject.SetActive(false);
             if (_objects.Count < _maxCount)
             {
                 _objects.Push((T) obj);

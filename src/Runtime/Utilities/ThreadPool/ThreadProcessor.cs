@@ -63,6 +63,8 @@ namespace Terraria.ThreadPool
                 _queues[Priority.High].Clear();
                 Monitor.PulseAll(_queues);
             }
+
+            _mainThreadPump?.Stop();
         }
 
         public int GetTaskCount(Priority priority)

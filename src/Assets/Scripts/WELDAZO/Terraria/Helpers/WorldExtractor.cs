@@ -1,13 +1,14 @@
 using System;
+using System.Collections;
 using System.IO;
-using Terraria.ThreadPool;
 using UnityEngine;
-using Utilities.ThreadPool;
+using Task = Utilities.Task;
 
 namespace WELDAZO.Terraria.Helpers
 {
     public class WorldExtractor
     {
+        private const string FileName = "world";
         private readonly int _worldId;
         private readonly int _rnd;
 
@@ -19,24 +20,15 @@ namespace WELDAZO.Terraria.Helpers
 
         public void Extract(Action onExtracted)
         {
-            string source = PathHelper.GetStreamingAssetsDataPath($"world_{_rnd}");
-            string destination = PathHelper.WorldDataPath(_worldId);
-            ThreadProcessor.Instance.AddTask(() =>
-            {
-                if (Directory.Exists(source))
-                {
-                    foreach (string file in Directory.GetFiles(source))
-                    {
-                        File.Copy(file, Path.Combine(destination, Path.GetFileName(file)), true);
-                    }
-                }
-                else
-                {
-                    Debug.LogError($"Pre-built world not found: {source}");
-                }
+            new Task(CopyWorldFile(PathHelper.GetStreamingAssetsDataPath($"world_{_rnd}/{FileName}"), onExtracted));
+        }
 
-                onExtracted?.Invoke();
-            }, Priority.High);
+        private IEnumerator CopyWorldFile(string source, Action onExtracted)
+        {
+            var www = new WWW(source);
+            yield return www;
+            File.WriteAllBytes(PathHelper.FilePath(_worldId, FileName), www.bytes);
+            onExtracted?.Invoke();
         }
     }
 }
