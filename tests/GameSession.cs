@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using NUnit.Framework;
+using Terraria.Client.GUI;
+using Terraria.ThreadPool;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Utilities.ThreadPool;
+using WELDAZO.Terraria.Client.GUI;
+using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.ServiceLocator;
 
 namespace Terraria.Tests
@@ -17,10 +23,13 @@ namespace Terraria.Tests
         public GameSession()
         {
             DataPath = Path.Combine(Path.GetTempPath(), "terraria-tests-" + Guid.NewGuid().ToString("N"));
+            Application.logMessageReceived += OnLog;
             Launch();
         }
 
         public string DataPath { get; }
+
+        public List<string> Exceptions { get; } = new List<string>();
 
         public static GameSession StartMenu()
         {
@@ -33,6 +42,56 @@ namespace Terraria.Tests
         {
             Launch();
             WaitForMenu();
+        }
+
+        public IPlayerClient Player => Main.Instance.World.Players.OfType<IPlayerClient>().Single();
+
+        public void EnterNewWorld(string player = "Ann", string world = "Home")
+        {
+            Main.Instance.PrefsManager.FirstTimeComponent.Set(false);
+            Tap<PlayWindow>("_playButton");
+            Tap<PlayerWindow>("_createPlayerButton");
+            Enter(player);
+            Tap<WorldWindow>("_createWorldButton");
+            Enter(world);
+            WaitForWorld();
+        }
+
+        public void ReenterWorld(string player = "Ann", string world = "Home")
+        {
+            Tap<PlayWindow>("_playButton");
+            Tap(Banner<PlayerBannerView>("_playerName", player), "_button");
+            Tap(Banner<WorldBanerView>("_worldName", world), "_button");
+            WaitForWorld();
+        }
+
+        public void ExitToMenu()
+        {
+            Input.SimulateKeyDown(KeyCode.Escape);
+            Step();
+            Tap<InGameMenu>("_toMainMenuButton");
+            StepUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && Main.Instance.MenuInitialized, "back in the menu");
+            Step(2);
+        }
+
+        public void Walk(float direction, int frames)
+        {
+            ETCJoystick joystick = Player.PlayerHud.MovementJoystick;
+            joystick.axisX.axisValue = direction;
+            Step(frames);
+            joystick.axisX.axisValue = 0;
+        }
+
+        public void Enter(string text)
+        {
+            Find<EnterWindow>().GetComponentInChildren<InputField>().text = text;
+            Tap<EnterWindow>("_enterButton");
+        }
+
+        public static T Banner<T>(string label, string text) where T : Component
+        {
+            return UnityEngine.Object.FindObjectsOfType<T>()
+                .Single(b => b.GetComponentsInChildren<Text>().Any(t => t.name == label && t.text == text));
         }
 
         public void Step(int frames = 1)
@@ -59,6 +118,16 @@ namespace Terraria.Tests
             Assert.Fail($"Not reached in {frameLimit} frames: {what}");
         }
 
+        public static void WaitForWorkers()
+        {
+            using (var done = new CountdownEvent(2))
+            {
+                ThreadProcessor.Instance.AddTask(() => done.Signal(), Priority.High);
+                ThreadProcessor.Instance.AddTask(() => done.Signal(), Priority.Low);
+                done.Wait(TimeSpan.FromSeconds(30));
+            }
+        }
+
         public void Tap<T>(string button) where T : Component
         {
             Tap(Find<T>(), button);
@@ -79,6 +148,7 @@ namespace Terraria.Tests
 
         public void Dispose()
         {
+            Application.logMessageReceived -= OnLog;
             Close();
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
             try
@@ -98,6 +168,23 @@ namespace Terraria.Tests
             SceneManager.LoadScene(0);
         }
 
+        private void OnLog(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error && condition.Contains("Exception"))
+            {
+                lock (Exceptions)
+                {
+                    Exceptions.Add(condition + Environment.NewLine + stackTrace);
+                }
+            }
+        }
+
+        private void WaitForWorld()
+        {
+            StepUntil(() => Main.Instance.GameInitialized && Main.Instance.World.WorldBuilded && Main.Instance.World.Players.Count > 0, "world built with the player");
+            Step(2);
+        }
+
         private void WaitForMenu()
         {
             StepUntil(() => Main.Instance != null && Main.Instance.MenuInitialized, "menu initialized");
@@ -106,6 +193,8 @@ namespace Terraria.Tests
 
         private static void Close()
         {
+            WaitForWorkers();
+            ThreadProcessor.Instance.StopPool();
             EngineLoop.Reset();
             if (Main.Instance?.PoolManager != null)
             {

@@ -61,6 +61,7 @@ namespace UnityEngine
             if (source.transform is RectTransform)
                 Engine.Attach(clone, typeof(RectTransform));
             clone._activeSelf = source._activeSelf;
+            clone._blankPrefab = source._blankPrefab;
             clone.layer = source.layer;
             clone.transform.CopyFrom(source.transform);
             map[source] = clone;

@@ -30,7 +30,7 @@ namespace UnityEngine
                 return ReplaceTransform(go, type);
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (go.GetComponent(require.RequiredType) == null)
+                if (go.FindComponent(require.RequiredType) == null)
                     go.AddComponent(require.RequiredType);
             }
             return Create(go, type);

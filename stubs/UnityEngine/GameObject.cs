@@ -10,6 +10,7 @@ namespace UnityEngine
         internal readonly List<Component> _components = new List<Component>();
         internal bool _activeSelf = true;
         internal int _sceneHandle;
+        internal bool _blankPrefab;
 
         public GameObject(string name = "New Game Object", params Type[] components)
             : this(name, Engine.ActiveSceneHandle, components)
@@ -59,14 +60,18 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
-        public Component GetComponent(Type type) =>
-            _components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
+        public Component GetComponent(Type type) => FindComponent(type) ?? Placeholders.Supply(this, type);
+
+        internal Component FindComponent(Type type) => _components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
 
         public T[] GetComponents<T>() =>
             _components.Where(c => !c._destroyed && c is T).Cast<T>().ToArray();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) =>
-            GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] found = GetComponentsInChildren<T>(includeInactive);
+            return found.Length > 0 ? found[0] : (T)(object)Placeholders.Supply(this, typeof(T));
+        }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {

@@ -8,7 +8,7 @@ namespace UnityEngine
     internal static class Placeholders
     {
         private const int MaxDepth = 7;
-        private static readonly Dictionary<Type, Object> _shared = new Dictionary<Type, Object>();
+        private static readonly Dictionary<object, Object> _shared = new Dictionary<object, Object>();
 
         internal static void Clear() => _shared.Clear();
 
@@ -46,7 +46,7 @@ namespace UnityEngine
                         continue;
                     try
                     {
-                        object value = Make(owner, field.FieldType, field.Name, depth);
+                        object value = Make(owner, field, field.FieldType, field.Name, depth);
                         if (value != null)
                             field.SetValue(instance, value);
                     }
@@ -58,14 +58,14 @@ namespace UnityEngine
             }
         }
 
-        private static object Make(Object owner, Type type, string name, int depth)
+        private static object Make(Object owner, FieldInfo field, Type type, string name, int depth)
         {
             if (type.IsArray)
                 return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 return Activator.CreateInstance(type);
             if (typeof(Object).IsAssignableFrom(type))
-                return type.IsAbstract ? null : ForObject(owner, type, name);
+                return type.IsAbstract ? null : ForObject(owner, field, type, name);
             if (depth >= MaxDepth || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
                 return null;
             object plain = Activator.CreateInstance(type, true);
@@ -73,10 +73,14 @@ namespace UnityEngine
             return plain;
         }
 
-        private static Object ForObject(Object owner, Type type, string name)
+        private static Object ForObject(Object owner, FieldInfo field, Type type, string name)
         {
             if (type == typeof(GameObject))
-                return Shared(type, () => new GameObject("GameObject", 0), null);
+            {
+                if (owner is Component component && !IsPrefabName(name))
+                    return BuiltInChild(component.gameObject, typeof(Transform), name).gameObject;
+                return Shared(field, () => new GameObject(name, 0) { _blankPrefab = true }, null);
+            }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return Shared(type, () => ScriptableObject.Construct(type), so => ScriptableObject.Initialize((ScriptableObject)so, Resources.FindDataFile(type.Name)));
             if (!typeof(Component).IsAssignableFrom(type))
@@ -90,24 +94,32 @@ namespace UnityEngine
 
         private static bool IsViewPart(Component owner, Type type, string name)
         {
-            if (owner == null || name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase))
+            if (owner == null || IsPrefabName(name))
                 return false;
             for (Transform t = owner.transform; t != null; t = t.parent)
             {
-                if (t.gameObject.GetComponent(type) != null)
+                if (t.gameObject.FindComponent(type) != null)
                     return false;
             }
-            for (Type t = owner.GetType(); !IsEngineBase(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            List<Type> parts = ComponentFieldTypes(owner.GetType());
+            return parts.Exists(IsBuiltInWidget) || parts.Count > 0 && parts.TrueForAll(p => ComponentFieldTypes(p).Exists(IsBuiltInWidget));
+        }
+
+        private static List<Type> ComponentFieldTypes(Type type)
+        {
+            var types = new List<Type>();
+            for (Type t = type; !IsEngineBase(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (IsSerialized(field) && typeof(Component).IsAssignableFrom(field.FieldType) &&
-                        !typeof(Transform).IsAssignableFrom(field.FieldType) && IsBuiltInWidget(field.FieldType))
-                        return true;
+                    if (IsSerialized(field) && typeof(Component).IsAssignableFrom(field.FieldType) && !typeof(Transform).IsAssignableFrom(field.FieldType))
+                        types.Add(field.FieldType);
                 }
             }
-            return false;
+            return types;
         }
+
+        private static bool IsPrefabName(string name) => name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase);
 
         private static bool IsBuiltInWidget(Type type)
         {
@@ -125,12 +137,16 @@ namespace UnityEngine
             return asset;
         }
 
-        private static Object Shared(Type type, Func<Object> create, Action<Object> initialize)
+        internal static Component Supply(GameObject go, Type type) =>
+            go._blankPrefab && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !IsEngineBase(type)
+                ? go.AddComponent(type) : null;
+
+        private static Object Shared(object key, Func<Object> create, Action<Object> initialize)
         {
-            if (_shared.TryGetValue(type, out Object existing) && !Object.IsNull(existing))
+            if (_shared.TryGetValue(key, out Object existing) && !Object.IsNull(existing))
                 return existing;
             Object created = create();
-            _shared[type] = created;
+            _shared[key] = created;
             initialize?.Invoke(created);
             return created;
         }
@@ -142,21 +158,27 @@ namespace UnityEngine
             Engine.RefreshSuspended++;
             try
             {
-                holder = child = new GameObject(name, scene);
+                holder = child = new GameObject(name, scene, typeof(RectTransform));
                 if (owner != null)
                 {
                     SetParent(holder, owner);
-                    child = new GameObject(name, scene);
+                    child = new GameObject(name, scene, typeof(RectTransform));
                     SetParent(child, holder);
                 }
-                Fill(Engine.Attach(child, type));
+                child._blankPrefab = true;
+                Component component = Engine.Attach(child, type);
+                if (component is Animator animator)
+                    animator.runtimeAnimatorController = new RuntimeAnimatorController { name = name };
+                if (component is Renderer renderer)
+                    renderer.sharedMaterial = new Material((Shader)null) { name = name };
+                Fill(component);
             }
             finally
             {
                 Engine.RefreshSuspended--;
             }
             Engine.Refresh(holder);
-            return child.GetComponent(type);
+            return child.FindComponent(type);
         }
 
         private static void SetParent(GameObject child, GameObject parent)

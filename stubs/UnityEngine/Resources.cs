@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
@@ -84,7 +85,7 @@ namespace UnityEngine
                 for (Type t = objectType; t != null && t != typeof(object) && !Placeholders.IsEngineBase(t); t = t.BaseType)
                 {
                     members.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => Placeholders.IsSerialized(f) && !typeof(Object).IsAssignableFrom(ElementType(f.FieldType))));
+                        .Where(f => Placeholders.IsSerialized(f) && (!typeof(Object).IsAssignableFrom(ElementType(f.FieldType)) || typeof(Component).IsAssignableFrom(ElementType(f.FieldType)))));
                 }
                 return members;
             }
@@ -101,10 +102,33 @@ namespace UnityEngine
                 t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : t;
         }
 
+        private class PrefabConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType) => typeof(Component).IsAssignableFrom(objectType);
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                var json = JToken.Load(reader) as JObject;
+                string typeName = (string)json?["$prefab"];
+                if (typeName == null)
+                    return existingValue;
+                json.Remove("$prefab");
+                Type type = objectType.Assembly.GetTypes().First(t => t.Name == typeName && objectType.IsAssignableFrom(t));
+                Component prefab = new GameObject(typeName, 0).AddComponent(type);
+                serializer.Populate(json.CreateReader(), prefab);
+                return prefab;
+            }
+
+            public override bool CanWrite => false;
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+        }
+
         private static readonly JsonSerializerSettings _settings = new JsonSerializerSettings
         {
             ContractResolver = new UnityFieldResolver(),
-            ObjectCreationHandling = ObjectCreationHandling.Replace
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            Converters = { new PrefabConverter() }
         };
 
         internal static void Populate(string json, object target) => JsonConvert.PopulateObject(json, target, _settings);

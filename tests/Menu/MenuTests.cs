@@ -2,9 +2,7 @@ using System.IO;
 using System.Linq;
 using NUnit.Framework;
 using Terraria.Client.GUI;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Utilities;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Helpers;
@@ -49,7 +47,7 @@ namespace Terraria.Tests.Menu
             CreateWorld("Home");
             _session.Relaunch();
             _session.Tap<PlayWindow>("_playButton");
-            _session.Tap(Banner<PlayerBannerView>("_playerName", "Ann"), "_button");
+            _session.Tap(GameSession.Banner<PlayerBannerView>("_playerName", "Ann"), "_button");
             CreateWorld("");
             _session.Relaunch();
 
@@ -76,14 +74,14 @@ namespace Terraria.Tests.Menu
             CreatePlayer("Bob");
             int worldId = WorldHelper.GetSavedWorlds(Main.Instance).Single().WorldId;
 
-            _session.Tap(Banner<WorldBanerView>("_worldName", "Home"), "_deleteWorld");
+            _session.Tap(GameSession.Banner<WorldBanerView>("_worldName", "Home"), "_deleteWorld");
             _session.Tap<DeleteWindow>("_deleteButton");
             Assert.IsEmpty(GameSession.Find<WorldWindow>().GetComponentsInChildren<WorldBanerView>());
             Assert.IsFalse(Directory.Exists($"{PathHelper.WorldDataSavePath()}/${worldId}"));
 
             _session.Tap<WorldWindow>("_backButton");
             string bobId = WorldHelper.GetSavedPlayers(Main.Instance).Single(p => p.Name == "Bob").Id;
-            _session.Tap(Banner<PlayerBannerView>("_playerName", "Bob"), "_deleteWorld");
+            _session.Tap(GameSession.Banner<PlayerBannerView>("_playerName", "Bob"), "_deleteWorld");
             _session.Tap<DeleteWindow>("_deleteButton");
             Assert.AreEqual(1, GameSession.Find<PlayerWindow>().GetComponentsInChildren<PlayerBannerView>().Length);
             Assert.IsFalse(Directory.Exists($"{PathHelper.PlayerDataSavePath()}/${bobId}"));
@@ -93,15 +91,13 @@ namespace Terraria.Tests.Menu
         private void CreatePlayer(string name)
         {
             _session.Tap<PlayerWindow>("_createPlayerButton");
-            GameSession.Find<EnterWindow>().GetComponentInChildren<InputField>().text = name;
-            _session.Tap<EnterWindow>("_enterButton");
+            _session.Enter(name);
         }
 
         private void CreateWorld(string name)
         {
             _session.Tap<WorldWindow>("_createWorldButton");
-            GameSession.Find<EnterWindow>().GetComponentInChildren<InputField>().text = name;
-            _session.Tap<EnterWindow>("_enterButton");
+            _session.Enter(name);
             _session.StepUntil(() => SceneManager.GetActiveScene().buildIndex == 2, "game scene after the world is made");
         }
 
@@ -109,12 +105,6 @@ namespace Terraria.Tests.Menu
         {
             Main.Instance.PrefsManager.FirstTimeComponent.Set(false);
             _session.Tap<PlayWindow>("_playButton");
-        }
-
-        private static T Banner<T>(string label, string text) where T : Component
-        {
-            return Object.FindObjectsOfType<T>()
-                .Single(b => b.GetComponentsInChildren<Text>().Any(t => t.name == label && t.text == text));
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Terraria.Tests.Start
                 Assert.IsTrue(Main.Instance.MenuInitialized);
                 Assert.IsNotNull(GameSession.Find<MainMenuWindow>());
                 Assert.AreEqual(ItemCategory.Furniture, ItemSet.GetItem(ItemId.Workbench).ItemCategory);
-                Assert.IsNull(ItemSet.GetItemClone((ItemId)4999));
+                Assert.IsNull(ItemSet.GetItemClone((ItemId)short.MaxValue));
                 Assert.IsNotEmpty(Main.Instance.CraftManager.GetRecipes(CraftingStation.Workbench));
             }
         }

@@ -6,8 +6,16 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
+        private Material _material;
+
         public Color color { get; set; } = Color.white;
-        public Material material { get; set; }
+
+        public Material material
+        {
+            get => _material ??= new Material((Shader)null);
+            set => _material = value;
+        }
+
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
     }

@@ -59,8 +59,10 @@ namespace Terraria.ThreadPool
             {
                 _started = false;
                 _generation++;
-                _queues[Priority.Low].Clear();
-                _queues[Priority.High].Clear();
+                foreach (var queue in _queues.Values)
+                {
+                    queue.Clear();
+                }
                 Monitor.PulseAll(_queues);
             }
 

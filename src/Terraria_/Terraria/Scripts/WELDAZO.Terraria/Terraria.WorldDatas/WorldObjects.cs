@@ -4,6 +4,7 @@ using WELDAZO.Terraria.Client.Tutorial;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Settings;
 using UnityEngine;
+using Utilities;
 
 namespace WELDAZO.Terraria.WorldDatas
 {
@@ -32,5 +33,10 @@ namespace WELDAZO.Terraria.WorldDatas
         public MagnifyGlass MagnifyGlassPrefab => _magnifyGlassPrefab;
         public GridController GridPrefab => _gridPrefab;
         public TutorialController TutorialControllerPrefab => _tutorialControllerPrefab;
+
+        private void Awake()
+        {
+            DontDestroyOnLoadManager.DontDestroyOnLoad(gameObject);
+        }
     }
 }
