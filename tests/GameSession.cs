@@ -16,7 +16,7 @@ using WELDAZO.Terraria.ServiceLocator;
 
 namespace Terraria.Tests
 {
-    public sealed class GameSession : IDisposable
+    public sealed partial class GameSession : IDisposable
     {
         public const int DefaultFrameLimit = 3000;
 

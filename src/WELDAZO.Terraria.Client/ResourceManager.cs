@@ -17,6 +17,7 @@ namespace Terraria.Client
 		private System.Collections.Generic.Dictionary<string, Sprite> _drop;
 		private System.Collections.Generic.Dictionary<Submesh, Material> _materials;
 		private System.Collections.Generic.Dictionary<Terraria.Enums.EntityId, EntitySettings> _entitySettings;
+		private readonly Sprite _blankSprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
 		public ResourceManager()
 		{
@@ -127,6 +128,11 @@ namespace Terraria.Client
 				return result;
 			}
 
+			if (_items.Count == 0)
+			{
+				return _blankSprite;
+			}
+
 			Debug.LogError($"Can't find icon of {itemId}");
 			return null;
 		}
@@ -138,6 +144,11 @@ namespace Terraria.Client
 			if (_buffIcons.TryGetValue(baseId.ToString(), out var result))
 			{
 				return result;
+			}
+
+			if (_buffIcons.Count == 0)
+			{
+				return _blankSprite;
 			}
 
 			Debug.LogError($"Can't find icon for buff {buffId}");
@@ -163,6 +174,11 @@ namespace Terraria.Client
 			if (_armor.TryGetValue(baseId.ToString(), out var result))
 			{
 				return result;
+			}
+
+			if (_armor.Count == 0)
+			{
+				return _blankSprite;
 			}
 
 			Debug.LogError($"Can't find sprite of {baseId}");

@@ -40,11 +40,11 @@ namespace UnityEngine
             _pixels = new Color32[width * height];
         }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height)
-                _pixels[y * width + x] = color;
-        }
+        public void SetPixel(int x, int y, Color color) => _pixels[Index(x, y)] = color;
+
+        public Color GetPixel(int x, int y) => _pixels[Index(x, y)];
+
+        private int Index(int x, int y) => ((y % height + height) % height) * width + (x % width + width) % width;
 
         public void Apply()
         {

@@ -23,6 +23,7 @@ namespace WELDAZO.Terraria.Client.GUI
 
         public void Show(Dictionary<IRecipe, int> recipes, List<CraftingStation> craftingStations)
         {
+            Show();
             ClearViewers();
 
             foreach (var kvp in recipes)

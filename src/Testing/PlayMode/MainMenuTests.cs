@@ -303,7 +303,7 @@ namespace WELDAZO.Terraria.Tests
             var player = Main.Instance.World.Players.FirstOrDefault();
             if (player != null)
             {
-                Main.Instance.SpawnManager.SpawnEntity(EntityId.Crimera, player.CurrentPosWorld + new Vector2i(5, 5), false);
+                Main.Instance.SpawnManager.SpawnEntity(EntityId.FlyingBug_1, player.CurrentPosWorld + new Vector2i(5, 5), false);
                 while (player.PlayerStatsController.Health == player.PlayerStatsController.MaxHealth)
                     yield return new WaitForSeconds(1f);
             }

@@ -75,12 +75,12 @@ namespace WELDAZO.Terraria.Client.Social
             Achievements.Add(new UseCraftingStationAchievement("ACHIEVEMENT_ID_STATIONARY_MAN", ServiceLocator.Main.Instance.CraftManager, new List<CraftingStation>
             {
                 CraftingStation.Anvil,
-                CraftingStation.Bottle,
+                CraftingStation.PlacedBottle,
                 CraftingStation.Furnace,
                 CraftingStation.HeavyAnvil,
                 CraftingStation.Loom,
                 CraftingStation.Sawmill,
-                CraftingStation.Work
+                CraftingStation.Workbench
             }, CollectType.All));
             Achievements.Add(new CollectAchievement("ACHIEVEMENT_ID_WEAPON_COLLECTION", playerClient, new List<ItemId>
             {
@@ -104,13 +104,13 @@ namespace WELDAZO.Terraria.Client.Social
                 ItemId.IronWatch
             }, CollectType.All));
             Achievements.Add(new DigAchievement("ACHIEVEMENT_ID_EXCAVATOR", ServiceLocator.Main.Instance.UnityEvents, playerClient, 5000));
-            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_MASTER_OF_THE_SLIME", playerClient, new List<EntityId> { EntityId.BlueSlime, EntityId.GreenSlime, EntityId.RedSlime, EntityId.YellowSlime, EntityId.PurpleSlime }, CollectType.All));
-            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_ONLY_YOU", playerClient, new List<EntityId> { EntityId.EyeOfCthulu, EntityId.EaterOfWorldsHead, EntityId.BrainOfCthulu, EntityId.Skeleton, EntityId.Hornet }, CollectType.All));
-            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_FIGHTING_PREPARATION", playerClient, EntityId.Skeleton));
-            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_LOOK_ME_IM_A_CROW", playerClient, EntityId.EaterOfWorldsHead));
-            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_BUTTERFLY_HUNTER", playerClient, EntityId.EyeOfCthulu));
-            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_WHATS_IN_A_BRAIN", playerClient, EntityId.BrainOfCthulu));
-            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_SPEAKER_OF_THE_DEAD", playerClient, EntityId.Hornet));
+            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_MASTER_OF_THE_SLIME", playerClient, new List<EntityId> { EntityId.SlimeSnow, EntityId.SlimeForest, EntityId.SlimeHell, EntityId.SlimeDesert, EntityId.SlimeJungle }, CollectType.All));
+            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_ONLY_YOU", playerClient, new List<EntityId> { EntityId.Butterfly, EntityId.Crow, EntityId.ZombieForest, EntityId.SkeletonArcher, EntityId.FlyingInsect_2 }, CollectType.All));
+            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_FIGHTING_PREPARATION", playerClient, EntityId.SkeletonArcher));
+            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_LOOK_ME_IM_A_CROW", playerClient, EntityId.Crow));
+            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_BUTTERFLY_HUNTER", playerClient, EntityId.Butterfly));
+            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_WHATS_IN_A_BRAIN", playerClient, EntityId.ZombieForest));
+            Achievements.Add(new KillAchievement("ACHIEVEMENT_ID_SPEAKER_OF_THE_DEAD", playerClient, EntityId.FlyingInsect_2));
             Achievements.Add(new MaxHealthCapAchievement("ACHIEVEMENT_ID_HEY_A_MIRROR", playerClient));
             
             UnityEngine.Social.LoadAchievements(OnAchievmentsLoaded);

@@ -18,7 +18,7 @@ namespace WELDAZO.Terraria.Entities
             var spawnChance = RandomManager.Next(0, 100);
 
             if (spawnChance > 70)
-                MainInstance.SpawnManager.SpawnEntity(Enums.EntityId.SlimeMegaGreen, CurrentPosWorld);
+                MainInstance.SpawnManager.SpawnEntity(Enums.EntityId.SlimeForest, CurrentPosWorld);
         }
 
         protected override ICreatureActionStrategy GetStrategy()

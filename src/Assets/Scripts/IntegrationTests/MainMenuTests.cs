@@ -24,7 +24,7 @@ namespace WELDAZO.Terraria.Tests
 			yield return CreateWorld ();
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
-				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.EaterOfSouls, player.CurrentPosWorld + new global::Utilities.Vector2i (-5, 5));
+				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.FlyingBug_2, player.CurrentPosWorld + new global::Utilities.Vector2i (-5, 5));
 				var mobs = Main.Instance.World.GetNearbyEntities (player.OccupiedChunk, new List<global::Terraria.Enums.EntityBehavior> {
 					global::Terraria.Enums.EntityBehavior.Hostile,
 					global::Terraria.Enums.EntityBehavior.Boss
@@ -57,7 +57,7 @@ namespace WELDAZO.Terraria.Tests
 			yield return CreateWorld ();
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
-				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.BlueSlime, player.CurrentPosWorld + new global::Utilities.Vector2i (0, 5));
+				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.SlimeSnow, player.CurrentPosWorld + new global::Utilities.Vector2i (0, 5));
 				yield return new WaitForSeconds (1f);
 				Assert.IsTrue (player.PlayerStatsController.Health == player.PlayerStatsController.MaxHealth, "Wrong HP");
 			}
@@ -85,7 +85,7 @@ namespace WELDAZO.Terraria.Tests
 
 				yield return new WaitForSeconds (1f);
 
-				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.GreenSlime, player.CurrentPosWorld + new global::Utilities.Vector2i (-1, 5));
+				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.SlimeForest, player.CurrentPosWorld + new global::Utilities.Vector2i (-1, 5));
 				var mobs = Main.Instance.World.GetNearbyEntities (player.OccupiedChunk, new List<global::Terraria.Enums.EntityBehavior> {
 					global::Terraria.Enums.EntityBehavior.Hostile,
 					global::Terraria.Enums.EntityBehavior.Boss
@@ -119,7 +119,7 @@ namespace WELDAZO.Terraria.Tests
 			yield return CreateWorld ();
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
-				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.GoblinArcher, player.CurrentPosWorld + new global::Utilities.Vector2i (10, 5));
+				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.SkeletonArcher, player.CurrentPosWorld + new global::Utilities.Vector2i (10, 5));
 				var mobs = Main.Instance.World.GetNearbyEntities (player.OccupiedChunk, new List<global::Terraria.Enums.EntityBehavior> {
 					global::Terraria.Enums.EntityBehavior.Hostile,
 					global::Terraria.Enums.EntityBehavior.Boss
@@ -144,7 +144,7 @@ namespace WELDAZO.Terraria.Tests
 			yield return CreateWorld ();
 			var player = Main.Instance.World.Players.FirstOrDefault ();
 			if (player != null) {
-				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.Harpy, player.CurrentPosWorld + new global::Utilities.Vector2i (0, 10));
+				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.AirWhelp, player.CurrentPosWorld + new global::Utilities.Vector2i (0, 10));
 				var mobs = Main.Instance.World.GetNearbyEntities (player.OccupiedChunk, new List<global::Terraria.Enums.EntityBehavior> {
 					global::Terraria.Enums.EntityBehavior.Hostile,
 					global::Terraria.Enums.EntityBehavior.Boss
@@ -212,7 +212,7 @@ namespace WELDAZO.Terraria.Tests
 
 				yield return SelectSlot (4);
 
-				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.IceSlime, player.CurrentPosWorld + new global::Utilities.Vector2i (15, 0));
+				Main.Instance.SpawnManager.SpawnEntity (global::Terraria.Enums.EntityId.SlimeSnow, player.CurrentPosWorld + new global::Utilities.Vector2i (15, 0));
 
 				var mobsCount = 0;
 				for (var i = 0; i < 15; i++) {

@@ -83,7 +83,7 @@ namespace WELDAZO.Terraria.Tests
             {
        
                 var startPosition = player.CurrentPosWorld;
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.HornetStinger, player.CurrentPosWorld + new Vector2i(-5, 5));
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.FlyingInsect_1, player.CurrentPosWorld + new Vector2i(-5, 5));
 
                 while(player.PlayerStatsController.Health == player.PlayerStatsController.MaxHealth)
                 {
@@ -126,7 +126,7 @@ namespace WELDAZO.Terraria.Tests
                 yield return new WaitForSeconds(1);
                 player.PlayerStatsController.UpdateHealth(-5);
 
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.Zombie, player.CurrentPosWorld + new Vector2i(0, 5));
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.ZombieForest, player.CurrentPosWorld + new Vector2i(0, 5));
 
                 while (player.PlayerStatsController.Health == player.PlayerStatsController.MaxHealth - 5)
                 {

@@ -564,7 +564,7 @@ namespace WELDAZO.Terraria.Entities.Movement
 
         public bool IsMovementCollider(Vector2i absPos, TileData tileData)
         {
-            if (IsEntityBlock(absPos))
+            if (IsEntityBlock(absPos) && absPos.y != _worldPos.y)
                 return false;
             bool isCustomCollider;
             bool isCollider = _mainInstance.World.IsCustomCollider(absPos, out isCustomCollider)

@@ -5,7 +5,6 @@ namespace Terraria.Enums
         None,
         Potion,
         Debuff,
-        Instant,
-        Default = None
+        Instant
     }
 }

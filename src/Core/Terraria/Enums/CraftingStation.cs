@@ -15,8 +15,5 @@ namespace Terraria.Enums
         HeavyAnvil,
         Hellforge,
         TinkerersWorkbench,
-        Bottle = PlacedBottle,
-        Work = Workbench,
-        WorkBench = Workbench,
     }
 }

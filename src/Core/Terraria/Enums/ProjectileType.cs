@@ -13,7 +13,6 @@ namespace Terraria.Enums
         MegaSkeletonArrow,
         Prickle,
         Spicke,
-        Base,
-        Undefined = None
+        Base
     }
 }

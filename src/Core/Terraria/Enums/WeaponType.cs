@@ -7,7 +7,6 @@ namespace Terraria.Enums
         Bow,
         Broadsword,
         SnowCannon,
-        Spear,
-        Undefined = None
+        Spear
     }
 }

@@ -18,6 +18,7 @@ namespace Utilities.Pool
 
         public void Destroy(IPoolable obj)
         {
+            obj.Dispose();
         }
     }
 }

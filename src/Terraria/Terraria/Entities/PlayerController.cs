@@ -320,7 +320,7 @@ namespace WELDAZO.Terraria.Entities
                 _state = State.Build;
                 _chunkletLayer = ChunkletLayer.Liquid;
             }
-            else if (itemInHand.Properties.Projectile.ProjectileType != ProjectileType.Undefined && itemInHand.Properties.Projectile.CanThrow)
+            else if (itemInHand.Properties.Projectile.ProjectileType != ProjectileType.None && itemInHand.Properties.Projectile.CanThrow)
             {
                 _state = State.Throw;
                 _chunkletLayer = ChunkletLayer.Main;
@@ -331,7 +331,7 @@ namespace WELDAZO.Terraria.Entities
                 _state = State.Scoop;
                 _chunkletLayer = ChunkletLayer.Liquid;
             }
-            else if (itemInHand.Properties.Weapon.WeaponType != WeaponType.Undefined)
+            else if (itemInHand.Properties.Weapon.WeaponType != WeaponType.None)
             {
                 _state = State.Attack;
                 _chunkletLayer = ChunkletLayer.Main;

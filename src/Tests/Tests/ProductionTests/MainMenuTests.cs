@@ -325,7 +325,7 @@ namespace WELDAZO.Terraria.Tests
 
             if (player != null)
             {
-                Assert.IsTrue(player.Backpack.GetItemCount(ItemId.WoodPickaxe) == 1, "No Pickaxe");
+                Assert.IsTrue(player.Backpack.GetItemCount(ItemId.WoodenPickaxe) == 1, "No Pickaxe");
                 Assert.IsTrue(player.Backpack.GetItemCount(ItemId.WoodenSword) == 1, "No Sword");
             }
 

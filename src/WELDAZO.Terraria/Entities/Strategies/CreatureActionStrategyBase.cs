@@ -74,7 +74,7 @@ namespace WELDAZO.Terraria.Entities.Strategies
 
             if (Entity.ActiveAction is T2)
             {
-                if (Entity.ActiveAction.TickResult != TickResult.Success)
+                if (Entity.ActiveAction.TickResult != TickResult.Yield)
                 {
                     Entity.ActiveAction = CreatureAction.Get<T1>();
                     Entity.ActiveAction.PlayOnCreature(Entity, tick, MovementData);

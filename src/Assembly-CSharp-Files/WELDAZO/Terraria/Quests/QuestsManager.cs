@@ -60,7 +60,7 @@ namespace WELDAZO.Terraria.Quests
 			
 			return new KillQuest(
 				RandomManager.Next(int.MaxValue),
-				QuestType.Daily,
+				QuestType.Kill,
 				new KeyValuePair<EntityId, int>(entityId, count),
 				new KeyValuePair<EntityId, int>(entityId, 0),
 				new List<Item> { ItemSet.GetItemClone(ItemId.GoldenCoin, reward) }
@@ -90,9 +90,9 @@ namespace WELDAZO.Terraria.Quests
 			_allQuests   = new List<IQuest>();
 			_guideQuests = new List<IQuest>
 			{
-				new CollectQuest(0, QuestType.Guide, new List<Item> { ItemSet.GetItemClone(ItemId.SilverOre, 10) }, new List<Item> { ItemSet.GetItemClone(ItemId.SilverPickaxe, 1) }),
-				new CollectQuest(1, QuestType.Guide, new List<Item> { ItemSet.GetItemClone(ItemId.GoldOre, 10) }, new List<Item> { ItemSet.GetItemClone(ItemId.GoldBroadsword, 1) }),
-				new CollectQuest(2, QuestType.Guide, new List<Item> { ItemSet.GetItemClone(ItemId.PlatinumOre, 20) }, new List<Item> { ItemSet.GetItemClone(ItemId.PlatinumChestplate, 1) }),
+				new CollectQuest(0, QuestType.Collect, new List<Item> { ItemSet.GetItemClone(ItemId.SilverOre, 10) }, new List<Item> { ItemSet.GetItemClone(ItemId.SilverPickaxe, 1) }),
+				new CollectQuest(1, QuestType.Collect, new List<Item> { ItemSet.GetItemClone(ItemId.GoldOre, 10) }, new List<Item> { ItemSet.GetItemClone(ItemId.GoldBroadsword, 1) }),
+				new CollectQuest(2, QuestType.Collect, new List<Item> { ItemSet.GetItemClone(ItemId.PlatinumOre, 20) }, new List<Item> { ItemSet.GetItemClone(ItemId.PlatinumChestplate, 1) }),
 			};
 		}
 	}

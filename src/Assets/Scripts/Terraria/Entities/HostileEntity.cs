@@ -30,7 +30,7 @@ namespace WELDAZO.Terraria.Entities
             base.Create(mainInstance, entityId);
             CollisionAttackComponent = new CollisionAttackComponent(mainInstance, this);
             AttackBehaviour.Init(mainInstance, this);
-            if (Settings.Attack.Ammo != ItemId.None) { Ammo = ItemSet.GetItem(Settings.Attack.Ammo); }
+            if (Settings.Attack.Ammo != ItemId.Air) { Ammo = ItemSet.GetItem(Settings.Attack.Ammo); }
         }
 
         public override void MakeIdle(bool idle)

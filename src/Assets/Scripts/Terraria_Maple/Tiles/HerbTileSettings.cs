@@ -93,7 +93,7 @@ namespace WELDAZO.Terraria.Tiles
             ground = new List<Vector2i>();
             var source = world.GetTileData(worldPos);
 
-            if (source.TileId != ItemId.None || source.ContainsLava())
+            if (source.TileId != ItemId.Air || source.ContainsLava())
             {
                 return false;
             }

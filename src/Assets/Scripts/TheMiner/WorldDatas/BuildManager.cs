@@ -402,7 +402,7 @@ namespace WELDAZO.Terraria.WorldDatas
 
             var depth = (byte) newDepth;
             var tileIdMask = (ChunkletLayer.Liquid).GetGeneratedByPlayerMask();
-            var newTile = new TileData(ItemId.Air, 0, ItemId.Air, 0, depth, LiquidType.None, MoveDirection.Undefined, BrickStyle.Full, tileIdMask);
+            var newTile = new TileData(ItemId.Air, 0, ItemId.Air, 0, depth, depth > 0 ? oldTile.LiquidType : LiquidType.None, MoveDirection.Undefined, BrickStyle.Full, tileIdMask);
             tilePos.Chunk.SetTile(tilePos.InChunkPos, newTile, ChunkletLayer.Liquid, true);
             updated.AddUpdatedBlock(tilePos.Chunk, tilePos.WorldPos, oldTile, newTile, ChunkletLayer.Liquid);
             return true;

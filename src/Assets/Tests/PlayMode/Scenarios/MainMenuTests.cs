@@ -327,10 +327,10 @@ namespace WELDAZO.Terraria.Tests
                 player.Teleport(new Vector2i(222, 1000));
                 yield return new WaitForSeconds(3f);
                 
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.BlueSlime, player.CurrentPosWorld + new Vector2i(15, 15), false);
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.BlueSlime, player.CurrentPosWorld + new Vector2i(15, 15), false);
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.BlueSlime, player.CurrentPosWorld + new Vector2i(15, 15), false);
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.BlueSlime, player.CurrentPosWorld + new Vector2i(15, 15), false);
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.SlimeSnow, player.CurrentPosWorld + new Vector2i(15, 15), false);
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.SlimeSnow, player.CurrentPosWorld + new Vector2i(15, 15), false);
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.SlimeSnow, player.CurrentPosWorld + new Vector2i(15, 15), false);
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.SlimeSnow, player.CurrentPosWorld + new Vector2i(15, 15), false);
                 
                 yield return new WaitForSeconds(10f);
                 
@@ -352,8 +352,8 @@ namespace WELDAZO.Terraria.Tests
             
             if (player != null)
             {
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.Zombie, player.CurrentPosWorld + new Vector2i(5, 5), false);
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.Harpy, player.CurrentPosWorld + new Vector2i(-5, 5), false);
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.ZombieForest, player.CurrentPosWorld + new Vector2i(5, 5), false);
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.AirWhelp, player.CurrentPosWorld + new Vector2i(-5, 5), false);
 
                 IntegrationTestsUtils.Click<Button>("AdvertisingContainer/TopRightSafeZone/OptionsButton");
                 yield return IntegrationTestsUtils.WaitForActive("MenuWindow", 5.0f);

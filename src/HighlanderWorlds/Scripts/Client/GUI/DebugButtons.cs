@@ -101,7 +101,7 @@ namespace WELDAZO.Terraria.Client.GUI
                 var enumValues = System.Enum.GetValues(typeof(EntityId)).OfType<EntityId>().OrderBy(x => x.ToString());
                 foreach (var entityId in enumValues)
                 {
-                    if (entityId == EntityId.Item || entityId == EntityId.Undefined || entityId == EntityId.Player || entityId == EntityId.Projectile)
+                    if (entityId == EntityId.Item || entityId == EntityId.None || entityId == EntityId.Player || entityId == EntityId.Projectile)
                     {
                         continue;
                     }

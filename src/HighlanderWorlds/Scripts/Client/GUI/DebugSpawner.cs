@@ -26,7 +26,7 @@ namespace WELDAZO.Terraria.Client.GUI
                 .OfType<EntityId>().OrderBy(x => x.ToString());
             foreach (var entityId in enumValues)
             {
-                if (entityId == EntityId.Player || entityId == EntityId.Undefined || entityId == EntityId.Item || entityId == EntityId.Projectile)
+                if (entityId == EntityId.Player || entityId == EntityId.None || entityId == EntityId.Item || entityId == EntityId.Projectile)
                 {
                     continue;
                 }

@@ -70,7 +70,7 @@ namespace WELDAZO.Terraria.Effects
 		{
 			if (_owner.StatsController.IsAlive == false) return false;
 
-			if (item.Properties.ConsumableProperties.ConsumableType == ConsumableType.Default) return false;
+			if (item.Properties.ConsumableProperties.ConsumableType == ConsumableType.None) return false;
 
 			Consumable consumable = item.Properties.ConsumableProperties.GetConsumable(item.ItemId,
 				item.Properties.ConsumableProperties.TotalDuration);

@@ -104,7 +104,7 @@ namespace WELDAZO.Terraria.Client.Social
             var craftingstations = new System.Collections.Generic.List<global::Terraria.Enums.CraftingStation>
             {
                 global::Terraria.Enums.CraftingStation.Anvil,
-                global::Terraria.Enums.CraftingStation.WorkBench,
+                global::Terraria.Enums.CraftingStation.Workbench,
                 global::Terraria.Enums.CraftingStation.Furnace,
                 global::Terraria.Enums.CraftingStation.Hellforge,
                 global::Terraria.Enums.CraftingStation.Loom,
@@ -154,11 +154,11 @@ namespace WELDAZO.Terraria.Client.Social
 
             var base_slimes = new System.Collections.Generic.List<global::Terraria.Enums.EntityId>
             {
-                global::Terraria.Enums.EntityId.BaseSlime,
-                global::Terraria.Enums.EntityId.CorruptSlime,
-                global::Terraria.Enums.EntityId.PurpleSlime,
-                global::Terraria.Enums.EntityId.RedSlime,
-                global::Terraria.Enums.EntityId.BlueSlime
+                global::Terraria.Enums.EntityId.SlimeForest,
+                global::Terraria.Enums.EntityId.SlimeDesert,
+                global::Terraria.Enums.EntityId.SlimeJungle,
+                global::Terraria.Enums.EntityId.SlimeHell,
+                global::Terraria.Enums.EntityId.SlimeSnow
             };
             Achievements.Add(new KillAchievement(
                 "Kill all slimes",

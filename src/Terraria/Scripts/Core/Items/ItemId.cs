@@ -604,7 +604,6 @@ public enum ItemId : short
     ChestFlat2X1BlackPress = 5069,
     ChlorophyteOre = 5070,
     ClayBlock = 5071,
-    Coin = 5072,
     Copper = 5073,
     CopperChainmail = 5074,
     CopperCoin = 5075,
@@ -777,12 +776,10 @@ public enum ItemId : short
     WhitePaint = 5242,
     WhiteWooden = 5243,
     WoodHammer = 5244,
-    WoodPickaxe = 5245,
     WoodWood = 5246,
     WorkBench = 5247,
     WormholePotion = 5248,
     YellowBrick = 5249,
     YellowPaint = 5250,
     YellowWooden = 5251,
-    None = Air
 }

@@ -71,7 +71,7 @@ namespace WELDAZO.Terraria.Client.GUI
 			_shopWindow.StateTriggered += OnWindowStateTriggered;
 		}
 
-		private void Destroy()
+		private void OnDestroy()
 		{
 			_backpackToggle.onValueChanged.RemoveAllListeners();
 			_craftToggle.onValueChanged.RemoveAllListeners();

@@ -77,12 +77,12 @@ namespace WELDAZO.Terraria.WorldDatas.Spawn
 
 		public void CheckDungeonBossSpawn(IPlayer player, bool additionalCheckForWyvern)
 		{
-			if (_mainInstance.World.ContainsEntity(EntityId.DungeonGuardian) == 0 &&
+			if (_mainInstance.World.ContainsEntity(EntityId.Wyvern) == 0 &&
 			    !_mainInstance.World.WorldData.WyvernKilled)
 			{
 				if (player.Bounds.Intersects(WyvernSpawnArea))
 				{
-					_spawnManager.SpawnEntity(EntityId.DungeonGuardian,
+					_spawnManager.SpawnEntity(EntityId.Wyvern,
 						WyvernSpawnArea.center.ToV2i(), false);
 				}
 				else if (additionalCheckForWyvern && player.BiomeId == BiomeId.Dungeon)
@@ -115,18 +115,18 @@ namespace WELDAZO.Terraria.WorldDatas.Spawn
 
 					if (isWallsContainPlayer)
 					{
-						_spawnManager.SpawnEntity(EntityId.DungeonGuardian,
+						_spawnManager.SpawnEntity(EntityId.Wyvern,
 							player.CurrentPosWorld + new Vector2i(0, 48), false);
 					}
 				}
 			}
 
-			if (_mainInstance.World.ContainsEntity(EntityId.DungeonSpirit) == 0 &&
+			if (_mainInstance.World.ContainsEntity(EntityId.DarkSpirit) == 0 &&
 			    !_mainInstance.World.WorldData.DarkSpiritKilled)
 			{
 				if (player.Bounds.Intersects(DarkSpiritSpawnArea))
 				{
-					_spawnManager.SpawnEntity(EntityId.DungeonSpirit,
+					_spawnManager.SpawnEntity(EntityId.DarkSpirit,
 						DarkSpiritSpawnArea.center.ToV2i(), false);
 				}
 			}

@@ -5,8 +5,6 @@ namespace WELDAZO.Terraria.Quests
         None = 0x00,
         Collect = 0x01,
         Kill = 0x02,
-        Craft = 0x03,
-        Daily = Kill,
-        Guide = Collect
+        Craft = 0x03
     }
 }

@@ -133,7 +133,7 @@ namespace WELDAZO.Terraria.Tests
 
                 for (int i = 0; i < 5; i++)
                 {
-                    Main.Instance.SpawnManager.SpawnEntity(EntityId.Slime, player.CurrentPosWorld + new Vector2i(1, 5));
+                    Main.Instance.SpawnManager.SpawnEntity(EntityId.SlimeForest, player.CurrentPosWorld + new Vector2i(1, 5));
                     
                     var mobs = Main.Instance.World.GetNearbyEntities(player.OccupiedChunk, new List<EntityBehavior>()
                         {
@@ -510,7 +510,7 @@ namespace WELDAZO.Terraria.Tests
                 var position = player.CurrentPosWorld;
                 player.Backpack.AddItem(ItemSet.GetItem(ItemId.LavaBucket), 2, OriginOfItem.Generated, -1);
 
-                Main.Instance.SpawnManager.SpawnEntity(EntityId.Slime_3, player.CurrentPosWorld + new Vector2i(10, 10), true);
+                Main.Instance.SpawnManager.SpawnEntity(EntityId.SlimeForest, player.CurrentPosWorld + new Vector2i(10, 10), true);
 
                 foreach (var chunk in Main.Instance.World.Chunks)
                 {

@@ -285,7 +285,7 @@ namespace WELDAZO.Terraria.Tests {
             yield return CreateWorld(false, true, false);
             var player = ServiceLocator.Main.Instance.World.Players.FirstOrDefault();
             if (player != null) {
-                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.Slime, player.CurrentPosWorld + new Vector2i(13, 0));
+                ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.SlimeForest, player.CurrentPosWorld + new Vector2i(13, 0));
                 yield return new WaitForSeconds(4f);
                 Assert.IsTrue(player.PlayerStatsController.Health != player.PlayerStatsController.MaxHealth, "Wrong HP");
                 yield return ReenterWorld(10f);
@@ -299,7 +299,7 @@ namespace WELDAZO.Terraria.Tests {
                     IntegrationTestsUtils.EquipItem();
                     IntegrationTestsUtils.CloseInventory();
                     yield return new WaitForSeconds(1f);
-                    ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.Slime, player.CurrentPosWorld + new Vector2i(13, 0));
+                    ServiceLocator.Main.Instance.SpawnManager.SpawnEntity(EntityId.SlimeForest, player.CurrentPosWorld + new Vector2i(13, 0));
                     yield return new WaitForSeconds(5f);
                     Assert.IsTrue(player.PlayerStatsController.Health == player.PlayerStatsController.MaxHealth, "Wrong HP");
                     yield return IntegrationTestsUtils.PlayerMove(player, Vector2.right, player.CurrentPosWorld+new Vector2i(7,0));

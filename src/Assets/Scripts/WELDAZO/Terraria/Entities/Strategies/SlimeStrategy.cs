@@ -93,7 +93,7 @@ namespace WELDAZO.Terraria.Entities.Strategies
 
             if (Entity.LivingCreatureController.SurroundingController.IsSwim)
             {
-                if (Entity.ActiveAction is ChaseSlimeAction && Entity.ActiveAction.TickResult == TickResult.Running
+                if (Entity.ActiveAction is ChaseSlimeAction && Entity.ActiveAction.TickResult == TickResult.Yield
                     || Entity.ActiveAction is RoamSlimeAction)
                     return;
 

@@ -197,7 +197,7 @@ namespace WELDAZO.Terraria.WorldDatas.Spawn
                 if (RandomManager.NextFloat() > 1f / rate)
                     continue;
                 var idForSpawn = GetEntityIdForSpawn(player.BiomeId, _mainInstance.World.WorldPosToLayer(player.CurrentPosWorld.y));
-                if (idForSpawn == EntityId.Nothing) continue;
+                if (idForSpawn == EntityId.None) continue;
                 var entity          = _mainInstance.PoolManager.GetEntity(idForSpawn);
                 var canSpawnByCount = (entity.Behavior == EntityBehavior.Hostile && hostile < spawnRateData.MaxHostileSpawns) ||
                                       (entity.Behavior == EntityBehavior.Peaceful && peaceful < spawnRateData.MaxPeacefulSpawns);

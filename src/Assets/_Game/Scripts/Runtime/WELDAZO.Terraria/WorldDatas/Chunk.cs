@@ -514,7 +514,7 @@ namespace WELDAZO.Terraria.WorldDatas
         
         public void AddEntity(LivingCreature entity)
         {
-            if (entity.EntityId == EntityId.Empty)
+            if (entity.EntityId == EntityId.None)
                 return;
             if (entity.EntityId == EntityId.Player)
                 Players.Add(entity);
@@ -527,7 +527,7 @@ namespace WELDAZO.Terraria.WorldDatas
         
         public void RemoveEntity(LivingCreature entity)
         {
-            if (entity.EntityId == EntityId.Empty)
+            if (entity.EntityId == EntityId.None)
                 return;
             if (entity.EntityId == EntityId.Player)
                 Players.Remove(entity);

@@ -5,8 +5,6 @@ namespace WELDAZO.Terraria.Entities.Actions
         Yield,
         Break,
         Stuck,
-        CanNotReachTarget,
-        Success = Yield,
-        Running = Yield
+        CanNotReachTarget
     }
 }

@@ -149,7 +149,7 @@ namespace WELDAZO.Terraria.Tests
                 yield return CheckWindow("ConfirmSellWindow");
                 IntegrationTestsUtils.Click<Button>($"InventoryWindow/BackpackWindow/ADS container/ConfirmSellWindow/Background/YesButton");
                 Assert.IsTrue(player.Backpack.GetItemCount(ItemId.CopperPickaxe) == 0, "Pickaxe in inventory after sell");
-                Assert.IsTrue(player.Backpack.GetItemCount(ItemId.Coin) == ItemSet.GetItem(ItemId.CopperPickaxe).SellPrice, "Wrong amount of coins");
+                Assert.IsTrue(player.Backpack.GetItemCount(ItemId.GoldenCoin) == ItemSet.GetItem(ItemId.CopperPickaxe).SellPrice, "Wrong amount of coins");
                 GameObjectIsActive($"InventoryWindow/BackpackWindow/ADS container/BackpackButtons/SellButton", false);
                 IntegrationTestsUtils.CloseInventory();
             }

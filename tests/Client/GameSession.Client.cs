@@ -1,0 +1,46 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using WELDAZO.Terraria.Client.GUI;
+using WELDAZO.Terraria.Client.Sound;
+
+namespace Terraria.Tests
+{
+    public sealed partial class GameSession
+    {
+        public void Escape()
+        {
+            Input.SimulateKeyDown(KeyCode.Escape);
+            Step();
+        }
+
+        public void RestartHost()
+        {
+            PlayerPrefs.Save();
+            Relaunch();
+        }
+
+        public AudioSource MenuMusic()
+        {
+            return Find<SoundController>().GetComponentsInChildren<AudioSource>().Single(s => s.clip != null && s.clip.name == "_mainMenuMusic");
+        }
+
+        public string PlayerNameHeader()
+        {
+            Tap<PlayWindow>("_playButton");
+            Tap<PlayerWindow>("_createPlayerButton");
+            string header = Find<EnterWindow>().GetComponentsInChildren<Text>().Single(t => t.name == "_headerText").text;
+            Tap<EnterWindow>("_backButton");
+            Tap<PlayerWindow>("_backButton");
+            return header;
+        }
+
+        public float HeartsFill()
+        {
+            return Find<HeartsController>().GetComponentsInChildren<Image>()
+                .Where(i => i.name == "_redFill" || i.name == "_goldFill")
+                .Where(i => i.gameObject.activeInHierarchy)
+                .Sum(i => i.fillAmount);
+        }
+    }
+}
