@@ -59,6 +59,12 @@ namespace Terraria.Tests
 
         public void ReenterWorld(string player = "Ann", string world = "Home")
         {
+            RateUsWindow rateUs = UnityEngine.Object.FindObjectOfType<RateUsWindow>();
+            if (rateUs != null && rateUs.IsOpen)
+            {
+                Tap(rateUs, "_laterBtn");
+            }
+
             Tap<PlayWindow>("_playButton");
             Tap(Banner<PlayerBannerView>("_playerName", player), "_button");
             Tap(Banner<WorldBanerView>("_worldName", world), "_button");

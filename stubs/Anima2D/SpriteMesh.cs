@@ -17,7 +17,7 @@ namespace Anima2D
 
         public Material sharedMaterial
         {
-            get => cachedRenderer.sharedMaterial;
+            get => cachedRenderer.sharedMaterial ??= new Material((Shader)null);
             set => cachedRenderer.sharedMaterial = value;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin (absent): never signed in; achievement calls are recorded and answer false.
+// Stand-in for the Google Play Games plugin (absent): signed in only as the Social stand-in is; achievement calls are recorded.
 using System;
 using System.Collections.Generic;
 
@@ -17,7 +17,7 @@ namespace GooglePlayGames
         public void IncrementAchievement(string achievementId, int steps, Action<bool> callback)
         {
             IncrementCalls.Add((achievementId, steps));
-            callback?.Invoke(false);
+            callback?.Invoke(UnityEngine.Social.localUser.authenticated);
         }
     }
 }

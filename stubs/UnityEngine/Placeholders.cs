@@ -1,4 +1,5 @@
-// Stand-in for Unity's scene/prefab deserialization (Unity engine absent): blank placeholders for serialized references.
+// Stand-in for Unity's scene/prefab deserialization (Unity engine absent): blank placeholders for serialized references;
+// a view's tab toggles (fields named *Toggle) share one ToggleGroup, as its scene would set.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -34,7 +35,28 @@ namespace UnityEngine
                    !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
         }
 
-        internal static void Fill(Object owner) => FillFields(owner, owner, 0);
+        internal static void Fill(Object owner)
+        {
+            FillFields(owner, owner, 0);
+            GroupTabs(owner as Component);
+        }
+
+        private static void GroupTabs(Component owner)
+        {
+            var tabs = new List<UI.Toggle>();
+            for (Type t = owner?.GetType(); !IsEngineBase(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (IsSerialized(field) && field.Name.EndsWith("Toggle") && field.GetValue(owner) is UI.Toggle toggle && toggle.group == null)
+                        tabs.Add(toggle);
+                }
+            }
+            if (tabs.Count < 2)
+                return;
+            var group = owner.gameObject.AddComponent<UI.ToggleGroup>();
+            tabs.ForEach(toggle => toggle.group = group);
+        }
 
         private static void FillFields(Object owner, object instance, int depth)
         {
@@ -88,7 +110,7 @@ namespace UnityEngine
             if (type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component))
                 return null;
             if (!IsBuiltInWidget(type) && !IsViewPart(owner as Component, type, name))
-                return Shared(type, () => Engine.Attach(new GameObject(type.Name, 0), type), Fill);
+                return Shared(type, () => Engine.Attach(new GameObject(type.Name, 0, IsUiView(type) ? new[] { typeof(RectTransform) } : Type.EmptyTypes), type), Fill);
             return BuiltInChild((owner as Component)?.gameObject, type, name);
         }
 
@@ -104,6 +126,8 @@ namespace UnityEngine
             List<Type> parts = ComponentFieldTypes(owner.GetType());
             return parts.Exists(IsBuiltInWidget) || parts.Count > 0 && parts.TrueForAll(p => ComponentFieldTypes(p).Exists(IsBuiltInWidget));
         }
+
+        private static bool IsUiView(Type type) => ComponentFieldTypes(type).Exists(typeof(EventSystems.UIBehaviour).IsAssignableFrom);
 
         private static List<Type> ComponentFieldTypes(Type type)
         {

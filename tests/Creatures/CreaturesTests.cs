@@ -7,7 +7,6 @@ using UnityEngine;
 using Utilities;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Items;
-using WELDAZO.Terraria.Projectiles;
 using WELDAZO.Terraria.ServiceLocator;
 
 namespace Terraria.Tests.Creatures
@@ -59,6 +58,7 @@ namespace Terraria.Tests.Creatures
             _session.EnterNewWorld();
             Main.Instance.SpawnManager.DisableTickSpawn = true;
             _session.StepUntil(() => Player.Backpack.GetItemCount(ItemId.WoodenSword) > 0, "start kit in the backpack");
+            _session.RemoveCreatures();
         }
 
         [OneTimeTearDown]
@@ -70,18 +70,7 @@ namespace Terraria.Tests.Creatures
         [TearDown]
         public void RemoveCreatures()
         {
-            foreach (LivingCreature creature in GameSession.Creatures.OfType<HostileEntity>())
-            {
-                creature.Dispose();
-            }
-
-            _session.Step();
-        }
-
-        private void KillSlimeBeside()
-        {
-            LivingCreature slime = _session.SpawnBeside(EntityId.SlimeForest, 2);
-            _session.HoldAttack(slime, () => !slime.StatsController.IsAlive);
+            _session.RemoveCreatures();
         }
 
         [Test]
@@ -95,10 +84,12 @@ namespace Terraria.Tests.Creatures
         }
 
         [Test]
-        public void HostileTouchingThePlayerHurtsAndPushesHimBack()
+        public void HostileClimbingAStepToThePlayerHurtsAndPushesHimBack()
         {
+            _session.MakeStepDown(7, 8);
+            float ground = Player.TrPosition.y;
             float health = Player.StatsController.Health;
-            LivingCreature zombie = _session.SpawnBeside(EntityId.ZombieForest, 6);
+            LivingCreature zombie = _session.SpawnBeside(EntityId.ZombieForest, 8);
             Vector2 before = Player.TrPosition;
             _session.StepUntil(() =>
             {
@@ -106,6 +97,7 @@ namespace Terraria.Tests.Creatures
                 return Player.StatsController.Health < health;
             }, "the player hurt by the zombie");
 
+            Assert.GreaterOrEqual(zombie.TrPosition.y, ground - 0.1f, "the zombie sank into the step");
             float away = Mathf.Sign(Player.Bounds.center.x - zombie.Bounds.center.x);
             _session.Step(10);
             Assert.Greater((Player.TrPosition.x - before.x) * away, 0.3f, "pushed back");
@@ -162,8 +154,8 @@ namespace Terraria.Tests.Creatures
         [Test]
         public void PlayerAtZeroHealthDiesAndRespawnsAtTheSpawnPointWithFullHealth()
         {
-            Vector2i spawn = Player.CurrentPosWorld;
-            _session.Walk(1, 60);
+            Vector2i spawn = Main.Instance.World.WorldData.SpawnPositions[Player.PlayerId].RespawnPosition;
+            _session.Walk(-1, 60);
             Assert.AreNotEqual(spawn, Player.CurrentPosWorld);
 
             Player.ReceiveDamage(null, Vector2.zero, DamageType.Falling, 1000, 0);
@@ -171,10 +163,16 @@ namespace Terraria.Tests.Creatures
             _session.Step();
             _session.Tap<DeathWindow>("_respawnButton");
 
-            _session.StepUntil(() => Player.StatsController.IsAlive, "the player respawned", 300);
+            _session.StepUntil(() => Player.StatsController.IsAlive, "the player respawned", 120);
             Assert.AreEqual(Player.StatsController.MaxHealth, Player.StatsController.Health);
             Assert.AreEqual(spawn, Player.CurrentPosWorld);
             Assert.IsEmpty(_session.Exceptions);
+        }
+
+        private void KillSlimeBeside()
+        {
+            LivingCreature slime = _session.SpawnBeside(EntityId.SlimeForest, 2);
+            _session.HoldAttack(slime, () => !slime.StatsController.IsAlive);
         }
     }
 }

@@ -7,6 +7,7 @@ using Utilities;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Serialization;
 using WELDAZO.Terraria.ServiceLocator;
+using WELDAZO.Terraria.Tiles;
 using WELDAZO.Terraria.WorldDatas;
 
 namespace Terraria.Tests
@@ -15,6 +16,16 @@ namespace Terraria.Tests
     {
         public static List<ILivingCreature> Creatures =>
             Main.Instance.World.Chunks.SelectMany(c => c.Entities).Where(e => !(e is IPlayer)).ToList();
+
+        public void RemoveCreatures()
+        {
+            foreach (LivingCreature creature in Creatures)
+            {
+                creature.Dispose();
+            }
+
+            Step();
+        }
 
         public LivingCreature SpawnBeside(EntityId entityId, int dx)
         {
@@ -28,6 +39,21 @@ namespace Terraria.Tests
             Main.Instance.SpawnManager.SpawnEntity(creature, position);
             Step();
             return creature;
+        }
+
+        public void MakeStepDown(int dx, int width)
+        {
+            Vector2i feet = Player.CurrentPosWorld;
+            for (int x = feet.x - 1; x < feet.x + dx + width; x++)
+            {
+                for (int y = feet.y - 3; y <= feet.y + 5; y++)
+                {
+                    bool solid = y < feet.y - 1 || y == feet.y - 1 && x < feet.x + dx;
+                    Main.Instance.World.UpdateBlock(new Vector2i(x, y), solid ? TileSet.Dirt : TileSet.Air, ChunkletLayer.Main, true, false, true);
+                }
+            }
+
+            Step();
         }
 
         public List<EntityId> SpawnedWithin(int frames)
@@ -52,16 +78,26 @@ namespace Terraria.Tests
             ReenterWorld();
         }
 
-        public void HoldAttack(ILivingCreature target, System.Func<bool> done, int frameLimit = 1200)
+        public void HoldAttack(ILivingCreature target, System.Func<bool> done, int frameLimit = 3000)
         {
             PlayerController controller = Player.PlayerController;
+            ETCJoystick joystick = Player.PlayerHud.MovementJoystick;
             controller.OnClicked(target.Bounds.center);
-            StepUntil(() =>
+            try
             {
-                controller.OnHold(target.Bounds.center, Time.deltaTime);
-                return done();
-            }, $"{target.EntityId} attacked until done", frameLimit);
-            controller.OnRelease(target.Bounds.center);
+                StepUntil(() =>
+                {
+                    float dx = target.Bounds.center.x - Player.Bounds.center.x;
+                    joystick.axisX.axisValue = Mathf.Abs(dx) > 2f ? Mathf.Sign(dx) : 0f;
+                    controller.OnHold(target.Bounds.center, Time.deltaTime);
+                    return done();
+                }, $"{target.EntityId} attacked until done", frameLimit);
+            }
+            finally
+            {
+                joystick.axisX.axisValue = 0f;
+                controller.OnRelease(target.Bounds.center);
+            }
         }
     }
 }

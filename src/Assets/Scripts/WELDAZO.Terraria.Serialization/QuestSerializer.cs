@@ -44,6 +44,14 @@ namespace WELDAZO.Terraria.Serialization
                         index += ByteConverter.CopyToByteArray((short) killQuest.KilledEntity.Key, array, index);
                         index += ByteConverter.CopyToByteArray(killQuest.KilledEntity.Value, array, index);
                         break;
+                    case QuestType.Collect:
+                        CollectQuest collectQuest = (CollectQuest) quest;
+                        index += ByteConverter.CopyToByteArray(collectQuest.NecessaryItems.Count, array, index);
+                        foreach (Item item in collectQuest.NecessaryItems)
+                        {
+                            ItemSerializer.Serialize(item, ref array, ref index);
+                        }
+                        break;
                 }
             }
 
@@ -101,6 +109,16 @@ namespace WELDAZO.Terraria.Serialization
                         killed = new KeyValuePair<global::Terraria.Enums.EntityId, int>((global::Terraria.Enums.EntityId)entityId, count);
                         quests.Add(new KillQuest(id, type,necessary,killed, rewards));
                         break;
+                    case QuestType.Collect:
+                        int necessaryCount = 0;
+                        index += ByteConverter.ByteArrayToInt(bytes, index, ref necessaryCount);
+                        List<Item> necessaryItems = new List<Item>();
+                        for (int j = 0; j < necessaryCount; j++)
+                        {
+                            necessaryItems.Add(ItemSerializer.Deserialize(bytes, ref index));
+                        }
+                        quests.Add(new CollectQuest(id, type, necessaryItems, rewards));
+                        break;
                     case QuestType.None:
                         quests.Add(new Quest(id, type, rewards));
                         break;
@@ -116,6 +134,9 @@ namespace WELDAZO.Terraria.Serialization
             {
                 case QuestType.Kill:
                     questSize +=12;                  
+                    break;
+                case QuestType.Collect:
+                    questSize += 4 + ItemSerializer.Size * ((CollectQuest) quest).NecessaryItems.Count;
                     break;
             }
             return questSize;

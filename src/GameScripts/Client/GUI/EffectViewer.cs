@@ -28,7 +28,15 @@ namespace WELDAZO.Terraria.Client.GUI
             _consumable = consumable;
             _icon.sprite = Main.Instance.ResourceManager.GetBuffIcon(consumable.Properties.BuffId);
             _consumable.DurationChanged += OnDurationChanged;
-            OnDurationChanged(consumable.Duration, consumable.Properties.TotalDuration);
+            if (consumable.Properties.TotalDuration > 0)
+            {
+                OnDurationChanged(consumable.Duration, consumable.Properties.TotalDuration);
+            }
+            else
+            {
+                _fill.fillAmount = 1f;
+                _timeText.text = string.Empty;
+            }
         }
 
         private void OnDurationChanged(int duration, int totalDuration)

@@ -1,3 +1,4 @@
+using Terraria.Enums;
 using WELDAZO.Terraria.Effects;
 using WELDAZO.Terraria.ServiceLocator;
 using UnityEngine;
@@ -8,7 +9,7 @@ namespace WELDAZO.Terraria.Client.GUI
     {
         public void AddEffect(Consumable consumable)
         {
-            if (consumable.Disposed || consumable.Duration <= 0)
+            if (consumable.Disposed || consumable.Properties.BuffId == BuffId.None)
             {
                 return;
             }

@@ -105,6 +105,9 @@ namespace WELDAZO.Terraria.Client.GUI
                     _questIcon.preserveAspect = true;
                     _questIcon.sprite = ServiceLocator.Main.Instance.ScreenMaker.MakeIcon(killQuest.NecessaryEntity.Key);
                     break;
+                case QuestType.Collect:
+                    _headerText.text = quest.Title;
+                    break;
             }
 
             _progressBar.SetProgress(quest.CurrentProgress, quest.TotalProgress);

@@ -5,12 +5,16 @@ using WELDAZO.Terraria.Entities.Inventory;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Utilities;
+using Terraria.Enums;
 using UnityEngine;
 
 namespace WELDAZO.Terraria.Quests
 {
 	public class CollectQuest : Quest, ICollectQuest
 	{
+		public override string Title =>
+			$"{Main.Instance.LocalizationController.GetDescription(UIText.CollectQuest)} {string.Join(", ", NecessaryItems.Select(i => $"{i.StackCount} {i.GetDescription(true, false)}"))}";
+
 		public List<Item> NecessaryItems { get; }
 
 		public CollectQuest(int id, QuestType questType, List<Item> necessary, List<Item> reward) : base(id, questType, reward)
@@ -27,6 +31,7 @@ namespace WELDAZO.Terraria.Quests
 			Player.Backpack.ItemRemoved += OnItemRemoved;
 
 			TotalProgress = NecessaryItems.Sum(i => i.StackCount);
+			CheckIfComplete();
 		}
 
 		private void OnItemRemoved(Item item)
@@ -58,7 +63,7 @@ namespace WELDAZO.Terraria.Quests
 
 			if (allItemsCollected)
 			{
-				Completed = true;
+				RaiseComplete();
 			}
 		}
 	}

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using WELDAZO.Terraria.Client.Analytics;
 using WELDAZO.Terraria.Entities;
+using WELDAZO.Terraria.Entities.Inventory;
+using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;
 using UnityEngine;
 
@@ -62,10 +65,17 @@ namespace WELDAZO.Terraria.Quests
 				return;
 			}
 			
+			bool firstFill = _mainInstance.PrefsManager.NextQuest.Get() == 0;
 			for (int i = 0; i < questToAdd; i++)
 			{
-				AddQuest(QuestsManager.GenerateQuest(), true);
+				AddQuest(firstFill ? GetGuideQuest(i) : QuestsManager.GenerateQuest(), true);
 			}
+		}
+
+		private static IQuest GetGuideQuest(int index)
+		{
+			var quest = (CollectQuest)QuestsManager.GuideQuests.ElementAt(index);
+			return new CollectQuest(quest.Id, quest.QuestType, quest.NecessaryItems, quest.Reward);
 		}
 
 		private void OnUnityTimeUpdated(float time)
@@ -158,6 +168,10 @@ namespace WELDAZO.Terraria.Quests
 		private void OnQuestFinished(IQuest quest)
 		{
 			RemoveQuest(quest);
+			foreach (Item reward in quest.Reward.Where(r => r.ItemId != ItemId.GoldenCoin))
+			{
+				_player.Backpack.AddItem(reward, reward.StackCount, OriginOfItem.Quest);
+			}
 			
 			_mainInstance.PrefsManager.TotalQuestsCompleted.Increment();
 			AnalyticsManager.Instance.SendQuestCompleted(_mainInstance.PrefsManager.TotalQuestsCompleted.Get());

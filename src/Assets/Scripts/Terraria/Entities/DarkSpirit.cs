@@ -211,6 +211,7 @@ namespace WELDAZO.Terraria.Entities
         public override void Dispose()
         {
             StopRayAttack();
+            AbandonTarget();
             MainInstance.World.UpdatePoint(MiniMapPointType, BossSpawner.DarkSpiritSpawnArea.center.ToV2i(), true);
             base.Dispose();
         }

@@ -122,6 +122,7 @@ namespace WELDAZO.Terraria.Entities.Tiles
             if (GetEntity(worldPos) is Campfire entity)
             {
                 entity.Dispose();
+                worldPos = entity.WorldPos;
             }
             return base.UnregisterEntity(worldPos);
         }

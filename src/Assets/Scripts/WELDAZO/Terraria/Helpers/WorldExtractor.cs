@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using Terraria;
 using UnityEngine;
 using Task = Utilities.Task;
 
@@ -20,15 +21,28 @@ namespace WELDAZO.Terraria.Helpers
 
         public void Extract(Action onExtracted)
         {
-            new Task(CopyWorldFile(PathHelper.GetStreamingAssetsDataPath($"world_{_rnd}/{FileName}"), onExtracted));
+            new Task(CopyWorld(onExtracted));
         }
 
-        private IEnumerator CopyWorldFile(string source, Action onExtracted)
+        private IEnumerator CopyWorld(Action onExtracted)
         {
-            var www = new WWW(source);
-            yield return www;
-            File.WriteAllBytes(PathHelper.FilePath(_worldId, FileName), www.bytes);
+            yield return CopyFile(FileName);
+            for (int x = 0; x < Constants.SmallWorld.x; x += 32)
+            {
+                yield return CopyFile($"c.{x}");
+            }
+
             onExtracted?.Invoke();
+        }
+
+        private IEnumerator CopyFile(string fileName)
+        {
+            var www = new WWW(PathHelper.GetStreamingAssetsDataPath($"world_{_rnd}/{fileName}"));
+            yield return www;
+            if (string.IsNullOrEmpty(www.error))
+            {
+                File.WriteAllBytes(PathHelper.FilePath(_worldId, fileName), www.bytes);
+            }
         }
     }
 }

@@ -1,0 +1,44 @@
+using System;
+using System.Linq;
+using Terraria.Enums;
+using UnityEngine;
+using UnityEngine.UI;
+using WELDAZO.Terraria.Client.GUI;
+
+namespace Terraria.Tests
+{
+    public sealed partial class GameSession
+    {
+        public void ClearEffects()
+        {
+            Player.EffectManager.ResetEffects();
+            Player.StatsController.Restore();
+            Step();
+        }
+
+        public void Hurt(float damage)
+        {
+            Player.ReceiveDamage(null, Vector2.zero, DamageType.Falling, damage, 0f);
+        }
+
+        public void WalkUntil(float direction, Func<bool> condition, string what)
+        {
+            ETCJoystick joystick = Player.PlayerHud.MovementJoystick;
+            joystick.axisX.axisValue = direction;
+            StepUntil(condition, what, 600);
+            joystick.axisX.axisValue = 0;
+        }
+
+        public string[] ShownEffectTimes()
+        {
+            return Find<EffectWindow>().GetComponentsInChildren<EffectViewer>()
+                .Select(v => v.GetComponentsInChildren<Text>().Single(t => t.name == "_timeText").text)
+                .ToArray();
+        }
+
+        public bool SlotCrossed(int slot)
+        {
+            return Player.PlayerHud.HotbarViewer.GetSlot(slot).GetComponentsInChildren<Image>().Any(i => i.name == "_xMark");
+        }
+    }
+}
