@@ -94,12 +94,11 @@ namespace Terraria.Tests.Effects
             for (int i = 0; i < 9 && Stats.MaxHealth < Constants.MaxPlayerHealth; i++)
             {
                 _session.SelectHotbarSlot(3);
-                _session.Step(3);
+                _session.Step(5);
             }
 
             int left = _session.Count(ItemId.CrystalHeart);
             _session.SelectHotbarSlot(3);
-            _session.Step(3);
             Assert.AreEqual(Constants.MaxPlayerHealth, Stats.MaxHealth);
             Assert.AreEqual(left, _session.Count(ItemId.CrystalHeart));
             _session.Hurt(40);
