@@ -73,8 +73,7 @@ namespace Terraria.Tests
 
         public void ExitToMenu()
         {
-            Input.SimulateKeyDown(KeyCode.Escape);
-            Step();
+            Escape();
             Tap<InGameMenu>("_toMainMenuButton");
             StepUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && Main.Instance.MenuInitialized, "back in the menu");
             Step(2);
@@ -86,6 +85,33 @@ namespace Terraria.Tests
             joystick.axisX.axisValue = direction;
             Step(frames);
             joystick.axisX.axisValue = 0;
+        }
+
+        public void PushMovementJoystick(Vector2 direction, Func<bool> done, int frameLimit = 600)
+        {
+            ETCJoystick joystick = Player.PlayerHud.MovementJoystick;
+            joystick.axisX.axisValue = direction.x;
+            joystick.axisY.axisValue = direction.y;
+            try
+            {
+                StepUntil(done, $"the movement joystick pushed to {direction}", frameLimit);
+            }
+            finally
+            {
+                joystick.axisX.axisValue = 0;
+                joystick.axisY.axisValue = 0;
+            }
+        }
+
+        public void WalkToColumn(int x)
+        {
+            PushMovementJoystick(new Vector2(Math.Sign(x - Player.CurrentPosWorld.x), 0), () => Player.CurrentPosWorld.x == x, 300);
+        }
+
+        public void Escape()
+        {
+            Input.SimulateKeyDown(KeyCode.Escape);
+            Step();
         }
 
         public void Enter(string text)
@@ -143,6 +169,11 @@ namespace Terraria.Tests
         {
             view.GetComponentsInChildren<Button>().Single(b => b.name == button).OnPointerClick(null);
             Step();
+        }
+
+        public static string Label(Component view, string label)
+        {
+            return view.GetComponentsInChildren<Text>(true).Single(t => t.name == label).text;
         }
 
         public static T Find<T>() where T : UnityEngine.Object

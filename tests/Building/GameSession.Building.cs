@@ -5,7 +5,6 @@ using NUnit.Framework;
 using Terraria.Enums;
 using UnityEngine;
 using Utilities;
-using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.ServiceLocator;
@@ -17,15 +16,6 @@ namespace Terraria.Tests
     public sealed partial class GameSession
     {
         private int _flatGroundX;
-
-        public void TakeInHand(ItemId itemId)
-        {
-            SelectedItemViewer slot = Player.PlayerHud.HotbarViewer.GetSlot(itemId);
-            Assert.IsNotNull(slot, $"{itemId} not in the hotbar");
-            slot.Toggle.OnPointerClick(null);
-            Step();
-            Assert.AreEqual(itemId, Player.ItemInHand.ItemId);
-        }
 
         public int Press(Vector2i tile, Func<bool> done, int frameLimit = 600)
         {
@@ -42,6 +32,12 @@ namespace Terraria.Tests
             controller.OnRelease(position);
             Step();
             return frame;
+        }
+
+        public int Dig(Vector2i tile, ItemId tool = ItemId.CopperPickaxe, int frameLimit = 600)
+        {
+            TakeInHand(tool);
+            return Press(tile, () => Main.Instance.World.GetTileData(tile).TileId == ItemId.Air, frameLimit);
         }
 
         public void PushDigJoystick(Vector2 direction, Func<bool> done, int frameLimit = 600)
@@ -69,9 +65,7 @@ namespace Terraria.Tests
                 {
                     _flatGroundX = x + width + 4;
                     var spot = new Vector2i(x + width / 2, ground);
-                    Player.Teleport(spot);
-                    StepUntil(() => Player.CurrentPosWorld == spot, "the player on flat ground");
-                    Step(10);
+                    TeleportTo(spot);
                     return spot;
                 }
             }
@@ -94,14 +88,6 @@ namespace Terraria.Tests
             }
 
             Assert.IsEmpty(drops, "drops left lying");
-        }
-
-        public void WalkToColumn(int x)
-        {
-            ETCJoystick joystick = Player.PlayerHud.MovementJoystick;
-            joystick.axisX.axisValue = Math.Sign(x - Player.CurrentPosWorld.x);
-            StepUntil(() => Player.CurrentPosWorld.x == x, $"the player at column {x}", 300);
-            joystick.axisX.axisValue = 0;
         }
 
         private static bool IsEmpty(TileData tile)

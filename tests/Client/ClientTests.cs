@@ -10,79 +10,62 @@ using Utilities;
 using WELDAZO.Terraria.Client;
 using WELDAZO.Terraria.Client.Advertising;
 using WELDAZO.Terraria.Client.GUI;
-using WELDAZO.Terraria.Entities.Inventory;
 using WELDAZO.Terraria.Helpers;
-using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Light;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Terraria.Tiles;
 
 namespace Terraria.Tests.Client
 {
-    public class ClientMenuTests
+    public class ClientMenuTests : MenuFixture
     {
-        private GameSession _session;
-
-        [SetUp]
-        public void SetUp()
-        {
-            _session = GameSession.StartMenu();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            _session.Dispose();
-        }
-
         [Test]
         public void MusicVolumeIsKeptAndReachesSoundController()
         {
-            AudioSource music = _session.MenuMusic();
-            _session.Step(120);
-            _session.Tap<PlayWindow>("_optionsButton");
+            AudioSource music = Session.MenuMusic();
+            Session.Step(120);
+            Session.Tap<PlayWindow>("_optionsButton");
 
             GameSession.Find<SettingsWindow>().GetComponentsInChildren<Slider>().Single(s => s.name == "_musicSlider").value = 0.25f;
 
             Assert.AreEqual(0.25f, music.volume);
-            _session.Relaunch();
-            music = _session.MenuMusic();
-            _session.Step(120);
+            Session.Relaunch();
+            music = Session.MenuMusic();
+            Session.Step(120);
             Assert.AreEqual(0.25f, music.volume);
-            _session.Tap<PlayWindow>("_optionsButton");
+            Session.Tap<PlayWindow>("_optionsButton");
             Assert.AreEqual(0.25f, GameSession.Find<SettingsWindow>().GetComponentsInChildren<Slider>().Single(s => s.name == "_musicSlider").value);
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         [Test]
         public void ChosenLanguageChangesWindowTextAndSurvivesRestart()
         {
             Main.Instance.PrefsManager.FirstTimeComponent.Set(false);
-            Assert.AreEqual("Enter player name", _session.PlayerNameHeader());
-            _session.Tap<PlayWindow>("_backButton");
-            _session.Tap<PlayWindow>("_languageButton");
+            Assert.AreEqual("Enter player name", Session.PlayerNameHeader());
+            Session.Tap<PlayWindow>("_backButton");
+            Session.Tap<PlayWindow>("_languageButton");
 
             GameSession.Find<LanguageWindow>().GetComponentsInChildren<Toggle>().Single(t => t.name == "LanguageRU").isOn = true;
-            _session.Tap<LanguageWindow>("_backButton");
+            Session.Tap<LanguageWindow>("_backButton");
 
-            Assert.AreEqual("Введите имя игрока", _session.PlayerNameHeader());
-            _session.Relaunch();
+            Assert.AreEqual("Введите имя игрока", Session.PlayerNameHeader());
+            Session.Relaunch();
             Assert.AreEqual(SystemLanguage.Russian, Main.Instance.LocalizationController.SystemLanguage);
-            Assert.AreEqual("Введите имя игрока", _session.PlayerNameHeader());
+            Assert.AreEqual("Введите имя игрока", Session.PlayerNameHeader());
         }
 
         [Test]
         public void EscapeOnPlayWindowOpensQuitWindowWhoseButtonQuits()
         {
-            _session.Escape();
+            Session.Escape();
             var quit = GameSession.Find<QuitWindow>();
             Assert.IsTrue(quit.IsOpen);
-            _session.Escape();
+            Session.Escape();
             Assert.IsFalse(quit.IsOpen);
             Assert.IsTrue(GameSession.Find<PlayWindow>().IsOpen);
-            _session.Escape();
+            Session.Escape();
 
-            _session.Tap(quit, "_quitButton");
+            Session.Tap(quit, "_quitButton");
 
             Assert.IsTrue(EngineLoop.IsQuitting);
         }
@@ -90,137 +73,86 @@ namespace Terraria.Tests.Client
         [Test]
         public void RateUsShowsOnThirdLaunchAndLaterStartsTheCountAgain()
         {
-            _session.RestartHost();
+            Session.RestartHost();
             Assert.IsFalse(GameSession.Find<RateUsWindow>().IsOpen);
-            _session.RestartHost();
+            Session.RestartHost();
             var rateUs = GameSession.Find<RateUsWindow>();
             Assert.IsTrue(rateUs.IsOpen);
 
-            _session.Tap(rateUs, "_laterBtn");
+            Session.Tap(rateUs, "_laterBtn");
 
             Assert.IsFalse(rateUs.IsOpen);
             Assert.IsTrue(GameSession.Find<PlayWindow>().IsOpen);
-            _session.RestartHost();
+            Session.RestartHost();
             Assert.IsFalse(GameSession.Find<RateUsWindow>().IsOpen);
         }
 
         [Test]
         public void ExitThroughInGameMenuSavesAndReturnsToMenu()
         {
-            _session.EnterNewWorld();
-            _session.Walk(1, 60);
-            _session.Step(60);
-            _session.Tap<PlayerHud>("_optionsButton");
-            _session.Tap<InGameMenu>("_backToGameButton");
+            Session.EnterNewWorld();
+            Session.Walk(1, 60);
+            Session.Step(60);
+            Session.Tap<PlayerHud>("_optionsButton");
+            Session.Tap<InGameMenu>("_backToGameButton");
             Assert.IsFalse(GameSession.Find<GameUI>().ActiveWindow.IsOpen);
-            var stats = _session.Player.PlayerStatsController;
+            var stats = Player.PlayerStatsController;
             stats.ReceiveDamage(stats.Health / 2, null, DamageType.Falling);
             float health = stats.Health;
-            Vector2i position = _session.Player.CurrentPosWorld;
+            Vector2i position = Player.CurrentPosWorld;
 
-            _session.Tap<PlayerHud>("_optionsButton");
-            _session.Tap<InGameMenu>("_toMainMenuButton");
+            Session.Tap<PlayerHud>("_optionsButton");
+            Session.Tap<InGameMenu>("_toMainMenuButton");
 
-            _session.StepUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && Main.Instance.MenuInitialized, "back in the menu");
+            Session.StepUntil(() => SceneManager.GetActiveScene().buildIndex == 1 && Main.Instance.MenuInitialized, "back in the menu");
             PlayerData saved = WorldHelper.GetSavedPlayers(Main.Instance).Single();
             Assert.AreEqual(health, saved.Health);
             Assert.AreEqual(position, WorldHelper.GetSavedWorlds(Main.Instance).Single().SpawnPositions[saved.Id].SpawnPosition);
-            Assert.IsEmpty(_session.Exceptions);
         }
     }
 
-    public class ClientWorldTests
+    public class ClientWorldTests : WorldFixture
     {
-        private GameSession _session;
-
-        [OneTimeSetUp]
-        public void EnterWorld()
-        {
-            _session = GameSession.StartMenu();
-            _session.EnterNewWorld();
-            _session.Step(60);
-        }
-
-        [OneTimeTearDown]
-        public void Leave()
-        {
-            _session.Dispose();
-        }
-
         [Test]
         public void HeartsFollowPlayerHealth()
         {
-            var stats = _session.Player.PlayerStatsController;
-            float full = _session.HeartsFill();
+            var stats = Player.PlayerStatsController;
+            float full = Session.HeartsFill();
 
             stats.ReceiveDamage(stats.Health / 2, null, DamageType.Falling);
 
-            Assert.AreEqual(full / 2, _session.HeartsFill(), 0.5f);
+            Assert.AreEqual(full / 2, Session.HeartsFill(), 0.5f);
             stats.Restore();
-            Assert.AreEqual(full, _session.HeartsFill());
-        }
-
-        [Test]
-        public void PotionTappedInHotbarShowsItsEffectWithIconAndTimeOnHud()
-        {
-            _session.Player.Backpack.AddItem(ItemSet.GetItem(ItemId.ObsidianSkinPotion), 1, OriginOfItem.Generated, 5);
-
-            _session.Player.PlayerHud.HotbarViewer.GetSlot(5).Toggle.OnPointerClick(null);
-            _session.Step();
-
-            var viewer = GameSession.Find<EffectWindow>().GetComponentsInChildren<EffectViewer>().Single();
-            Assert.AreEqual("4:00", viewer.GetComponentsInChildren<Text>().Single(t => t.name == "_timeText").text);
-            Assert.IsNotNull(viewer.GetComponentsInChildren<Image>().Single(i => i.name == "_icon").sprite);
-            Assert.AreEqual(0, _session.Player.Backpack.GetItemCount(ItemId.ObsidianSkinPotion));
+            Assert.AreEqual(full, Session.HeartsFill());
         }
 
         [Test]
         public void CameraFollowsPlayerWalkingByJoystick()
         {
-            float start = _session.Player.TrPosition.x;
+            float start = Player.TrPosition.x;
 
-            _session.Walk(1, 30);
+            Session.Walk(1, 30);
 
-            Assert.Greater(_session.Player.TrPosition.x, start + 1);
-            Assert.AreEqual(_session.Player.TrPosition.x, GameSession.Find<CameraController>().transform.position.x, 0.01f);
-        }
-
-        [Test]
-        public void DeathWindowRespawnButtonRespawnsBeforeTheWindowCloses()
-        {
-            var stats = _session.Player.PlayerStatsController;
-            stats.ReceiveDamage(stats.MaxHealth * 10, null, DamageType.Falling);
-            _session.Step();
-            var death = GameSession.Find<DeathWindow>();
-            Assert.IsTrue(death.IsOpen);
-
-            _session.Tap(death, "_respawnButton");
-
-            _session.StepUntil(() => stats.Health == stats.MaxHealth, "respawned");
-            Assert.IsTrue(death.IsOpen);
-            Assert.AreEqual(Main.Instance.World.WorldData.SpawnPositions[_session.Player.PlayerId].RespawnPosition, _session.Player.CurrentPosWorld);
-            _session.StepUntil(() => !death.IsOpen, "death window closed");
-            GameSession.WaitForWorkers();
-            _session.Step(2);
+            Assert.Greater(Player.TrPosition.x, start + 1);
+            Assert.AreEqual(Player.TrPosition.x, GameSession.Find<CameraController>().transform.position.x, 0.01f);
         }
 
         [Test]
         public void RewardedVideoPaysCoinsOnlyWhenAdIsWatched()
         {
-            int coins = _session.Player.Backpack.GetItemCount(ItemId.GoldenCoin);
-            _session.Tap<PlayerHud>("_rewardedVideoButton");
-            _session.Tap<RewardedVideoWindow>("_watchButton");
-            Assert.AreEqual(coins, _session.Player.Backpack.GetItemCount(ItemId.GoldenCoin));
+            int coins = Session.Count(ItemId.GoldenCoin);
+            Session.Tap<PlayerHud>("_rewardedVideoButton");
+            Session.Tap<RewardedVideoWindow>("_watchButton");
+            Assert.AreEqual(coins, Session.Count(ItemId.GoldenCoin));
 
             AdvertisingController.Instance.SetRewardedVideoReady(true);
-            _session.Tap<PlayerHud>("_rewardedVideoButton");
-            _session.Tap<RewardedVideoWindow>("_watchButton");
+            Session.Tap<PlayerHud>("_rewardedVideoButton");
+            Session.Tap<RewardedVideoWindow>("_watchButton");
             var reward = GameSession.Find<FinishingRewardedVideoWindow>();
-            _session.Tap(reward, "_collectButton");
+            Session.Tap(reward, "_collectButton");
 
-            Assert.AreEqual(coins + AdvertisingController.Instance.RewardCost, _session.Player.Backpack.GetItemCount(ItemId.GoldenCoin));
-            _session.StepUntil(() => !reward.IsOpen, "reward window closed after the coins flew");
-            Assert.IsEmpty(_session.Exceptions);
+            Assert.AreEqual(coins + AdvertisingController.Instance.RewardCost, Session.Count(ItemId.GoldenCoin));
+            Session.StepUntil(() => !reward.IsOpen, "reward window closed after the coins flew");
         }
 
         [Test]
@@ -228,30 +160,30 @@ namespace Terraria.Tests.Client
         {
             var fps = GameSession.Find<FPSDisplay>().GetComponentsInChildren<Text>(true).Single();
             Assert.IsFalse(fps.gameObject.activeInHierarchy);
-            _session.Tap<PlayerHud>("_optionsButton");
-            _session.Tap<InGameMenu>("_settingsButton");
+            Session.Tap<PlayerHud>("_optionsButton");
+            Session.Tap<InGameMenu>("_settingsButton");
 
-            _session.Tap<SettingsWindow>("_fpsButton");
+            Session.Tap<SettingsWindow>("_fpsButton");
 
-            _session.Step(60);
+            Session.Step(60);
             StringAssert.EndsWith(" FPS", fps.text);
             Assert.IsTrue(fps.gameObject.activeInHierarchy);
-            _session.Escape();
+            Session.Escape();
             Assert.IsTrue(GameSession.Find<InGameMenu>().IsOpen);
-            _session.Escape();
+            Session.Escape();
         }
 
         [Test]
         public void WorldMapTextureHasTileColoursAroundPlayer()
         {
-            _session.Escape();
-            _session.Tap<InGameMenu>("_worldMapButton");
+            Session.Escape();
+            Session.Tap<InGameMenu>("_worldMapButton");
             var window = GameSession.Find<WorldMapWindow>();
             RawImage left = window.GetComponentsInChildren<RawImage>().Single(i => i.name == "_rawImageLeft");
             RawImage right = window.GetComponentsInChildren<RawImage>().Single(i => i.name == "_rawImageRight");
-            _session.StepUntil(() => left.texture is Texture2D && right.texture is Texture2D, "map drawn");
+            Session.StepUntil(() => left.texture is Texture2D && right.texture is Texture2D, "map drawn");
 
-            Vector2i feet = _session.Player.CurrentPosWorld;
+            Vector2i feet = Player.CurrentPosWorld;
             for (int dx = -8; dx <= 8; dx++)
             {
                 for (int dy = -8; dy <= 8; dy++)
@@ -261,7 +193,7 @@ namespace Terraria.Tests.Client
                     Assert.AreEqual(ExpectedColour(pos), (Color32)texture.GetPixel(pos.x, pos.y), $"pixel of {pos}");
                 }
             }
-            _session.Escape();
+            Session.Escape();
             Assert.IsFalse(window.IsOpen);
         }
 
@@ -269,37 +201,35 @@ namespace Terraria.Tests.Client
         public void DebugWeatherRainButtonStartsRain()
         {
             var panel = new GameObject("DebugWeather").AddComponent<DebugWeather>();
-            _session.Step();
+            Session.Step();
 
-            _session.Tap(panel, "_rainButton");
+            Session.Tap(panel, "_rainButton");
 
-            _session.Step(60);
+            Session.Step(60);
             Assert.IsTrue(Main.Instance.WeatherController.WeatherActive);
-            _session.Tap(panel, "_stopButton");
+            Session.Tap(panel, "_stopButton");
             Assert.IsFalse(Main.Instance.WeatherController.WeatherActive);
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         [Test]
         public void DebugTeleportMovesPlayer()
         {
             var panel = new GameObject("DebugTeleport").AddComponent<DebugTeleport>();
-            panel.Init(_session.Player);
-            _session.Step();
-            Vector2i target = _session.Player.CurrentPosWorld + new Vector2i(40, 0);
+            panel.Init(Player);
+            Session.Step();
+            Vector2i target = Player.CurrentPosWorld + new Vector2i(40, 0);
             var fields = panel.GetComponentsInChildren<InputField>();
             fields.Single(f => f.name == "_xInputField").text = target.x.ToString();
             fields.Single(f => f.name == "_yInputField").text = target.y.ToString();
 
-            _session.Tap(panel, "_teleportButton");
+            Session.Tap(panel, "_teleportButton");
 
-            _session.StepUntil(() => _session.Player.CurrentPosWorld.x == target.x, "player teleported");
-            Assert.IsEmpty(_session.Exceptions);
+            Session.StepUntil(() => Player.CurrentPosWorld.x == target.x, "player teleported");
         }
 
         private static Color32 ExpectedColour(Vector2i pos)
         {
-            TileData tile = Main.Instance.World.GetTileData(pos);
+            TileData tile = Tile(pos);
             if (tile.TileId == ItemId.Air && !tile.ContainsLiquid && tile.WallId == ItemId.Air)
             {
                 return new Color32(0, 150, 255, 255);

@@ -8,12 +8,6 @@ namespace Terraria.Tests
 {
     public sealed partial class GameSession
     {
-        public void Escape()
-        {
-            Input.SimulateKeyDown(KeyCode.Escape);
-            Step();
-        }
-
         public void RestartHost()
         {
             PlayerPrefs.Save();
@@ -29,7 +23,7 @@ namespace Terraria.Tests
         {
             Tap<PlayWindow>("_playButton");
             Tap<PlayerWindow>("_createPlayerButton");
-            string header = Find<EnterWindow>().GetComponentsInChildren<Text>().Single(t => t.name == "_headerText").text;
+            string header = Label(Find<EnterWindow>(), "_headerText");
             Tap<EnterWindow>("_backButton");
             Tap<PlayerWindow>("_backButton");
             return header;

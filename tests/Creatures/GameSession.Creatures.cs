@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using NUnit.Framework;
 using Terraria.Enums;
 using UnityEngine;
 using Utilities;
@@ -70,9 +69,7 @@ namespace Terraria.Tests
 
         public void ReenterAt(long time)
         {
-            int worldId = Main.Instance.World.WorldData.WorldId;
-            ExitToMenu();
-            WorldData data = WorldSerializer.Deserialize(worldId, Main.Instance);
+            WorldData data = SavedWorld();
             data.Time = time;
             WorldSerializer.Serialize(data, Main.Instance);
             ReenterWorld();

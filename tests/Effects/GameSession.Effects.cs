@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Terraria.Enums;
 using UnityEngine;
@@ -21,19 +20,9 @@ namespace Terraria.Tests
             Player.ReceiveDamage(null, Vector2.zero, DamageType.Falling, damage, 0f);
         }
 
-        public void WalkUntil(float direction, Func<bool> condition, string what)
-        {
-            ETCJoystick joystick = Player.PlayerHud.MovementJoystick;
-            joystick.axisX.axisValue = direction;
-            StepUntil(condition, what, 600);
-            joystick.axisX.axisValue = 0;
-        }
-
         public string[] ShownEffectTimes()
         {
-            return Find<EffectWindow>().GetComponentsInChildren<EffectViewer>()
-                .Select(v => v.GetComponentsInChildren<Text>().Single(t => t.name == "_timeText").text)
-                .ToArray();
+            return Find<EffectWindow>().GetComponentsInChildren<EffectViewer>().Select(v => Label(v, "_timeText")).ToArray();
         }
 
         public bool SlotCrossed(int slot)

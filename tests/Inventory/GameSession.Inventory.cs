@@ -16,10 +16,10 @@ namespace Terraria.Tests
 
         public InventoryGroupWindow Inventory => GameUI.Instance.InventoryWindow;
 
-        public void EmptyBackpack()
+        public void EmptyBackpack(params ItemId[] keep)
         {
             CloseInventory();
-            foreach (Item item in Player.Backpack.Items.Where(i => i != null).ToList())
+            foreach (Item item in Player.Backpack.Items.Where(i => i != null && !keep.Contains(i.ItemId)).ToList())
             {
                 Player.Backpack.RemoveItem(item, item.StackCount, true);
             }
@@ -77,6 +77,43 @@ namespace Terraria.Tests
         public void SelectHotbarSlot(int slot)
         {
             TapSlot(Player.PlayerHud.HotbarViewer.GetSlot(slot));
+        }
+
+        public void TakeInHand(ItemId itemId)
+        {
+            SelectedItemViewer slot = Player.PlayerHud.HotbarViewer.GetSlot(itemId);
+            Assert.IsNotNull(slot, $"{itemId} not in the hotbar");
+            TapSlot(slot);
+            Assert.AreEqual(itemId, Player.ItemInHand.ItemId);
+        }
+
+        public void Hold(ItemId itemId)
+        {
+            if (Count(itemId) == 0)
+            {
+                Give(itemId, 1);
+            }
+
+            int slot = Player.Backpack.Items.ToList().FindIndex(item => item != null && item.ItemId == itemId);
+            if (slot > FreeHotbarSlot)
+            {
+                Player.Backpack.SwapItems(slot, FreeHotbarSlot, OriginOfItem.Backpack);
+            }
+
+            TakeInHand(itemId);
+        }
+
+        public void Equip(ItemId itemId)
+        {
+            TapSlot(Shown<BackpackViewer>(itemId));
+            Tap<BackpackWindow>("_equipButton");
+        }
+
+        public void Disarm(ItemId itemId)
+        {
+            TapToggle(Inventory, "_equipmentToggle");
+            TapSlot(Shown<EquipmentWindow>(itemId));
+            Tap<EquipmentWindow>("_disarmButton");
         }
 
         public SelectedItemViewer BackpackSlot(int slot)

@@ -4,9 +4,7 @@ using NUnit.Framework;
 using Terraria.Enums;
 using UnityEngine;
 using Utilities;
-using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Helpers;
-using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Light;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Terraria.Tiles;
@@ -14,25 +12,12 @@ using WELDAZO.Terraria.WorldDatas;
 
 namespace Terraria.Tests.Light
 {
-    public class LightTests
+    public class LightTests : WorldFixture
     {
-        private GameSession _session;
-
-        private IPlayerClient Player => _session.Player;
-
-        [OneTimeSetUp]
-        public void SetUp()
-        {
-            _session = GameSession.StartMenu();
-            _session.EnterNewWorld();
-            _session.Step(60);
-        }
-
         [OneTimeTearDown]
-        public void TearDown()
+        public void UseNativeLight()
         {
             LightProcessor.IsCpp = true;
-            _session.Dispose();
         }
 
         [Test, Order(1)]
@@ -41,16 +26,14 @@ namespace Terraria.Tests.Light
             Vector2i spot = Player.CurrentPosWorld + new Vector2i(-3, -6);
             Assert.AreEqual(0, Light(spot + Vector2i.Left).BlockLight);
             Dig(spot);
-            Player.Backpack.AddItem(ItemSet.GetItemClone(ItemId.Torch));
-            Player.TakeItemInHand(Player.Backpack.ContainsItem(ItemId.Torch));
+            Session.Hold(ItemId.Torch);
 
             Assert.IsTrue(Player.PlayerController.Build(spot, MoveDirection.Right));
 
-            _session.StepUntil(() => Light(spot).BlockLight == 127, "the torch lit");
+            Session.StepUntil(() => Light(spot).BlockLight == 127, "the torch lit");
             Assert.AreEqual(127 - 4 - 8, Light(spot + Vector2i.Left).BlockLight);
             Assert.AreEqual(127 - 2 - 8, Light(spot + Vector2i.Down).BlockLight);
             Assert.AreEqual(127 - 3 * 12, Light(spot + new Vector2i(3, 0)).BlockLight);
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         [Test, Order(2)]
@@ -58,7 +41,7 @@ namespace Terraria.Tests.Light
         {
             int x = Player.CurrentPosWorld.x + 3;
             int top = Player.CurrentPosWorld.y + 2;
-            while (!Main.Instance.World.GetTileData(new Vector2i(x, top)).TileSettings(ChunkletLayer.Main).IsCollider)
+            while (!Tile(new Vector2i(x, top)).TileSettings(ChunkletLayer.Main).IsCollider)
                 top--;
             Vector2i dark = new Vector2i(x, top);
             while (Light(dark).SkyLight > 0)
@@ -67,18 +50,17 @@ namespace Terraria.Tests.Light
             for (Vector2i shaft = new Vector2i(x, top); Vector2.Distance(Player.Bounds.center, shaft.ToV2()) < 8f; shaft += Vector2i.Down)
                 Dig(shaft);
 
-            _session.StepUntil(() => Light(dark).SkyLight > 0, "sky light down the shaft");
-            Assert.IsEmpty(_session.Exceptions);
+            Session.StepUntil(() => Light(dark).SkyLight > 0, "sky light down the shaft");
         }
 
         [Test, Order(3)]
         public unsafe void NativeLightEqualsManagedLight()
         {
             var poolChunk = (Chunk) Main.Instance.World.GetChunk(Player.CurrentPosWorld);
-            _session.ExitToMenu();
+            Session.ExitToMenu();
             Assert.IsTrue(poolChunk.NChunk == null, "the pool dropped the chunk with its native copy");
             LightProcessor.IsCpp = false;
-            _session.ReenterWorld();
+            Session.ReenterWorld();
             var chunk = (Chunk) Main.Instance.World.GetChunk(Player.CurrentPosWorld);
             Assert.IsNotNull(chunk.LeftNeighbor);
             Assert.IsNotNull(chunk.RightNeighbor);
@@ -93,12 +75,11 @@ namespace Terraria.Tests.Light
 
             Assert.IsTrue(managed.Any(l => l.BlockLight > 0) && managed.Any(l => l.SkyLight is > 0 and < 127));
             CollectionAssert.AreEqual(managed.Select(l => (l.BlockLight, l.SkyLight)), chunk.LightsArray.Select(l => (l.BlockLight, l.SkyLight)));
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         private void Dig(Vector2i position)
         {
-            Player.TakeItemInHand(Player.Backpack.ContainsItem(ItemId.CopperPickaxe));
+            Session.TakeInHand(ItemId.CopperPickaxe);
             float holdTime = float.MaxValue;
             Assert.IsTrue(Player.PlayerController.Destroy(position, ref holdTime), $"dig {position}");
         }

@@ -10,42 +10,32 @@ using Vector2 = UnityEngine.Vector2;
 
 namespace Terraria.Tests.Liquids
 {
-    public class LiquidsTests
+    public class LiquidsTests : WorldFixture
     {
-        private GameSession _session;
         private Vector2i _origin;
 
         [OneTimeSetUp]
-        public void SetUp()
+        public void FindOrigin()
         {
-            _session = GameSession.StartMenu();
-            _session.EnterNewWorld();
-            _session.Step(120);
-            _origin = _session.Player.CurrentPosWorld;
-        }
-
-        [OneTimeTearDown]
-        public void TearDown()
-        {
-            _session.Dispose();
+            Session.Step(60);
+            _origin = Player.CurrentPosWorld;
         }
 
         [Test]
         public void PouredWaterSpreadsAlongThePitFloorAndKeepsItsAmount()
         {
             Vector2i[] floor = DigPit(-3);
-            int buckets = _session.Player.Backpack.GetItemCount(ItemId.Bucket);
+            int buckets = Session.Count(ItemId.Bucket);
 
             Pour(ItemId.WaterBucket, floor[1] + Vector2i.Up);
             Assert.AreEqual(128, Tile(floor[1] + Vector2i.Up).Depth);
             Assert.IsFalse(floor.Any(cell => Tile(cell).ContainsLiquid));
-            Assert.AreEqual(0, _session.Player.Backpack.GetItemCount(ItemId.WaterBucket));
-            Assert.AreEqual(buckets + 1, _session.Player.Backpack.GetItemCount(ItemId.Bucket));
+            Assert.AreEqual(0, Session.Count(ItemId.WaterBucket));
+            Assert.AreEqual(buckets + 1, Session.Count(ItemId.Bucket));
 
             Settle(floor);
             Assert.IsTrue(floor.All(cell => Tile(cell).ContainsWater() && !Tile(cell + Vector2i.Up).ContainsLiquid));
             Assert.That(floor.Sum(cell => Tile(cell).Depth), Is.EqualTo(128).Within(floor.Length / 2));
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         [Test]
@@ -55,17 +45,16 @@ namespace Terraria.Tests.Liquids
             Pour(ItemId.WaterBucket, floor[1]);
             Settle(floor);
             int before = floor.Sum(cell => Tile(cell).Depth);
-            int buckets = _session.Player.Backpack.GetItemCount(ItemId.Bucket);
+            int buckets = Session.Count(ItemId.Bucket);
 
-            _session.Hold(ItemId.Bucket);
+            Session.Hold(ItemId.Bucket);
             float holdTime = 1;
-            Assert.IsTrue(_session.Player.PlayerController.Scoop(floor[1], ref holdTime, true));
+            Assert.IsTrue(Player.PlayerController.Scoop(floor[1], ref holdTime, true));
 
-            Assert.AreEqual(1, _session.Player.Backpack.GetItemCount(ItemId.WaterBucket));
-            Assert.AreEqual(buckets - 1, _session.Player.Backpack.GetItemCount(ItemId.Bucket));
+            Assert.AreEqual(1, Session.Count(ItemId.WaterBucket));
+            Assert.AreEqual(buckets - 1, Session.Count(ItemId.Bucket));
             Assert.IsFalse(Tile(floor[1]).ContainsLiquid);
             Assert.AreEqual(before - 128, floor.Where(cell => Tile(cell).ContainsWater()).Sum(cell => Tile(cell).Depth));
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         [Test]
@@ -75,12 +64,11 @@ namespace Terraria.Tests.Liquids
             Pour(ItemId.WaterBucket, hole);
             Settle(new[] { hole });
 
-            _session.Hold(ItemId.WaterBucket);
-            Assert.IsFalse(_session.Player.PlayerController.Build(hole, MoveDirection.Right));
+            Session.Hold(ItemId.WaterBucket);
+            Assert.IsFalse(Player.PlayerController.Build(hole, MoveDirection.Right));
 
-            Assert.AreEqual(1, _session.Player.Backpack.GetItemCount(ItemId.WaterBucket));
+            Assert.AreEqual(1, Session.Count(ItemId.WaterBucket));
             Assert.AreEqual(128, Tile(hole).Depth);
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         [Test]
@@ -89,16 +77,15 @@ namespace Terraria.Tests.Liquids
             Vector2i dropCell = _origin + new Vector2i(12, -1);
             Main.Instance.DropManager.Drop(ItemSet.GetItemClone(ItemId.Wood, 1), new Vector2(dropCell.x, dropCell.y + 1));
             Drop drop = Main.Instance.DropManager.Items.Last();
-            _session.StepUntil(() => drop.State == ItemGOState.Idle, "drop landed");
-            _session.Step(30);
+            Session.StepUntil(() => drop.State == ItemGOState.Idle, "drop landed");
+            Session.Step(30);
             Assert.AreEqual(dropCell, drop.CurrentPosWorld);
             Assert.IsTrue(Main.Instance.DropManager.Items.Contains(drop));
 
             Pour(ItemId.LavaBucket, dropCell + new Vector2i(2, 0));
 
-            _session.StepUntil(() => !Main.Instance.DropManager.Items.Contains(drop), "drop burnt");
+            Session.StepUntil(() => !Main.Instance.DropManager.Items.Contains(drop), "drop burnt");
             Assert.IsTrue(Tile(dropCell).ContainsLava());
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         [Test]
@@ -110,10 +97,9 @@ namespace Terraria.Tests.Liquids
 
             Pour(ItemId.LavaBucket, floor[1] + Vector2i.Up);
 
-            _session.StepUntil(() => Tile(floor[1]).TileId == ItemId.ObsidianOre, "obsidian");
+            Session.StepUntil(() => Tile(floor[1]).TileId == ItemId.ObsidianOre, "obsidian");
             Settle(floor);
             Assert.IsFalse(floor.Any(cell => Tile(cell).ContainsLava() || Tile(cell + Vector2i.Up).ContainsLiquid));
-            Assert.IsEmpty(_session.Exceptions);
         }
 
         [Test]
@@ -124,18 +110,12 @@ namespace Terraria.Tests.Liquids
             Settle(floor);
             byte[] depths = floor.Select(cell => Tile(cell).Depth).ToArray();
 
-            _session.ExitToMenu();
-            _session.ReenterWorld();
-            _session.Step(60);
+            Session.ExitToMenu();
+            Session.ReenterWorld();
+            Session.Step(60);
 
             Assert.IsTrue(floor.All(cell => Tile(cell).ContainsWater()));
             Assert.AreEqual(depths, floor.Select(cell => Tile(cell).Depth).ToArray());
-            Assert.IsEmpty(_session.Exceptions);
-        }
-
-        private static TileData Tile(Vector2i worldPos)
-        {
-            return Main.Instance.World.GetTileData(worldPos);
         }
 
         private Vector2i[] DigPit(int centerX, int width = 3)
@@ -147,21 +127,21 @@ namespace Terraria.Tests.Liquids
             }
 
             Assert.IsTrue(Tile(floor[0] + Vector2i.Left).TileSettings().IsCollider && Tile(floor.Last() + Vector2i.Right).TileSettings().IsCollider);
-            _session.Step(2);
+            Session.Step(2);
             return floor;
         }
 
         private void Pour(ItemId bucket, Vector2i worldPos)
         {
-            _session.Hold(bucket);
-            Assert.IsTrue(_session.Player.PlayerController.Build(worldPos, MoveDirection.Right));
+            Session.Hold(bucket);
+            Assert.IsTrue(Player.PlayerController.Build(worldPos, MoveDirection.Right));
         }
 
         private void Settle(Vector2i[] floor)
         {
             byte[] last = null;
             int still = 0;
-            _session.StepUntil(() =>
+            Session.StepUntil(() =>
             {
                 byte[] depths = floor.Concat(floor.Select(cell => cell + Vector2i.Up)).Select(cell => Tile(cell).Depth).ToArray();
                 still = last != null && depths.SequenceEqual(last) ? still + 1 : 0;

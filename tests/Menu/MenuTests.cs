@@ -10,27 +10,13 @@ using WELDAZO.Terraria.ServiceLocator;
 
 namespace Terraria.Tests.Menu
 {
-    public class MenuTests
+    public class MenuTests : MenuFixture
     {
-        private GameSession _session;
-
-        [SetUp]
-        public void SetUp()
-        {
-            _session = GameSession.StartMenu();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            _session.Dispose();
-        }
-
         [Test]
         public void FirstPlayMakesRandomCharacterAndTutorialWorld()
         {
-            _session.Tap<PlayWindow>("_playButton");
-            _session.StepUntil(() => SceneManager.GetActiveScene().buildIndex == 2, "game scene");
+            Session.Tap<PlayWindow>("_playButton");
+            Session.StepUntil(() => SceneManager.GetActiveScene().buildIndex == 2, "game scene");
 
             Assert.IsFalse(Main.Instance.PrefsManager.FirstTimeComponent.Get());
             Assert.IsNotEmpty(WorldHelper.GetSavedPlayers(Main.Instance).Single().Name);
@@ -42,14 +28,14 @@ namespace Terraria.Tests.Menu
         {
             Play();
             CreatePlayer("Ann");
-            _session.Tap<WorldWindow>("_backButton");
+            Session.Tap<WorldWindow>("_backButton");
             CreatePlayer("");
             CreateWorld("Home");
-            _session.Relaunch();
-            _session.Tap<PlayWindow>("_playButton");
-            _session.Tap(GameSession.Banner<PlayerBannerView>("_playerName", "Ann"), "_button");
+            Session.Relaunch();
+            Session.Tap<PlayWindow>("_playButton");
+            Session.Tap(GameSession.Banner<PlayerBannerView>("_playerName", "Ann"), "_button");
             CreateWorld("");
-            _session.Relaunch();
+            Session.Relaunch();
 
             var players = WorldHelper.GetSavedPlayers(Main.Instance);
             Assert.AreEqual(2, players.Count);
@@ -58,7 +44,7 @@ namespace Terraria.Tests.Menu
             Assert.AreEqual(2, worlds.Count);
             Assert.That(worlds.Select(w => w.WorldName), Has.Member("Home").And.None.Empty);
             Assert.That(worlds.Select(w => w.WorldSpawnPosition), Has.All.EqualTo(new Vector2i(2110, 958)));
-            string saves = Path.Combine(_session.DataPath, "save", "adventaria");
+            string saves = Path.Combine(Session.DataPath, "save", "adventaria");
             Assert.AreEqual(2, Directory.GetDirectories(Path.Combine(saves, "PlayerData")).Length);
             Assert.AreEqual(2, Directory.GetDirectories(Path.Combine(saves, "WorldData")).Length);
         }
@@ -69,20 +55,20 @@ namespace Terraria.Tests.Menu
             Play();
             CreatePlayer("Ann");
             CreateWorld("Home");
-            _session.Relaunch();
-            _session.Tap<PlayWindow>("_playButton");
+            Session.Relaunch();
+            Session.Tap<PlayWindow>("_playButton");
             CreatePlayer("Bob");
             int worldId = WorldHelper.GetSavedWorlds(Main.Instance).Single().WorldId;
 
-            _session.Tap(GameSession.Banner<WorldBanerView>("_worldName", "Home"), "_deleteWorld");
-            _session.Tap<DeleteWindow>("_deleteButton");
+            Session.Tap(GameSession.Banner<WorldBanerView>("_worldName", "Home"), "_deleteWorld");
+            Session.Tap<DeleteWindow>("_deleteButton");
             Assert.IsEmpty(GameSession.Find<WorldWindow>().GetComponentsInChildren<WorldBanerView>());
             Assert.IsFalse(Directory.Exists($"{PathHelper.WorldDataSavePath()}/${worldId}"));
 
-            _session.Tap<WorldWindow>("_backButton");
+            Session.Tap<WorldWindow>("_backButton");
             string bobId = WorldHelper.GetSavedPlayers(Main.Instance).Single(p => p.Name == "Bob").Id;
-            _session.Tap(GameSession.Banner<PlayerBannerView>("_playerName", "Bob"), "_deleteWorld");
-            _session.Tap<DeleteWindow>("_deleteButton");
+            Session.Tap(GameSession.Banner<PlayerBannerView>("_playerName", "Bob"), "_deleteWorld");
+            Session.Tap<DeleteWindow>("_deleteButton");
             Assert.AreEqual(1, GameSession.Find<PlayerWindow>().GetComponentsInChildren<PlayerBannerView>().Length);
             Assert.IsFalse(Directory.Exists($"{PathHelper.PlayerDataSavePath()}/${bobId}"));
             Assert.AreEqual("Ann", WorldHelper.GetSavedPlayers(Main.Instance).Single().Name);
@@ -90,21 +76,21 @@ namespace Terraria.Tests.Menu
 
         private void CreatePlayer(string name)
         {
-            _session.Tap<PlayerWindow>("_createPlayerButton");
-            _session.Enter(name);
+            Session.Tap<PlayerWindow>("_createPlayerButton");
+            Session.Enter(name);
         }
 
         private void CreateWorld(string name)
         {
-            _session.Tap<WorldWindow>("_createWorldButton");
-            _session.Enter(name);
-            _session.StepUntil(() => SceneManager.GetActiveScene().buildIndex == 2, "game scene after the world is made");
+            Session.Tap<WorldWindow>("_createWorldButton");
+            Session.Enter(name);
+            Session.StepUntil(() => SceneManager.GetActiveScene().buildIndex == 2, "game scene after the world is made");
         }
 
         private void Play()
         {
             Main.Instance.PrefsManager.FirstTimeComponent.Set(false);
-            _session.Tap<PlayWindow>("_playButton");
+            Session.Tap<PlayWindow>("_playButton");
         }
     }
 }

@@ -2,8 +2,6 @@ using System.Linq;
 using NUnit.Framework;
 using Terraria.Enums;
 using UnityEngine;
-using UnityEngine.UI;
-using Utilities;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Helpers;
@@ -39,11 +37,6 @@ namespace Terraria.Tests
             int before = Count(itemId);
             Main.Instance.DropManager.Drop(ItemSet.GetItemClone(itemId, count), Player.Bounds.center);
             StepUntil(() => Count(itemId) == before + count, $"{count} {itemId} picked up");
-        }
-
-        public static string Label(Component view, string label)
-        {
-            return view.GetComponentsInChildren<Text>(true).Single(t => t.name == label).text;
         }
 
         private static Bounds ClickBox(ILivingCreature npc)

@@ -8,27 +8,13 @@ using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Client.Localization;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Quests;
-using WELDAZO.Terraria.ServiceLocator;
 
 namespace Terraria.Tests.Shop
 {
-    public class ShopTests
+    public class ShopTests : WorldFixture
     {
-        private GameSession _session;
-
-        [OneTimeSetUp]
-        public void EnterWorld()
+        public ShopTests() : base(tickSpawn: false)
         {
-            _session = GameSession.StartMenu();
-            _session.EnterNewWorld();
-            Main.Instance.SpawnManager.DisableTickSpawn = true;
-            _session.StepUntil(() => _session.Count(ItemId.WoodenSword) == 1, "starting kit added");
-        }
-
-        [OneTimeTearDown]
-        public void Leave()
-        {
-            _session.Dispose();
         }
 
         [TearDown]
@@ -37,13 +23,10 @@ namespace Terraria.Tests.Shop
             GuideWindow guide = Object.FindObjectOfType<GuideWindow>();
             if (guide != null && guide.IsOpen)
             {
-                _session.Tap(guide, "_closeButton");
+                Session.Tap(guide, "_closeButton");
             }
 
-            _session.CloseInventory();
-            string[] exceptions = _session.Exceptions.ToArray();
-            _session.Exceptions.Clear();
-            Assert.IsEmpty(exceptions);
+            Session.CloseInventory();
         }
 
         [Test]
@@ -51,144 +34,118 @@ namespace Terraria.Tests.Shop
         {
             string[] tips = Resources.Load<TipsLocalization>("Localization/English/Tips").DataArray.Select(d => d.Description).ToArray();
 
-            GuideWindow window = _session.TalkTo(EntityId.Guide);
+            GuideWindow window = Session.TalkTo(EntityId.Guide);
             string tip = GameSession.Label(window, "_tipText");
             CollectionAssert.Contains(tips, tip);
-            _session.Tap(window, "_nextTipButton");
+            Session.Tap(window, "_nextTipButton");
             CollectionAssert.Contains(tips, GameSession.Label(window, "_tipText"));
             Assert.AreNotEqual(tip, GameSession.Label(window, "_tipText"));
-            _session.Tap(window, "_closeButton");
+            Session.Tap(window, "_closeButton");
             Assert.IsFalse(window.IsOpen);
 
-            window = _session.TalkTo(EntityId.PotionSeller);
+            window = Session.TalkTo(EntityId.PotionSeller);
             Assert.AreEqual("Potions! Fresh potions! Have a look at my stock.", GameSession.Label(window, "_tipText"));
-            Assert.IsFalse(_session.Active<GuideWindow>("_nextTipButton"));
+            Assert.IsFalse(Session.Active<GuideWindow>("_nextTipButton"));
         }
 
         [Test]
         public void PotionSellerSellsAPotionForItsPriceAndRefusesWhenCoinsRunShort()
         {
             int price = ItemSet.GetItem(ItemId.LesserHealingPotion).BuyPrice;
-            _session.Give(ItemId.GoldenCoin, price + price / 2);
-            int potions = _session.Count(ItemId.LesserHealingPotion);
+            Session.Give(ItemId.GoldenCoin, price + price / 2);
+            int potions = Session.Count(ItemId.LesserHealingPotion);
 
-            _session.Tap(_session.TalkTo(EntityId.PotionSeller), "_shopButton");
-            _session.TapSlot(_session.Shown<ShopWindow>(ItemId.LesserHealingPotion));
-            _session.Tap<ShopWindow>("_buyButton");
-            Assert.AreEqual(potions + 1, _session.Count(ItemId.LesserHealingPotion));
-            Assert.AreEqual(price / 2, _session.Count(ItemId.GoldenCoin));
+            Session.Tap(Session.TalkTo(EntityId.PotionSeller), "_shopButton");
+            Session.TapSlot(Session.Shown<ShopWindow>(ItemId.LesserHealingPotion));
+            Session.Tap<ShopWindow>("_buyButton");
+            Assert.AreEqual(potions + 1, Session.Count(ItemId.LesserHealingPotion));
+            Assert.AreEqual(price / 2, Session.Count(ItemId.GoldenCoin));
 
-            Assert.IsFalse(_session.Active<ShopWindow>("_buyButton"), "buying with too few coins");
+            Assert.IsFalse(Session.Active<ShopWindow>("_buyButton"), "buying with too few coins");
         }
 
         [Test]
-        public void SellingThePickaxeAddsItsSellPriceInCoins()
+        public void SellingThePickaxeAsksForConfirmationThenAddsItsSellPriceInCoins()
         {
-            int coins = _session.Count(ItemId.GoldenCoin);
-            Item pickaxe = _session.Player.Backpack.Items.Single(i => i != null && i.ItemId == ItemId.CopperPickaxe);
+            int coins = Session.Count(ItemId.GoldenCoin);
+            Item pickaxe = Player.Backpack.Items.Single(i => i != null && i.ItemId == ItemId.CopperPickaxe);
+            Session.OpenInventory();
+            Session.TapSlot(Session.BackpackSlot(pickaxe.BackpackId));
 
-            _session.OpenInventory();
-            _session.TapSlot(_session.BackpackSlot(pickaxe.BackpackId));
-            _session.Tap<BackpackWindow>("_sellButton");
-            _session.Tap<ConfirmWindow>("_yesButton");
+            Session.Tap<BackpackWindow>("_sellButton");
+            Session.Tap<ConfirmWindow>("_noButton");
+            Assert.AreEqual(1, Session.Count(ItemId.CopperPickaxe));
 
-            Assert.AreEqual(0, _session.Count(ItemId.CopperPickaxe));
-            Assert.AreEqual(coins + pickaxe.SellPrice, _session.Count(ItemId.GoldenCoin));
+            Session.Tap<BackpackWindow>("_sellButton");
+            Session.Tap<ConfirmWindow>("_yesButton");
+
+            Assert.AreEqual(0, Session.Count(ItemId.CopperPickaxe));
+            Assert.AreEqual(coins + pickaxe.SellPrice, Session.Count(ItemId.GoldenCoin));
+            Assert.IsFalse(Session.Active<BackpackWindow>("_sellButton"));
         }
     }
-}
 
-namespace Terraria.Tests.Shop
-{
-    public class QuestTests
+    public class QuestTests : WorldFixture
     {
-        private GameSession _session;
-
-        [OneTimeSetUp]
-        public void EnterWorld()
+        public QuestTests() : base(tickSpawn: false)
         {
-            _session = GameSession.StartMenu();
-            _session.EnterNewWorld();
-            Main.Instance.SpawnManager.DisableTickSpawn = true;
-        }
-
-        [OneTimeTearDown]
-        public void Leave()
-        {
-            _session.Dispose();
         }
 
         [Test]
         public void GuideQuestCompletesOnTheTenthOrePickedUpSurvivesReentryAndPaysItsReward()
         {
-            QuestJournal journal = _session.Player.QuestJournal;
+            QuestJournal journal = Player.QuestJournal;
             CollectionAssert.AreEqual(new[] { 0, 1, 2 }, journal.Quests.Select(q => q.Id), "the Guide's quests in a new journal");
             IQuest silverOre = journal.Quests[0];
             var completed = new System.Collections.Generic.List<IQuest>();
             journal.QuestCompleted += completed.Add;
 
-            _session.PickUp(ItemId.SilverOre, 9);
+            Session.PickUp(ItemId.SilverOre, 9);
             Assert.AreEqual(9, silverOre.CurrentProgress);
             Assert.IsFalse(silverOre.Completed);
-            _session.PickUp(ItemId.SilverOre, 1);
+            Session.PickUp(ItemId.SilverOre, 1);
             Assert.IsTrue(silverOre.Completed);
             CollectionAssert.Contains(completed, silverOre);
 
-            _session.ExitToMenu();
-            _session.ReenterWorld();
-            journal = _session.Player.QuestJournal;
+            Session.ExitToMenu();
+            Session.ReenterWorld();
+            journal = Player.QuestJournal;
             CollectionAssert.AreEqual(new[] { 0, 1, 2 }, journal.Quests.Select(q => q.Id), "the journal after re-entering");
             Assert.IsTrue(journal.Quests[0].Completed);
             Assert.AreEqual(10, journal.Quests[1].TotalProgress);
 
-            _session.Tap<PlayerHud>("_questJournalButton");
+            Session.Tap<PlayerHud>("_questJournalButton");
             QuestBannerView banner = Object.FindObjectsOfType<QuestBannerView>().Single(b => b.Quest?.Id == 0);
             Assert.AreEqual("Collect 10 Silver Ore", GameSession.Label(banner, "_headerText"));
-            _session.Tap(banner, "_rewardButton");
-            Assert.AreEqual(1, _session.Count(ItemId.SilverPickaxe));
+            Session.Tap(banner, "_rewardButton");
+            Assert.AreEqual(1, Session.Count(ItemId.SilverPickaxe));
             CollectionAssert.AreEqual(new[] { 1, 2 }, journal.Quests.Select(q => q.Id));
-            Assert.IsEmpty(_session.Exceptions);
         }
     }
 
-    public class AchievementTests
+    public class AchievementTests : BuildFixture
     {
         private const string Excavator = "ACHIEVEMENT_ID_EXCAVATOR";
 
-        private GameSession _session;
-
-        [OneTimeSetUp]
-        public void EnterWorld()
-        {
-            Social.SignIn(Excavator);
-            PlayGamesPlatform.Instance.IncrementCalls.Clear();
-            _session = GameSession.StartMenu();
-            Main.Instance.GuideSpawn = false;
-            _session.EnterNewWorld();
-            Main.Instance.SpawnManager.DisableTickSpawn = true;
-            _session.StepUntil(() => _session.Count(ItemId.CopperPickaxe) == 1, "starting kit added");
-        }
-
         [OneTimeTearDown]
-        public void Leave()
+        public void SignOut()
         {
-            _session.Dispose();
             Social.SignOut();
         }
 
         [Test]
         public void DiggingBlocksAdvancesTheDigAchievementReportedToThePlatform()
         {
-            Vector2i feet = _session.GoToFlatGround(5);
-            _session.TakeInHand(ItemId.CopperPickaxe);
-            foreach (int dx in new[] { 1, 2 })
-            {
-                Vector2i ground = feet + new Vector2i(dx, -1);
-                _session.Press(ground, () => Main.Instance.World.GetTileData(ground).TileId == ItemId.Air);
-            }
+            Vector2i feet = Session.GoToFlatGround(5);
+            Session.Dig(feet + new Vector2i(1, -1));
+            Session.Dig(feet + new Vector2i(2, -1));
 
-            _session.StepUntil(() => PlayGamesPlatform.Instance.IncrementCalls.Contains((Excavator, 2)), "the dig progress reported");
-            Assert.IsEmpty(_session.Exceptions);
+            Session.StepUntil(() => PlayGamesPlatform.Instance.IncrementCalls.Contains((Excavator, 2)), "the dig progress reported");
+        }
+
+        protected override void BeforeStart()
+        {
+            Social.SignIn(Excavator);
         }
     }
 }

@@ -6,19 +6,16 @@ using WELDAZO.Terraria.ServiceLocator;
 
 namespace Terraria.Tests.Start
 {
-    public class StartTests
+    public class StartTests : MenuFixture
     {
         [Test]
         public void SplashLoadsMenuWithItemTableAndRecipes()
         {
-            using (GameSession.StartMenu())
-            {
-                Assert.IsTrue(Main.Instance.MenuInitialized);
-                Assert.IsNotNull(GameSession.Find<MainMenuWindow>());
-                Assert.AreEqual(ItemCategory.Furniture, ItemSet.GetItem(ItemId.Workbench).ItemCategory);
-                Assert.IsNull(ItemSet.GetItemClone((ItemId)short.MaxValue));
-                Assert.IsNotEmpty(Main.Instance.CraftManager.GetRecipes(CraftingStation.Workbench));
-            }
+            Assert.IsTrue(Main.Instance.MenuInitialized);
+            Assert.IsNotNull(GameSession.Find<MainMenuWindow>());
+            Assert.AreEqual(ItemCategory.Furniture, ItemSet.GetItem(ItemId.Workbench).ItemCategory);
+            Assert.IsNull(ItemSet.GetItemClone((ItemId)short.MaxValue));
+            Assert.IsNotEmpty(Main.Instance.CraftManager.GetRecipes(CraftingStation.Workbench));
         }
     }
 }

@@ -2,9 +2,7 @@ using System;
 using NUnit.Framework;
 using Terraria.Enums;
 using Utilities;
-using WELDAZO.Terraria.Entities.Inventory;
 using WELDAZO.Terraria.Helpers;
-using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.ServiceLocator;
 using WELDAZO.Terraria.Tiles;
 using WELDAZO.Terraria.WorldDatas;
@@ -42,7 +40,7 @@ namespace Terraria.Tests
 
         public void Place(ItemId itemId, Vector2i worldPos)
         {
-            Player.Backpack.AddItem(ItemSet.GetItemClone(itemId, 1), 1, OriginOfItem.Generated);
+            Give(itemId, 1);
             Hold(itemId);
             Press(worldPos, () => Main.Instance.World.GetTileData(worldPos).TileId != ItemId.Air, 30);
             Assert.AreNotEqual(ItemId.Air, Main.Instance.World.GetTileData(worldPos).TileId, $"{itemId} not built");
@@ -50,7 +48,7 @@ namespace Terraria.Tests
 
         public void TapWith(ItemId inHand, Vector2i worldPos)
         {
-            Hold(inHand);
+            TakeInHand(inHand);
             Player.PlayerController.OnClicked(worldPos.ToV2());
             Player.PlayerController.OnRelease(worldPos.ToV2());
             Step();

@@ -49,22 +49,6 @@ namespace Terraria.Tests
             PushMovementJoystick(direction, () => TutorialText == Text(step), frameLimit);
         }
 
-        public void PushMovementJoystick(Vector2 direction, Func<bool> done, int frameLimit = 600)
-        {
-            ETCJoystick joystick = Player.PlayerHud.MovementJoystick;
-            joystick.axisX.axisValue = direction.x;
-            joystick.axisY.axisValue = direction.y;
-            try
-            {
-                StepUntil(done, $"the movement joystick pushed to {direction}", frameLimit);
-            }
-            finally
-            {
-                joystick.axisX.axisValue = 0;
-                joystick.axisY.axisValue = 0;
-            }
-        }
-
         public void MoveDigJoystick(Vector2 direction, int frames)
         {
             ETCJoystick joystick = Player.PlayerHud.DigJoystick;

@@ -8,53 +8,37 @@ using WELDAZO.Terraria.Tiles;
 
 namespace Terraria.Tests.World
 {
-    public class EnterWorldTests
+    public class EnterWorldTests : MenuFixture
     {
-        private GameSession _session;
-
-        [SetUp]
-        public void SetUp()
-        {
-            _session = GameSession.StartMenu();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            _session.Dispose();
-        }
-
         [Test]
         public void NewWorldPutsPlayerOnGround()
         {
-            _session.EnterNewWorld();
-            _session.Step(600);
+            Session.EnterNewWorld();
+            Session.Step(600);
 
-            Assert.IsEmpty(_session.Exceptions);
-            Vector2i feet = _session.Player.CurrentPosWorld;
-            Assert.IsTrue(Main.Instance.World.GetTileData(feet + Vector2i.Down).TileSettings(ChunkletLayer.Main).IsCollider);
+            Vector2i feet = Player.CurrentPosWorld;
+            Assert.IsTrue(Tile(feet + Vector2i.Down).TileSettings(ChunkletLayer.Main).IsCollider);
         }
 
         [Test]
         public void LeavingSavesAndReenteringLoadsSameTilesAndPosition()
         {
-            _session.EnterNewWorld();
-            _session.Walk(1, 60);
-            _session.Step(60);
-            Vector2i position = _session.Player.CurrentPosWorld;
+            Session.EnterNewWorld();
+            Session.Walk(1, 60);
+            Session.Step(60);
+            Vector2i position = Player.CurrentPosWorld;
             Vector2i dug = position + new Vector2i(3, -1);
             Assert.AreNotEqual(Main.Instance.World.WorldData.WorldSpawnPosition, position);
-            Assert.IsTrue(Main.Instance.World.GetTileData(dug).TileSettings(ChunkletLayer.Main).IsCollider);
+            Assert.IsTrue(Tile(dug).TileSettings(ChunkletLayer.Main).IsCollider);
             Main.Instance.World.UpdateBlock(dug, TileSet.Air, ChunkletLayer.Main, true, false, true);
             (ItemId, ItemId)[] tiles = Snapshot();
 
-            _session.ExitToMenu();
+            Session.ExitToMenu();
             Assert.AreEqual(1, SceneManager.GetActiveScene().buildIndex);
-            _session.ReenterWorld();
+            Session.ReenterWorld();
 
-            Assert.IsEmpty(_session.Exceptions);
-            Assert.AreEqual(position, _session.Player.CurrentPosWorld);
-            Assert.AreEqual(ItemId.Air, Main.Instance.World.GetTileData(dug).TileId);
+            Assert.AreEqual(position, Player.CurrentPosWorld);
+            Assert.AreEqual(ItemId.Air, Tile(dug).TileId);
             Assert.AreEqual(tiles, Snapshot());
         }
 

@@ -1,4 +1,6 @@
+using Terraria.Entities.Movement;
 using Terraria.Enums;
+using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.ServiceLocator;
 using UnityEngine;
 using Utilities;
@@ -11,6 +13,8 @@ namespace WELDAZO.Terraria.Entities.Actions
 
         protected int StuckCounter;
 
+        protected ILivingCreature Target;
+
         private Vector2 _lastPosition;
 
         protected virtual int StuckDuration => 20;
@@ -21,6 +25,37 @@ namespace WELDAZO.Terraria.Entities.Actions
         {
             MovementUpdateData.Position = Creature.TrPosition;
             Creature.LivingCreatureController.Move(MovementUpdateData);
+        }
+
+        protected Vector2 TargetDirection => (Target.Bounds.center - Creature.Bounds.center).ToV2().normalized;
+
+        protected void StartChase(LivingCreature creature, ILivingCreature target, long tick, MovementUpdateData movementUpdateData)
+        {
+            base.PlayOnCreature(creature, tick, movementUpdateData);
+            Target = target;
+
+            MovementUpdateData.Position = Creature.TrPosition;
+            MovementUpdateData.Rotation = Creature.TrRotation;
+            MovementUpdateData.IsControlledVerticalInput = true;
+        }
+
+        protected void MoveFreely(Vector2 direction)
+        {
+            MovementUpdateData.Position = Creature.TrPosition;
+            MovementUpdateData.HorizontalInput = direction.x;
+            MovementUpdateData.VerticalInput = direction.y;
+            MovementUpdateData.IsControlledVerticalInput = true;
+        }
+
+        protected bool StopIfStuck()
+        {
+            CheckStuck();
+            if (IsStuck)
+            {
+                TickResult = TickResult.Stuck;
+            }
+
+            return IsStuck;
         }
 
         protected void CheckStuck()
@@ -94,6 +129,7 @@ namespace WELDAZO.Terraria.Entities.Actions
 
         protected override void Reset()
         {
+            Target = null;
             StuckCounter = 0;
             _lastPosition = Vector2.zero;
         }

@@ -1,21 +1,13 @@
 using Terraria.Entities.Movement;
 using WELDAZO.Terraria.Helpers;
-using UnityEngine;
 
 namespace WELDAZO.Terraria.Entities.Actions
 {
     public class ChaseBirdTerrariaCreatureAction : BaseMovingCreatureAction
     {
-        protected ILivingCreature Target;
-
         public void PlayOnCreature(LivingCreature creature, ILivingCreature target, long tick, ref MovementUpdateData movementUpdateData)
         {
-            base.PlayOnCreature(creature, tick, movementUpdateData);
-            Target = target;
-
-            MovementUpdateData.Position = Creature.TrPosition;
-            MovementUpdateData.Rotation = Creature.TrRotation;
-            MovementUpdateData.IsControlledVerticalInput = true;
+            StartChase(creature, target, tick, movementUpdateData);
         }
 
         public override void Tick()
@@ -32,28 +24,13 @@ namespace WELDAZO.Terraria.Entities.Actions
                 return;
             }
 
-            CheckStuck();
-            if (IsStuck)
+            if (StopIfStuck())
             {
-                TickResult = TickResult.Stuck;
                 return;
             }
 
-            var direction = (Target.Bounds.center - Creature.Bounds.center).ToV2().normalized;
-
-            MovementUpdateData.Position = Creature.TrPosition;
-            MovementUpdateData.HorizontalInput = direction.x;
-            MovementUpdateData.VerticalInput = direction.y;
-            MovementUpdateData.IsControlledVerticalInput = true;
-
+            MoveFreely(TargetDirection);
             TickResult = TickResult.Yield;
-        }
-
-        protected override void Reset()
-        {
-            Target = null;
-
-            base.Reset();
         }
     }
 }

@@ -1,22 +1,14 @@
 using Terraria.Entities.Movement;
-using WELDAZO.Terraria.Helpers;
 using WELDAZO.Terraria.ServiceLocator;
 
 namespace WELDAZO.Terraria.Entities.Actions
 {
     public class ChaseFlyingGuardianCreatureAction : BaseMovingCreatureAction
     {
-        protected ILivingCreature Target;
-
         public virtual void PlayOnCreature(IMainInstance mainInstance, LivingCreature creature, ILivingCreature target, long tick,
             MovementUpdateData movementUpdateData)
         {
-            base.PlayOnCreature(creature, tick, movementUpdateData);
-            Target = target;
-
-            MovementUpdateData.Position = Creature.TrPosition;
-            MovementUpdateData.Rotation = Creature.TrRotation;
-            MovementUpdateData.IsControlledVerticalInput = true;
+            StartChase(creature, target, tick, movementUpdateData);
         }
 
         public override void Tick()
@@ -27,21 +19,8 @@ namespace WELDAZO.Terraria.Entities.Actions
                 return;
             }
 
-            var direction = (Target.Bounds.center - Creature.Bounds.center).ToV2().normalized;
-
-            MovementUpdateData.Position = Creature.TrPosition;
-            MovementUpdateData.HorizontalInput = direction.x;
-            MovementUpdateData.VerticalInput = direction.y;
-            MovementUpdateData.IsControlledVerticalInput = true;
-
+            MoveFreely(TargetDirection);
             TickResult = TickResult.Yield;
-        }
-
-        protected override void Reset()
-        {
-            Target = null;
-
-            base.Reset();
         }
     }
 }

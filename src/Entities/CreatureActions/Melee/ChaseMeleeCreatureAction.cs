@@ -11,7 +11,6 @@ namespace WELDAZO.Terraria.Entities.Actions
 
         private int _failedChaseAttempts;
 
-        protected ILivingCreature Target;
         protected float Distance;
 
         protected HostileEntity HostileEntity => Creature as HostileEntity;
@@ -43,10 +42,8 @@ namespace WELDAZO.Terraria.Entities.Actions
                 return;
             }
 
-            CheckStuck();
-            if (IsStuck)
+            if (StopIfStuck())
             {
-                TickResult = TickResult.Stuck;
                 return;
             }
 
@@ -82,7 +79,6 @@ namespace WELDAZO.Terraria.Entities.Actions
 
         protected override void Reset()
         {
-            Target = null;
             Distance = 0f;
             _failedChaseAttempts = 0;
 

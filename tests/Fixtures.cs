@@ -1,0 +1,99 @@
+using NUnit.Framework;
+using Utilities;
+using WELDAZO.Terraria.Entities;
+using WELDAZO.Terraria.ServiceLocator;
+using WELDAZO.Terraria.Tiles;
+
+namespace Terraria.Tests
+{
+    public abstract class GameFixture
+    {
+        protected GameSession Session;
+
+        protected IPlayerClient Player => Session.Player;
+
+        protected static TileData Tile(Vector2i worldPos)
+        {
+            return Main.Instance.World.GetTileData(worldPos);
+        }
+    }
+
+    // A session started at the menu for each test; each test ends without exceptions.
+    public abstract class MenuFixture : GameFixture
+    {
+        [SetUp]
+        public void StartMenu()
+        {
+            Session = GameSession.StartMenu();
+        }
+
+        [TearDown]
+        public void Close()
+        {
+            try
+            {
+                Assert.IsEmpty(Session.Exceptions);
+            }
+            finally
+            {
+                Session.Dispose();
+            }
+        }
+    }
+
+    // One new world entered with the start kit and shared by the fixture's tests; each test ends without exceptions.
+    public abstract class WorldFixture : GameFixture
+    {
+        private readonly bool _guide;
+        private readonly bool _tickSpawn;
+
+        protected WorldFixture(bool guide = true, bool tickSpawn = true)
+        {
+            _guide = guide;
+            _tickSpawn = tickSpawn;
+        }
+
+        [OneTimeSetUp]
+        public void EnterWorld()
+        {
+            BeforeStart();
+            Session = GameSession.StartMenu();
+            Main.Instance.GuideSpawn = _guide;
+            Session.EnterNewWorld();
+            Main.Instance.SpawnManager.DisableTickSpawn = !_tickSpawn;
+            Session.StepUntil(() => Session.Count(ItemId.WoodenSword) == 1, "start kit in the backpack");
+        }
+
+        [TearDown]
+        public void NoExceptions()
+        {
+            string[] exceptions = Session.Exceptions.ToArray();
+            Session.Exceptions.Clear();
+            Assert.IsEmpty(exceptions);
+        }
+
+        [OneTimeTearDown]
+        public void Leave()
+        {
+            Session.Dispose();
+        }
+
+        protected virtual void BeforeStart()
+        {
+        }
+    }
+
+    // A world without the Guide and without spawning; each test ends with only the start kit in the backpack.
+    public abstract class BuildFixture : WorldFixture
+    {
+        protected BuildFixture() : base(guide: false, tickSpawn: false)
+        {
+        }
+
+        [TearDown]
+        public void KeepOnlyStartKit()
+        {
+            Session.EmptyBackpack(ItemId.CopperPickaxe, ItemId.WoodenSword);
+        }
+    }
+}
