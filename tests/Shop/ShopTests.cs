@@ -3,9 +3,11 @@ using GooglePlayGames;
 using NUnit.Framework;
 using Terraria.Enums;
 using UnityEngine;
+using UnityEngine.UI;
 using Utilities;
 using WELDAZO.Terraria.Client.GUI;
 using WELDAZO.Terraria.Client.Localization;
+using WELDAZO.Terraria.Entities;
 using WELDAZO.Terraria.Items;
 using WELDAZO.Terraria.Quests;
 
@@ -91,6 +93,16 @@ namespace Terraria.Tests.Shop
         {
         }
 
+        [TearDown]
+        public void CloseJournal()
+        {
+            QuestWindow window = Object.FindObjectOfType<QuestWindow>();
+            if (window != null && window.IsOpen)
+            {
+                Session.Tap(window, "_backButton");
+            }
+        }
+
         [Test]
         public void GuideQuestCompletesOnTheTenthOrePickedUpSurvivesReentryAndPaysItsReward()
         {
@@ -120,6 +132,40 @@ namespace Terraria.Tests.Shop
             Session.Tap(banner, "_rewardButton");
             Assert.AreEqual(1, Session.Count(ItemId.SilverPickaxe));
             CollectionAssert.AreEqual(new[] { 1, 2 }, journal.Quests.Select(q => q.Id));
+        }
+
+        [Test]
+        public void ReplacedQuestBecomesAKillQuestThatCountsThePlayersKillsAndPaysCoins()
+        {
+            QuestJournal journal = Player.QuestJournal;
+            Session.Tap<PlayerHud>("_questJournalButton");
+            QuestBannerView banner = Object.FindObjectsOfType<QuestBannerView>().First(b => b.Quest is CollectQuest);
+            Session.Tap(banner, "_replaceButton");
+            KillQuest quest = journal.Quests.OfType<KillQuest>().Single();
+            Item reward = quest.Reward.Single();
+            Assert.AreEqual(ItemId.GoldenCoin, reward.ItemId);
+            Button replace = Object.FindObjectsOfType<QuestBannerView>().First(b => b.Quest is CollectQuest)
+                .GetComponentsInChildren<Button>(true).Single(b => b.name == "_replaceButton");
+            Assert.IsFalse(replace.gameObject.activeSelf, "a second replacement within four hours");
+
+            for (int kill = 0; kill < quest.TotalProgress; kill++)
+            {
+                Assert.IsFalse(quest.Completed);
+                LivingCreature creature = Session.SpawnBeside(quest.NecessaryEntity.Key, 3);
+                creature.ReceiveDamage(Player, Vector2.left, DamageType.Player, creature.StatsController.MaxHealth * 10, 0f);
+            }
+
+            Assert.IsTrue(quest.Completed);
+            int coins = Session.Count(ItemId.GoldenCoin);
+            CloseJournal();
+            Session.Tap<PlayerHud>("_questJournalButton");
+            banner = Object.FindObjectsOfType<QuestBannerView>().Single(b => b.Quest == quest);
+            Session.Tap(banner, "_rewardButton");
+            var rewardWindow = GameSession.Find<FinishingRewardedVideoWindow>();
+            Session.Tap(rewardWindow, "_collectButton");
+            Assert.AreEqual(coins + reward.StackCount, Session.Count(ItemId.GoldenCoin));
+            CollectionAssert.DoesNotContain(journal.Quests, quest);
+            Session.StepUntil(() => !rewardWindow.IsOpen, "reward window closed after the coins flew");
         }
     }
 
