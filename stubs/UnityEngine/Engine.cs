@@ -329,15 +329,6 @@ namespace UnityEngine
             return frames;
         }
 
-        public static void SetFocus(bool hasFocus)
-        {
-            foreach (MonoBehaviour b in Engine.Behaviours.ToArray())
-            {
-                if (b._awoken && !b._destroyed && b.gameObject.activeInHierarchy && b.gameObject.IsInScene)
-                    Engine.Send(b, "OnApplicationFocus", hasFocus);
-            }
-        }
-
         public static void Reset()
         {
             Engine.Clear();

@@ -1,11 +1,9 @@
-// Stand-in for UnityEngine.Random (Unity engine absent): a seedable shared generator.
+// Stand-in for UnityEngine.Random (Unity engine absent): a shared generator.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random _random = new System.Random();
-
-        public static void InitState(int seed) => _random = new System.Random(seed);
+        private static readonly System.Random _random = new System.Random();
 
         public static float value => (float)_random.NextDouble();
 
