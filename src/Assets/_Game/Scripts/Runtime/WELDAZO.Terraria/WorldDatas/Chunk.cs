@@ -574,10 +574,14 @@ namespace WELDAZO.Terraria.WorldDatas
 
         private void DisposeEntities()
         {
-            foreach (var entity in Entities.ToList())
+            var entities = Entities.ToList();
+            ThreadProcessor.Instance.AddTask(() =>
             {
-                (entity as LivingCreature).Dispose();
-            }
+                foreach (var entity in entities)
+                {
+                    (entity as LivingCreature).Dispose();
+                }
+            }, Priority.MainThread, null);
 
             _entitiesForInitialization.Clear();
             Entities.Clear();
