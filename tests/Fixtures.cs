@@ -41,13 +41,14 @@ namespace Terraria.Tests
         }
     }
 
-    // One new world entered with the start kit and shared by the fixture's tests; each test ends without exceptions.
+    // One new world entered with the start kit and shared by the fixture's tests, quiet unless the Guide or spawning is asked for;
+    // each test ends without exceptions.
     public abstract class WorldFixture : GameFixture
     {
         private readonly bool _guide;
         private readonly bool _tickSpawn;
 
-        protected WorldFixture(bool guide = true, bool tickSpawn = true)
+        protected WorldFixture(bool guide = false, bool tickSpawn = false)
         {
             _guide = guide;
             _tickSpawn = tickSpawn;
@@ -83,13 +84,9 @@ namespace Terraria.Tests
         }
     }
 
-    // A world without the Guide and without spawning; each test ends with only the start kit in the backpack.
+    // A quiet world; each test ends with only the start kit in the backpack.
     public abstract class BuildFixture : WorldFixture
     {
-        protected BuildFixture() : base(guide: false, tickSpawn: false)
-        {
-        }
-
         [TearDown]
         public void KeepOnlyStartKit()
         {

@@ -42,7 +42,7 @@ namespace Terraria.Tests.Creatures
 
     public class CreaturesTests : WorldFixture
     {
-        public CreaturesTests() : base(tickSpawn: false)
+        public CreaturesTests() : base(guide: true)
         {
         }
 

@@ -15,7 +15,7 @@ namespace Terraria.Tests.Shop
 {
     public class ShopTests : WorldFixture
     {
-        public ShopTests() : base(tickSpawn: false)
+        public ShopTests() : base(guide: true)
         {
         }
 
@@ -89,7 +89,7 @@ namespace Terraria.Tests.Shop
 
     public class QuestTests : WorldFixture
     {
-        public QuestTests() : base(tickSpawn: false)
+        public QuestTests() : base(guide: true)
         {
         }
 
