@@ -214,14 +214,17 @@ namespace WELDAZO.Terraria.Client.Particles
         {
             if (!active)
             {
-                for (var i = _particlesActive.Count - 1; i >= 0; --i)
+                ThreadProcessor.Instance.AddTask(() =>
                 {
-                    if (_particlesActive[i].WorldPos.WorldToChunkletPosition() == worldPos &&
-                        IsBlockParticle(_particlesActive[i].ParticleType))
+                    for (var i = _particlesActive.Count - 1; i >= 0; --i)
                     {
-                        Hide(_particlesActive[i].WorldPos.ToV2(), _particlesActive[i].ParticleType);
+                        if (_particlesActive[i].WorldPos.WorldToChunkletPosition() == worldPos &&
+                            IsBlockParticle(_particlesActive[i].ParticleType))
+                        {
+                            Hide(_particlesActive[i].WorldPos.ToV2(), _particlesActive[i].ParticleType);
+                        }
                     }
-                }
+                }, Priority.MainThread, null);
             }
         }
 
