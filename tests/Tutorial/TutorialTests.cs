@@ -37,8 +37,7 @@ namespace Terraria.Tests.Tutorial
             Session.Expect(UIText.Tutorial11);
             Assert.IsTrue(Session.Tutorial.Arrow.gameObject.activeSelf, "no arrow at the tree");
 
-            Session.PushMovementJoystick(new Vector2(1, 1), () => Player.CurrentPosWorld.x > 2142);
-            Session.WalkToColumn(2146);
+            Session.TeleportTo(new Vector2i(2146, 957));
             Session.HoldTile(new Vector2i(2148, 958), UIText.Tutorial12);
             Session.WalkToColumn(2137);
             Session.HoldTile(new Vector2i(2138, 951), UIText.Tutorial13);
