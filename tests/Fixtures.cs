@@ -41,17 +41,15 @@ namespace Terraria.Tests
         }
     }
 
-    // One new world entered with the start kit and shared by the fixture's tests, quiet unless the Guide or spawning is asked for;
-    // each test ends without exceptions.
+    // One new world entered with the start kit and shared by the fixture's tests, without spawning and without the Guide
+    // unless asked for; each test ends without exceptions.
     public abstract class WorldFixture : GameFixture
     {
         private readonly bool _guide;
-        private readonly bool _tickSpawn;
 
-        protected WorldFixture(bool guide = false, bool tickSpawn = false)
+        protected WorldFixture(bool guide = false)
         {
             _guide = guide;
-            _tickSpawn = tickSpawn;
         }
 
         [OneTimeSetUp]
@@ -61,7 +59,7 @@ namespace Terraria.Tests
             Session = GameSession.StartMenu();
             Main.Instance.GuideSpawn = _guide;
             Session.EnterNewWorld();
-            Main.Instance.SpawnManager.DisableTickSpawn = !_tickSpawn;
+            Main.Instance.SpawnManager.DisableTickSpawn = true;
             Session.StepUntil(() => Session.Count(ItemId.WoodenSword) == 1, "start kit in the backpack");
         }
 

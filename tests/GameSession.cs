@@ -105,7 +105,7 @@ namespace Terraria.Tests
 
         public void WalkToColumn(int x)
         {
-            PushMovementJoystick(new Vector2(Math.Sign(x - Player.CurrentPosWorld.x), 0), () => Player.CurrentPosWorld.x == x);
+            PushMovementJoystick(new Vector2(Math.Sign(x - Player.CurrentPosWorld.x), 0), () => Player.CurrentPosWorld.x == x, 300);
         }
 
         public void Escape()
