@@ -238,10 +238,13 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
+        private bool _playing;
         private bool _paused;
+        private int _startFrame;
+        private float _endTime;
+        private float _pausedAt;
 
         public AudioClip clip { get; set; }
-        public bool isPlaying { get; private set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
@@ -250,27 +253,44 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public AudioRolloffMode rolloffMode { get; set; }
 
+        public bool isPlaying
+        {
+            get
+            {
+                if (_playing && !loop && Time.frameCount != _startFrame && Time.time >= _endTime)
+                    _playing = false;
+                return _playing;
+            }
+        }
+
         public void Play()
         {
-            isPlaying = true;
+            _playing = true;
             _paused = false;
+            _startFrame = Time.frameCount;
+            _endTime = Time.time + (clip != null ? clip.length : 0f);
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            _playing = false;
             _paused = false;
         }
 
         public void Pause()
         {
             _paused = isPlaying;
-            isPlaying = false;
+            _playing = false;
+            _pausedAt = Time.time;
         }
 
         public void UnPause()
         {
-            isPlaying = _paused || isPlaying;
+            if (_paused)
+            {
+                _endTime += Time.time - _pausedAt;
+                _playing = true;
+            }
             _paused = false;
         }
     }
