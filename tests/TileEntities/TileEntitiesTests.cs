@@ -124,13 +124,17 @@ namespace Terraria.Tests.TileEntities
             Session.Tap<DeathWindow>("_respawnButton");
             Session.StepUntil(() => Player.StatsController.IsAlive, "the player respawned", 300);
             Session.StepUntil(() => Player.CurrentPosWorld == respawn, "the player in bed");
+            Session.StepUntil(() => UnityEngine.Object.FindObjectOfType<DeathWindow>() == null, "the death window closed");
         }
 
-        [Test]
-        public void SwordBreaksPotIntoLoot()
+        [Test, Order(1)]
+        public void SwordBreaksTheWorldsNearestPotIntoLoot()
         {
-            Vector2i pot = Session.GoToBuildSite(9) + new Vector2i(2, 0);
-            Assert.IsTrue(Main.Instance.BuildManager.Build(null, MoveDirection.Right, pot, TileSet.GetTile(ItemId.Pot_forest_2), true, true));
+            Vector2i spawn = Main.Instance.World.WorldData.WorldSpawnPosition;
+            Assert.AreEqual(spawn, Player.CurrentPosWorld);
+            Vector2i pot = Enumerable.Range(1, 100).Select(d => spawn + new Vector2i(-d, 0))
+                .First(p => Tile(p).TileSettings(ChunkletLayer.Main) is PotTileSettings);
+            Session.WalkToColumn(pot.x + 1);
             int items = Player.Backpack.Items.Count(i => i != null);
 
             Session.Dig(pot, ItemId.WoodenSword, 120);

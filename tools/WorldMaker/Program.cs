@@ -154,6 +154,25 @@ namespace WorldMaker
             Tree(2097, 958, 9, BiomeId.Forest, true);
             Tree(2148, 957, 7, BiomeId.Forest, false);
             PlaceChest(new Vector2i(2358, 965), ItemId.Chest_forest_1, chests);
+            foreach (int x in new[] {2058, 2070, 2082})
+            {
+                StandPot(x, h[x] + 1, biomes[x]);
+            }
+
+            foreach ((int bottom, int ceiling, int count) in new[] {(1, 152, 15), (153, 729, 45), (730, 825, 15)})
+            {
+                for (int placed = 0, tries = 0; placed < count && tries < 100000; tries++)
+                {
+                    int x = _rnd.Next(W - 1), y = _rnd.Next(bottom, ceiling + 1);
+                    while (y > bottom && !Solid(x, y - 1))
+                    {
+                        y--;
+                    }
+
+                    placed += StandPot(x, y, ceiling == 152 ? BiomeId.Hell : biomes[x]) ? 1 : 0;
+                }
+            }
+
             return new WorldData
             {
                 WorldId = seed, WorldName = "world_" + seed, RandomSeed = seed, IsNew = true, WorldSpawnPosition = Spawn,
@@ -205,14 +224,40 @@ namespace WorldMaker
 
         private static void PlaceChest(Vector2i position, ItemId chest, List<Chest> chests)
         {
-            foreach (KeyValuePair<Vector2i, TileData> tile in TileSettingsSet.GetTileSettings(chest)
-                         .CreateBigTileData(position, new TileData(chest), MoveDirection.Right))
+            PlaceBigTile(position, chest);
+            chests.Add(new Chest(position, chest));
+        }
+
+        private static bool StandPot(int x, int y, BiomeId biome)
+        {
+            for (int i = 0; i <= 1; i++)
+            {
+                if (!Solid(x + i, y - 1) || Get(x + i, y).TileId != ItemId.Air || Get(x + i, y + 1).TileId != ItemId.Air || Get(x + i, y + 2).ContainsLiquid)
+                {
+                    return false;
+                }
+            }
+
+            ItemId[] pots = Enum.GetValues<ItemId>().Where(id => id.ToString().StartsWith($"Pot_{biome.ToString().ToLower()}_")).ToArray();
+            if (pots.Length == 0)
+            {
+                return StandPot(x, y, BiomeId.Forest);
+            }
+
+            PlaceBigTile(new Vector2i(x, y), pots[_rnd.Next(pots.Length)]);
+            return true;
+        }
+
+        private static void PlaceBigTile(Vector2i position, ItemId id)
+        {
+            foreach (KeyValuePair<Vector2i, TileData> tile in TileSettingsSet.GetTileSettings(id)
+                         .CreateBigTileData(position, new TileData(id), MoveDirection.Right))
             {
                 Set(tile.Key.x, tile.Key.y, tile.Value);
             }
-
-            chests.Add(new Chest(position, chest));
         }
+
+        private static bool Solid(int x, int y) => TileSettingsSet.GetTileSettings(Get(x, y).TileId).IsCollider;
 
         private static void Blob(int cx, int cy, double r, Func<TileData, bool> where, Func<TileData, TileData> make)
         {
