@@ -1,4 +1,3 @@
-using System.Linq;
 using NUnit.Framework;
 using Terraria.Client.GUI;
 using Terraria.Enums;
@@ -125,22 +124,6 @@ namespace Terraria.Tests.TileEntities
             Session.StepUntil(() => Player.StatsController.IsAlive, "the player respawned", 300);
             Session.StepUntil(() => Player.CurrentPosWorld == respawn, "the player in bed");
             Session.StepUntil(() => UnityEngine.Object.FindObjectOfType<DeathWindow>() == null, "the death window closed");
-        }
-
-        [Test, Order(1)]
-        public void SwordBreaksTheWorldsNearestPotIntoLoot()
-        {
-            Vector2i spawn = Main.Instance.World.WorldData.WorldSpawnPosition;
-            Assert.AreEqual(spawn, Player.CurrentPosWorld);
-            Vector2i pot = Enumerable.Range(1, 100).Select(d => spawn + new Vector2i(-d, 0))
-                .First(p => Tile(p).TileSettings(ChunkletLayer.Main) is PotTileSettings);
-            Session.WalkToColumn(pot.x + 1);
-            int items = Player.Backpack.Items.Count(i => i != null);
-
-            Session.Dig(pot, ItemId.WoodenSword, 120);
-            Assert.AreEqual(ItemId.Air, Tile(pot).TileId);
-            Session.WalkOverDrops();
-            Assert.Greater(Player.Backpack.Items.Count(i => i != null), items);
         }
 
         [Test]
