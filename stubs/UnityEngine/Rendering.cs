@@ -242,7 +242,6 @@ namespace UnityEngine
         private bool _paused;
         private int _startFrame;
         private float _endTime;
-        private float _pausedAt;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
@@ -281,16 +280,11 @@ namespace UnityEngine
         {
             _paused = isPlaying;
             _playing = false;
-            _pausedAt = Time.time;
         }
 
         public void UnPause()
         {
-            if (_paused)
-            {
-                _endTime += Time.time - _pausedAt;
-                _playing = true;
-            }
+            _playing = _paused || _playing;
             _paused = false;
         }
     }
