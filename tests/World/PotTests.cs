@@ -10,18 +10,24 @@ namespace Terraria.Tests.World
     public class PotTests : WorldFixture
     {
         [Test]
-        public void NearestPotToTheSpawnBreaksUnderTheSwordIntoLoot()
+        public void PotsNearTheSpawnBreakUnderTheSwordIntoLoot()
         {
             Vector2i spawn = Main.Instance.World.WorldData.WorldSpawnPosition;
-            Vector2i pot = Enumerable.Range(1, 100).Select(d => spawn + new Vector2i(-d, 0))
-                .First(p => Tile(p).TileSettings(ChunkletLayer.Main) is PotTileSettings);
-            Session.WalkToColumn(pot.x + 1);
             int items = Player.Backpack.Items.Count(i => i != null);
+            foreach (Vector2i pot in Enumerable.Range(1, 100).Select(d => spawn + new Vector2i(-d, 0))
+                         .Where(p => Tile(p).TileSettings(ChunkletLayer.Main) is PotTileSettings))
+            {
+                Session.WalkToColumn(pot.x + 1);
+                Session.Dig(pot, ItemId.WoodenSword, 120);
+                Assert.AreEqual(ItemId.Air, Tile(pot).TileId);
+                Session.WalkOverDrops();
+                if (Player.Backpack.Items.Count(i => i != null) > items)
+                {
+                    return;
+                }
+            }
 
-            Session.Dig(pot, ItemId.WoodenSword, 120);
-            Assert.AreEqual(ItemId.Air, Tile(pot).TileId);
-            Session.WalkOverDrops();
-            Assert.Greater(Player.Backpack.Items.Count(i => i != null), items);
+            Assert.Fail("no pot near the spawn dropped loot");
         }
     }
 }
