@@ -57,7 +57,6 @@ namespace WELDAZO.Terraria.Quests
 				if (count < item.StackCount)
 				{
 					allItemsCollected = false;
-					break;
 				}
 			}
 
