@@ -66,7 +66,7 @@ namespace Utilities
         public long AddTime(long timeSpan)
         {
             Time   += timeSpan;
-            Paused =  false;
+            if (Paused) Unpause();
 
             return Time;
         }
