@@ -235,6 +235,7 @@ namespace WELDAZO.Terraria.Entities
                     else
                     {
                         Dispose();
+                        return;
                     }
                 }
                 else
@@ -256,8 +257,7 @@ namespace WELDAZO.Terraria.Entities
             while (true)
             {
                 Vector2i checkPos = new Vector2i(Bounds.center.x, yPos - 1);
-                Vector2i inChunkPos = Helper.WorldToInChunkPos(checkPos);
-                if (OccupiedChunk == null)
+                if (OccupiedChunk == null || checkPos.y < 0)
                 {
                     return new BlockUnderData
                     {
@@ -265,7 +265,7 @@ namespace WELDAZO.Terraria.Entities
                     };
                 }
                 
-                if (OccupiedChunk.GetTile(inChunkPos).TileSettings(ChunkletLayer.Main).IsCollider)
+                if (MainInstance.World.GetTileData(checkPos).TileSettings(ChunkletLayer.Main).IsCollider)
                 {
                     return new BlockUnderData
                     {
