@@ -118,7 +118,7 @@ namespace WELDAZO.Terraria.Entities
 
                 for (int i = 0; i < entities.Count; i++)
                 {
-                    if (entities[i].Bounds.Intersects(Bounds))
+                    if (entities[i].Bounds.Intersects(entity.Bounds))
                     {
                         OnCollided(Vector2i.Zero);
                     }
