@@ -26,6 +26,7 @@ namespace WELDAZO.Terraria.Entities
         {
             if (found)
             {
+                if (_target != null) { _target.StatsController.DamageReceived -= OnTargetDamageReceived; }
                 _target = target;
                 _target.StatsController.DamageReceived += OnTargetDamageReceived;
             } else if (_target != null && _target == target && !_target.StatsController.IsAlive)
