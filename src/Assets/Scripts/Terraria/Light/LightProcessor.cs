@@ -40,6 +40,7 @@ namespace WELDAZO.Terraria.Light
         private readonly byte[] _chunkletsForUpdate;
 
         private long _requestId;
+        private int _pendingTasks;
         private int _counterGetTile;
         private int _counterGetLight;
         private int _counterSetLight;
@@ -113,9 +114,11 @@ namespace WELDAZO.Terraria.Light
             }
 
             var requestId = Interlocked.Increment(ref _requestId);
+            var requestPoint = Interlocked.Increment(ref _pendingTasks) > 1 ? Vector2i.Zero : point;
             ThreadProcessor.Instance.AddTask(() =>
             {
-            	var isChanged = this.UpdateStaticLightInternal(requestId, point);
+            	var isChanged = this.UpdateStaticLightInternal(requestId, requestPoint);
+                Interlocked.Decrement(ref _pendingTasks);
                 context.ResolveChunk(_chunk, isChanged, _chunkletsForUpdate);
 
                 List<LightContext.MeshUpdate> meshUpdates;
