@@ -356,7 +356,7 @@ namespace WELDAZO.Terraria.Mesh
             }
             else
             {
-                decorId = tile.TileDecorId;
+                decorId = tileSettings.MultipleAtalses ? (byte)(tile.TileDecorId % 32) : tile.TileDecorId;
             }
             return (byte)(decorId + atlasOffset);
         }
