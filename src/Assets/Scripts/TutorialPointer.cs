@@ -44,7 +44,7 @@ namespace WELDAZO.Terraria.Client.Tutorial
         {
             ThreadProcessor.Instance.AddTask(() =>
             {
-                if (AdvertisingController.Instance != null)
+                if (AdvertisingController.Instance != null && TargetState != TargetState.World && CurrentUITarget != null)
                 {
                     SetUITarget(CurrentUITarget, CurrentPivot, TargetState);
                 }
