@@ -313,6 +313,7 @@ namespace WELDAZO.Terraria.Tests
 
                 yield return SelectSlot(4);
                 Assert.IsTrue(player.PlayerController.Build(player.CurrentPosWorld + new Vector2i(5, 0), global::Terraria.Enums.MoveDirection.Right), "didn't build");
+                var flowerPosition = player.CurrentPosWorld + new Vector2i(5, 0);
 
                 yield return IntegrationTestsUtils.PlayerMove(player, Vector2.right, player.CurrentPosWorld + new Vector2i(3, 0));
                 yield return new WaitForSeconds(1);
@@ -320,7 +321,7 @@ namespace WELDAZO.Terraria.Tests
                 player.PlayerController.ProcessAttack(Vector2.right, new Vector3(player.CurrentPosWorld.x + 3, player.CurrentPosWorld.y, 0));
                 yield return new WaitForSeconds(1);
 
-                var tile = ServiceLocator.Main.Instance.World.GetTileData(player.CurrentPosWorld + new Vector2i(5, 0));
+                var tile = ServiceLocator.Main.Instance.World.GetTileData(flowerPosition);
                 Assert.IsFalse(tile.TileId == ItemId.Fireblossom, "Fireblossom");
 
             }
