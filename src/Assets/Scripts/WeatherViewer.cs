@@ -124,6 +124,7 @@ namespace WELDAZO.Terraria.Client.Weather
             if (_weather != null)
             {
                 _weather.Dispose();
+                _weather = null;
             }
         }
 
@@ -139,6 +140,7 @@ namespace WELDAZO.Terraria.Client.Weather
 
             if (_weatherType == WeatherType.None)
             {
+                Main.Instance.SoundController.SetWeatherSound(WeatherType.None, null);
                 return;
             }
 
