@@ -374,7 +374,7 @@ namespace WELDAZO.Terraria.Client.Sound
 
 		private AudioSource GetSource()
 		{
-			AudioSource source = _sources.FirstOrDefault(s => !s.isPlaying);
+			AudioSource source = _sources.FirstOrDefault(s => !s.isPlaying && s != _ambientSource && s != _weatherSource);
 			if (source == null)
 			{
 				source = new GameObject("AudioSource").AddComponent<AudioSource>();
