@@ -83,7 +83,7 @@ namespace WELDAZO.Terraria.Input
         public void SetVisible(bool visible)
         {
             _movementJoystic.joystickType = ETCJoystick.JoystickType.Static;
-            _movementJoystic.visible = true;
+            _movementJoystic.visible = visible;
         }
 
         public void SetupMovementJoystick(ETCJoystick.JoystickType type, bool visible)
