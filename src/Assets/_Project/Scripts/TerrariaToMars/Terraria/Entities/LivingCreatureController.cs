@@ -201,7 +201,7 @@ namespace WELDAZO.Terraria.Entities
                 _attackTask?.Stop();
                 _attackTask = new global::Utilities.Task(AttackMoves(target), true);
             }
-            else
+            else if (EntityGO != null)
             {
                 EntityGO.SetFaceDirection(target.Bounds.center.x > Entity.Bounds.center.x ? 1 : -1);
             }
@@ -348,10 +348,12 @@ namespace WELDAZO.Terraria.Entities
             var tmp = Entity.TrPosition.ToV3();
 
             var dir = (target.center - tmp).normalized;
+            var dist = Vector3.Distance(target.center, tmp);
 
-            while (!target.Contains(tmp))
+            while (!target.Contains(tmp) && dist >= 1)
             {
                 tmp += dir;
+                dist -= 1;
 
                 if (MainInstance.World.GetTileData(tmp.ToV2i()).TileSettings(ChunkletLayer.Main).IsCollider)
                 {
