@@ -150,7 +150,7 @@ namespace WELDAZO.Terraria.Client.GUI
             if (hoveredViewer != null && dragViewer.Item != null && hoveredViewer != dragViewer)
             {
                 if (hoveredViewer.Item != null && hoveredViewer.Item.ItemId == dragViewer.Item.ItemId)
-                    StackItems(SelectedViewer, hoveredViewer);
+                    StackItems(dragViewer, hoveredViewer);
                 else
                     Backpack.SwapItems(dragViewer.SlotId, hoveredViewer.SlotId, GetOrigin());
 
