@@ -47,6 +47,8 @@ namespace WELDAZO.Terraria.Entities.Actions
 
             if (Creature.LivingCreatureController.SurroundingController.IsSwim) {
                 LiquidChase();
+                MovementUpdateData.Position = Creature.TrPosition;
+                MovementUpdateData.HorizontalInput = _direction;
 
                 if (_chaseAttemptsFailed >= 4) {
                     TickResult = TickResult.CanNotReachTarget;
@@ -96,6 +98,7 @@ namespace WELDAZO.Terraria.Entities.Actions
 
             if (Creature.Bounds.Intersects(Target.Bounds)) {
                 _hitCooldown = HIT_COOLDOWN;
+                _chaseAttemptsFailed = 0;
             }
         }
 
