@@ -81,6 +81,7 @@ namespace WELDAZO.Terraria.Entities.Actions
                 MovementUpdateData.VerticalInput = _rushMove.y;
 
                 if (_rushDuration == 0) {
+                    _rushCooldown = _boss.AttackSettings.UltimateCooldown;
                     _state = SpecialAttackState.None;
                 }
                 return;
