@@ -66,6 +66,7 @@ namespace WELDAZO.Terraria.Client.GUI
                 
                 case EnterNameWindowType.Worldname:
                     _headerText.text = Main.Instance.LocalizationController.GetDescription(UIText.EnterWorldName);
+                    _difficulty = Difficulty.Normal;
                     _difficultyText.text = String.Format("{0} {1}", Main.Instance.LocalizationController.GetDescription(UIText.Difficulty), Main.Instance.LocalizationController.GetDescription(UIText.Normal));
                     _inputField.text = Main.Instance.LocalizationController.GetRandomWorldName();
                     _difficultyButton.gameObject.SetActive(true);
