@@ -206,6 +206,7 @@ namespace WELDAZO.Terraria.Client.GUI
             _enterWindow.EditEnded -= OnPlayerNameEntered;
             PlayerSerializer.Serialize(null, _tempData, Main.Instance);
             Main.Instance.World.RegisterPlayer(_tempData);
+            _selectedPlayer = _tempData;
             _enterWindow.Hide();
             _worldWindow.Show(_tempData);
         }
