@@ -45,6 +45,11 @@ namespace WELDAZO.Terraria.Client.Social
                 }
             }
 
+            if (setId == ArmorSet.None)
+            {
+                return;
+            }
+
             _playerClient.Armor.ArmorEquiped -= OnArmorEquiped;
             RaiseStatusChanged();
         }
