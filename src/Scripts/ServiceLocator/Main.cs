@@ -181,7 +181,17 @@ namespace WELDAZO.Terraria.ServiceLocator
             }
 
             yield return null;
-            if (menuInitializer.PoolManager != null && UnityEngine.Object.FindObjectOfType<PoolManager>() == null)
+            if (PoolManager == null)
+            {
+                PoolManager = UnityEngine.Object.FindObjectOfType<PoolManager>();
+                if (PoolManager != null)
+                {
+                    PoolManager.Init(this);
+                    PoolManager.InitializeMenu();
+                }
+            }
+
+            if (menuInitializer.PoolManager != null && PoolManager == null)
             {
                 PoolManager = UnityEngine.Object.Instantiate(menuInitializer.PoolManager);
                 PoolManager.Init(this);
