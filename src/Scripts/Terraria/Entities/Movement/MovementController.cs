@@ -346,7 +346,7 @@ namespace Terraria.Entities.Movement
                     collided = true;
             }
                 
-            MoveDirection = desiredMove.x > position.x ? MoveDirection.Right : MoveDirection.Left;
+            MoveDirection = desiredMove.x > 0 ? MoveDirection.Right : MoveDirection.Left;
             PositionChanged(moveAmount, collided, correction.CollisionPosition);
         }
 
