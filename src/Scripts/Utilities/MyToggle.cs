@@ -43,6 +43,7 @@ namespace Utilities
 
         void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
         {
+            base.OnPointerUp(eventData);
             if (_isDraged)
             {
                 _isDraged = false;
