@@ -119,7 +119,7 @@ namespace WELDAZO.Terraria.Tiles
 			if (tile.TileSettings(layer).IsColliderForBuild || tile.ContainsLava())
 				return false;
 			
-			if (IsColliderForBuild == false && tile.TileSettings(layer).IsColliderForBuild == false)
+			if (IsColliderForBuild == false && buildCandidates.Count == 0)
 				return false;
 
 			oldBlocks = new[] {tile};
