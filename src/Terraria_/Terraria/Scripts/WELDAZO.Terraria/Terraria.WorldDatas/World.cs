@@ -923,6 +923,7 @@ namespace WELDAZO.Terraria.WorldDatas
             {
                 ThreadProcessor.Instance.AddTask(() =>
                 {
+                    this._mainInstance.UnityEvents.OnTick -= this.OnTicked;
                     this._mainInstance.UnityEvents.OnTick += this.OnTicked;
                     foreach (var playerData in this.PlayerDatas)
                     {
@@ -1038,10 +1039,8 @@ namespace WELDAZO.Terraria.WorldDatas
             foreach (var chunk in this._mainInstance.World.Chunks)
             {
                 total += critters
-                    ? this._mainInstance.World
-                        .GetNearbyEntities(chunk, new List<EntityBehavior> { EntityBehavior.Peaceful }).Count
-                    : this._mainInstance.World
-                        .GetNearbyEntities(chunk, new List<EntityBehavior> { EntityBehavior.Hostile }).Count;
+                    ? chunk.Entities.Count(e => e.Behaviour.Behavior == EntityBehavior.Peaceful)
+                    : chunk.Entities.Count(e => e.Behaviour.Behavior == EntityBehavior.Hostile);
             }
 
             return total;
