@@ -58,7 +58,10 @@ namespace WELDAZO.Terraria.Client.Tutorial
 
             if (UITarget != null)
             {
-                _direction = Mathf.Sign(TutorialController.Player.CurrentPosWorld.x - _target.CurrentPosWorld.x);
+                if (_target != null)
+                {
+                    _direction = Mathf.Sign(TutorialController.Player.CurrentPosWorld.x - _target.CurrentPosWorld.x);
+                }
                 TutorialController.Hand.SetUITarget(UITarget.Value.Rect, Pivot.Center, TargetState.HUD);
                 TutorialController.Hand.PlayAnimation(_direction > 0f ? HandAnimationType.SwipeLeft : HandAnimationType.SwipeRight);
                 TutorialController.Hand.Enable();
