@@ -67,7 +67,7 @@ namespace WELDAZO.Terraria.Entities.Strategies
         
         protected void ApplyRoam()
         {
-            if (Entity.ActiveAction == null)
+            if (Entity.ActiveAction == null || Entity.ActiveAction is IdleCreatureAction && MainInstance.UnityEvents.Time - Entity.ActiveAction.StartTick >= IdleTick)
             {
                 Entity.ActiveAction = CreatureAction.Get<RoamFishCreatureAction>();
                 Entity.ActiveAction.PlayOnCreature(Entity, MainInstance.UnityEvents.Time, MovementData);
