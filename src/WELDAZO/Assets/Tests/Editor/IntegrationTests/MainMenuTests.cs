@@ -261,6 +261,7 @@ namespace WELDAZO.Terraria.Tests {
                 IntegrationTestsUtils.SelectItemInInventory("ShopItem_DoubleJumpRingCommon");
                 IntegrationTestsUtils.EquipItem();
                 IntegrationTestsUtils.CloseInventory();
+                var maxWithoutRing = max;
                 max = height;
                 Debug.Log("onmoved__________________________________________________________________2");
                 player.PlayerController.OnMoved(Vector2.up);
@@ -272,6 +273,7 @@ namespace WELDAZO.Terraria.Tests {
                     }
                     yield return new WaitForSeconds(0.1f);
                 }
+                Assert.Greater(max, maxWithoutRing, "Wrong jump height");
                 yield return new WaitForSeconds(5f);
             }
             yield return new WaitForSeconds(1f);
