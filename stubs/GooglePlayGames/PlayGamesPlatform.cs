@@ -12,11 +12,11 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Activate() => Instance;
 
-        public List<(string id, int steps)> IncrementCalls { get; } = new List<(string, int)>();
+        public List<(string id, int steps)> SetStepsCalls { get; } = new List<(string, int)>();
 
-        public void IncrementAchievement(string achievementId, int steps, Action<bool> callback)
+        public void SetStepsAtLeast(string achievementId, int steps, Action<bool> callback)
         {
-            IncrementCalls.Add((achievementId, steps));
+            SetStepsCalls.Add((achievementId, steps));
             callback?.Invoke(UnityEngine.Social.localUser.authenticated);
         }
     }

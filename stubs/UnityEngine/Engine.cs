@@ -338,7 +338,7 @@ namespace UnityEngine
             Input.Clear();
             PlayerPrefs.Forget();
             Social.ReportedProgress.Clear();
-            GooglePlayGames.PlayGamesPlatform.Instance.IncrementCalls.Clear();
+            GooglePlayGames.PlayGamesPlatform.Instance.SetStepsCalls.Clear();
             Time.frameCount = 0;
             Time.time = 0f;
             Time.deltaTime = 0f;

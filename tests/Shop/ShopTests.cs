@@ -186,7 +186,10 @@ namespace Terraria.Tests.Shop
             Session.Dig(feet + new Vector2i(1, -1));
             Session.Dig(feet + new Vector2i(2, -1));
 
-            Session.StepUntil(() => PlayGamesPlatform.Instance.IncrementCalls.Contains((Excavator, 2)), "the dig progress reported");
+            Session.StepUntil(() => PlayGamesPlatform.Instance.SetStepsCalls.Contains((Excavator, 2)), "the dig progress reported");
+            Session.Dig(feet + new Vector2i(3, -1));
+
+            Session.StepUntil(() => PlayGamesPlatform.Instance.SetStepsCalls.Contains((Excavator, 3)), "the whole dig progress reported again");
         }
 
         protected override void BeforeStart()

@@ -223,7 +223,7 @@ namespace WELDAZO.Terraria.Client.Social
                 if (achievement.Progress != 0)
                 {
                     var progress = achievement.Progress * 100 / (achievement.Goal * 1f);
-                    PlayGamesPlatform.Instance.IncrementAchievement(achievement.Id, achievement.Progress, success =>
+                    PlayGamesPlatform.Instance.SetStepsAtLeast(achievement.Id, achievement.Progress, success =>
                     {
                         if (success && progress >= 100)
                         {
