@@ -19,6 +19,7 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => _listeners.Add(call);
+        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
         public override void RemoveAllListeners() => _listeners.Clear();
 
         public void Invoke()

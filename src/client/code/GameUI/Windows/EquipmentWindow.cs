@@ -44,6 +44,8 @@ namespace WELDAZO.Terraria.Client.GUI
 		{
 			base.Hide();
 
+			_disarmButton.onClick.RemoveListener(OnDisarmClicked);
+
 			if (_player != null)
 			{
 				_player.Armor.ArmorEquiped      -= OnArmorEquiped;
