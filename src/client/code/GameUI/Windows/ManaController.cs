@@ -39,7 +39,7 @@ namespace WELDAZO.Terraria.Client.GUI
 
 		public override void Init(PlayerStatsController statsController)
 		{
-			MaxValue = statsController.MaxHealth;
+			MaxValue = statsController.MaxMana;
 			InitViewers();
 
 			statsController.ManaChanged += OnStatsChanged;
