@@ -43,7 +43,7 @@ namespace WorldMaker
                 WorldData data = Generate(seed, chests);
                 for (int x = 0; x < W; x += Constants.ChunkSizeX)
                 {
-                    WriteChunk(main, x, chests.Where(c => c.WorldPos.x / 32 * 32 == x).ToList<ITileEntity>(), dir);
+                    WriteChunk(main, x, chests.Where(c => c.WorldPos.x / Constants.ChunkSizeX * Constants.ChunkSizeX == x).ToList<ITileEntity>(), dir);
                 }
 
                 WorldSerializer.Serialize(data, main);

@@ -48,7 +48,7 @@ namespace WELDAZO.Terraria.Entities.Tiles
 
         public void UnregisterEntitiesOnChunk(Vector1i chunkPos)
         {
-            foreach (var worldPos in TileEntities.Keys.Where(p => p.x >= chunkPos.x && p.x < chunkPos.x + 32).ToList())
+            foreach (var worldPos in TileEntities.Keys.Where(p => p.x >= chunkPos.x && p.x < chunkPos.x + global::Terraria.Constants.ChunkSizeX).ToList())
             {
                 UnregisterEntity(worldPos);
             }

@@ -27,7 +27,7 @@ namespace WELDAZO.Terraria.Helpers
         private IEnumerator CopyWorld(Action onExtracted)
         {
             yield return CopyFile(FileName);
-            for (int x = 0; x < Constants.SmallWorld.x; x += 32)
+            for (int x = 0; x < Constants.SmallWorld.x; x += Constants.ChunkSizeX)
             {
                 yield return CopyFile($"c.{x}");
             }
