@@ -501,11 +501,11 @@ namespace WELDAZO.Terraria.Entities.Movement
             return 1184f;
         }
 
-        public bool CheckRoof(int jumpHeight)
+        public bool CheckRoof(int landingY)
         {
             for (int x = _worldPos.x; x < (_worldPos.x + _bounds.x); x++)
             {
-                for (int y = _worldPos.y + 1; y < (jumpHeight + _bounds.y); y++)
+                for (int y = _worldPos.y + 1; y < (landingY + _bounds.y); y++)
                 {
                     var tile = _mainInstance.World.GetTileData(new Vector2i(x, y));
                     if (tile.TileId == ItemId.Void || tile.TileSettings(ChunkletLayer.Main).IsCollider)

@@ -825,7 +825,7 @@ namespace WELDAZO.Terraria.Entities
                 var tile = MainInstance.World.GetTileData(worldPos);
                 int left;
                 int right;
-                if (tile.ContainsLiquid && holdTime > _player.ItemInHand.Properties.UseTime / 60f && Scoop(worldPos, tile, out left, out right))
+                if (tile.ContainsLiquid && holdTime > _player.ItemInHand.Properties.UseTime / 60f && Scoop(worldPos, tile, out right, out left))
                 {
                     Item item = null;
                     switch (tile.LiquidType)
@@ -845,7 +845,7 @@ namespace WELDAZO.Terraria.Entities
                     }
                     MainInstance.SoundController.PlaySound(SoundType.SpillWater, worldPos.ToV2());
                     holdTime = 0;
-                    return MainInstance.BuildManager.ScoopLiquid(_player, worldPos, left, right, updateRender);
+                    return MainInstance.BuildManager.ScoopLiquid(_player, worldPos, right, left, updateRender);
                 }
             }
             return false;
