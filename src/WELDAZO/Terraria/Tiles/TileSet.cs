@@ -83,7 +83,9 @@ namespace WELDAZO.Terraria.Tiles
 			                    tileData.WallDecorId,
 			                    depth,
 			                    liquidType,
-			                    liquidDirection);
+			                    liquidDirection,
+			                    tileData.BrickStyle,
+			                    tileData.IsGeneratedByPlayer);
 		} 
 
 		public static TileData GetEmptyLiquidSource(global::Terraria.Tiles.LiquidType liquidType)
