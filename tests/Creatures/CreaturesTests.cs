@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using NUnit.Framework;
 using Terraria.Client.GUI;
 using Terraria.Enums;
@@ -60,6 +61,24 @@ namespace Terraria.Tests.Creatures
             Vector2 start = slime.TrPosition;
 
             Session.StepUntil(() => Mathf.Abs(slime.TrPosition.x - start.x) > 1f, "the slime moved", 1500);
+        }
+
+        [Test]
+        public void DespawnedSlimeLeavesNoHandlerOnTheWorldOrTheDayAndNightUntilItSpawnsAgain()
+        {
+            LivingCreature slime = Session.SpawnBeside(EntityId.SlimeForest, 6);
+            int players = Handlers(Main.Instance.World, "PlayerAdded").Length;
+            int days = Handlers(Main.Instance.DayNightManager, "DayHasStarted").Length;
+            int nights = Handlers(Main.Instance.DayNightManager, "NightHasStarted").Length;
+
+            slime.Dispose();
+            Assert.AreEqual(players - 1, Handlers(Main.Instance.World, "PlayerAdded").Length);
+            Assert.AreEqual(days - 1, Handlers(Main.Instance.DayNightManager, "DayHasStarted").Length);
+            Assert.AreEqual(nights - 1, Handlers(Main.Instance.DayNightManager, "NightHasStarted").Length);
+
+            Assert.AreSame(slime, Session.SpawnBeside(EntityId.SlimeForest, 6));
+            var component = ((HostileEntity) slime).CollisionAttackComponent;
+            Assert.AreEqual(1, Handlers(Main.Instance.World, "PlayerAdded").Count(handler => handler.Target == component));
         }
 
         [Test]
@@ -144,6 +163,12 @@ namespace Terraria.Tests.Creatures
             Assert.AreEqual(Player.StatsController.MaxHealth, Player.StatsController.Health);
             Assert.AreEqual(spawn, Player.CurrentPosWorld);
             Session.StepUntil(() => !death.IsOpen, "the death window closed");
+        }
+
+        private static System.Delegate[] Handlers(object owner, string eventName)
+        {
+            var field = owner.GetType().GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic);
+            return ((System.Delegate) field.GetValue(owner)).GetInvocationList();
         }
 
         private void KillSlimeBeside()

@@ -45,6 +45,18 @@ namespace WELDAZO.Terraria.Entities
             ActionStrategy = GetStrategy();
         }
 
+        public override void Dispose()
+        {
+            CollisionAttackComponent.Disable();
+            base.Dispose();
+        }
+
+        public override void OnGetFromPool()
+        {
+            base.OnGetFromPool();
+            CollisionAttackComponent?.Enable();
+        }
+
         public override void OnTicked(long tick)
         {
             base.OnTicked(tick);

@@ -8,5 +8,11 @@ namespace WELDAZO.Terraria.Entities
         {
             return new SlimeStrategy(MainInstance, this, Settings);
         }
+
+        public override void Dispose()
+        {
+            (ActionStrategy as SlimeStrategy)?.Dispose();
+            base.Dispose();
+        }
     }
 }

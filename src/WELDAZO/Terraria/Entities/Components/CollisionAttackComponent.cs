@@ -23,6 +23,17 @@ namespace WELDAZO.Terraria.Entities.Components
             _mainInstance.World.PlayerAdded += OnPlayerAdded;
         }
 
+        public void Enable()
+        {
+            InitializePlayers();
+            _mainInstance.World.PlayerAdded += OnPlayerAdded;
+        }
+
+        public void Disable()
+        {
+            _mainInstance.World.PlayerAdded -= OnPlayerAdded;
+        }
+
         public bool CanAttack(ILivingCreature target)
         {
             return target.StatsController.IsAlive && _entity.Bounds.Intersects(target.Bounds);

@@ -32,6 +32,11 @@ namespace WELDAZO.Terraria.Entities.Strategies
 
         ~SlimeStrategy()
         {
+            Dispose();
+        }
+
+        public void Dispose()
+        {
             if (MainInstance?.DayNightManager != null)
             {
                 MainInstance.DayNightManager.DayHasStarted -= SetBehaviour;
